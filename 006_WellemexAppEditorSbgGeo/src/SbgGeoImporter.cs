@@ -1,0 +1,28 @@
+using Wellemex.App.Translations;
+using Wrappers = Wellemex.Wrappers.Formats;
+
+namespace Wellemex.App.Editor.SbgGeo
+{
+    /// <summary>
+    /// Dispatches a surveying file import to the matching wrapper routine by kind of data; each
+    /// call reads inputFile and writes outputFile.
+    /// </summary>
+    public static class SbgGeoImporter
+    {
+        public static bool Import(SbgGeoTypes typeToImport, string inputFile, string outputFile)
+        {
+            switch (typeToImport)
+            {
+                case SbgGeoTypes.HorizontalAlignment:
+                    return Wrappers.SbgGeoImporter.ImportHorizontalAlignment(inputFile, outputFile);
+                case SbgGeoTypes.VerticalAlignment:
+                    return Wrappers.SbgGeoImporter.ImportVerticalAlignment(inputFile, outputFile);
+                case SbgGeoTypes.TunnelTemplate:
+                    return Wrappers.SbgGeoImporter.ImportTunnelTemplates(inputFile, outputFile, false, null);
+                // Any value outside the three known kinds returns false instead of throwing.
+                default:
+                    return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Wellemex.App.Editor.InteropsCore.Domain.Jobs
+{
+    public interface IClientJob
+    {
+        Task<bool> Execute(IRequester requester);
+    }
+}

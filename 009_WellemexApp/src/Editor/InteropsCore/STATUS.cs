@@ -1,0 +1,7 @@
+namespace Wellemex.App.Editor.InteropsCore
+{
+    public enum STATUS
+    {
+        ERROR, OK
+    }
+}

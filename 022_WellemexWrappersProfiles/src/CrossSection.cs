@@ -1,0 +1,147 @@
+using System;
+using System.Runtime.InteropServices;
+using Wellemex.Collections;
+
+namespace Wellemex.Wrappers.Profiles
+{
+    public partial class CrossSection : IDisposable
+    {
+        public enum FILE_FORMATS
+        {
+            kTRA
+        }
+
+        protected IntPtr _NativePtr;
+
+        public IntPtr GetNativePtr()
+        {
+            return this._NativePtr;
+        }
+
+        unsafe public int FindPrevPk(double pk)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            int ret = Module1.aix(native, pk);
+            return ret;
+        }
+
+        unsafe public int FindNextPk(double pk)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            int ret = Module1.aiw(native, pk);
+            return ret;
+        }
+
+        /// <summary>
+        /// Returns the Pk of the node at index FindNextPk(pk), or -1 when that index is -1. A node
+        /// whose own Pk is -1 gives the same result, so call FindNextPk when the two cases must be
+        /// told apart.
+        /// </summary>
+        unsafe public double NextPk(double pk)
+        {
+            double r;
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            int np = Module1.aiw(native, pk);
+            if (np == -1)
+            {
+                r = -1d;
+            }
+            else
+            {
+                // Reads the node's first double, the same layout CrossSectionNode.Pk uses.
+                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
+                r = *nodeval;
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// Mirror of NextPk using FindPrevPk, with the same -1 rule.
+        /// </summary>
+        unsafe public double PrevPk(double pk)
+        {
+            double r;
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            int np = Module1.aix(native, pk);
+            if (np == -1)
+            {
+                r = -1d;
+            }
+            else
+            {
+                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
+                r = *nodeval;
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// pos is a node index passed as unsigned, so a negative value wraps to a large index.
+        /// </summary>
+        unsafe public double HeightAtDistance(int pos, double distance)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            double ret = Module1.air(native, (uint)(pos), distance);
+            return ret;
+        }
+
+        /// <summary>
+        /// Takes a chainage instead of a node index.
+        /// </summary>
+        unsafe public double HeightAtPk(double pk, double distance)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            double ret = Module1.aiq(native, pk, distance);
+            return ret;
+        }
+
+        unsafe public void Add(CrossSectionNode node)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            System.IntPtr _node = node.GetNativePtr();
+            Wellemex.Profiles.CrossSectionNode* nativenode;
+            nativenode = (Wellemex.Profiles.CrossSectionNode*)_node.ToPointer();
+            Module1.ajl(native, nativenode);
+        }
+
+        unsafe public void Remove(int i, int count)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            Module1.ajm(native, (uint)(i), (uint)(count));
+        }
+
+        /// <summary>
+        /// Same as Remove(i, 1).
+        /// </summary>
+        unsafe public void Remove(int i)
+        {
+            Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
+            Module1.ajm(native, (uint)(i), (uint)1);
+        }
+
+        public CrossSectionNode this[int i]
+        {
+            get
+            {
+                return Get(i);
+            }
+        }
+
+        /// <summary>
+        /// When called with false, nothing is released.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] System.Boolean isDisposing)
+        {
+            if (isDisposing)
+            {
+                this._ManagedDelete();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

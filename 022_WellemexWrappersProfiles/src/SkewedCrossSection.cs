@@ -1,0 +1,95 @@
+using System;
+using System.Runtime.InteropServices;
+using Wellemex.Collections;
+
+namespace Wellemex.Wrappers.Profiles
+{
+    public partial class SkewedCrossSection : IDisposable
+    {
+        public enum FILE_FORMATS
+        {
+            kTRA,
+            kTRI,
+            kTRB
+        }
+
+        protected IntPtr _NativePtr;
+
+        public IntPtr GetNativePtr()
+        {
+            return this._NativePtr;
+        }
+
+        unsafe public int FindPk(double pk)
+        {
+            Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
+            int ret = Module1.adc(native, pk);
+            return ret;
+        }
+
+        /// <summary>
+        /// Returns a non-owning wrapper around the node held by this section. Disposing it neither
+        /// removes nor frees the node. A negative i becomes a large unsigned index after the cast.
+        /// </summary>
+        unsafe public SkewedCrossSectionNode Get(int i)
+        {
+            Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
+            Wellemex.Profiles.SkewedCrossSectionNode* ret = Module1.afy(native, (uint)(i));
+            IntPtr _ret = new IntPtr(ret);
+            SkewedCrossSectionNode csret;
+            csret = new SkewedCrossSectionNode(_ret);
+            return csret;
+        }
+
+        /// <summary>
+        /// Only the node's native pointer is passed on. The managed wrapper keeps holding the same
+        /// pointer afterwards.
+        /// </summary>
+        unsafe public void Add(SkewedCrossSectionNode node)
+        {
+            Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
+            System.IntPtr _node = node.GetNativePtr();
+            Wellemex.Profiles.SkewedCrossSectionNode* nativenode;
+            nativenode = (Wellemex.Profiles.SkewedCrossSectionNode*)_node.ToPointer();
+            Module1.aga(native, nativenode);
+        }
+
+        unsafe public void Remove(int i, int count)
+        {
+            Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
+            Module1.agb(native, (uint)(i), (uint)(count));
+        }
+
+        unsafe public void Remove(int i)
+        {
+            Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
+            // Same as Remove(i, 1).
+            Module1.agb(native, (uint)(i), (uint)1);
+        }
+
+        public SkewedCrossSectionNode this[int i]
+        {
+            get
+            {
+                return Get(i);
+            }
+        }
+
+        /// <summary>
+        /// When called with false, nothing is released.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] System.Boolean isDisposing)
+        {
+            if (isDisposing)
+            {
+                this._ManagedDelete();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,143 @@
+using Wellemex.Wrappers.Formats;
+using Wellemex.Wrappers.Profiles;
+using System;
+using System.Runtime.InteropServices;
+
+namespace Wellemex.Wrappers.Formats
+{
+    /// <summary>
+    /// Managed wrapper over a native TRS document. Every member passes _NativePtr to the native
+    /// side, so the object must not be used after Dispose.
+    /// </summary>
+    public class TrsDocument : IDisposable
+    {
+        protected IntPtr _NativePtr;
+
+        public IntPtr GetNativePtr()
+        {
+            return _NativePtr;
+        }
+
+        /// <summary>
+        /// The native document is created here and owned by this wrapper until Dispose destroys it.
+        /// </summary>
+        public unsafe TrsDocument()
+        {
+            Wellemex.Formats.Trs.TrsDocument* native = null;
+            native = Wellemex.Formats.Trs.TrsDocument.TrsDocument_construct_Formats_Trs_impl();
+            _NativePtr = new IntPtr(native);
+        }
+
+        public unsafe uint ProfileCount()
+        {
+            return Wellemex.Formats.Trs.TrsDocument.TrsDocument_profileCount_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer());
+        }
+
+        public unsafe int FindPk(double pk)
+        {
+            return Wellemex.Formats.Trs.TrsDocument.TrsDocument_findPk_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
+        }
+
+        public unsafe double Pk(uint i)
+        {
+            return Wellemex.Formats.Trs.TrsDocument.TrsDocument_pk_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), i);
+        }
+
+        public unsafe void RemoveProfile(double pk)
+        {
+            Wellemex.Formats.Trs.TrsDocument.TrsDocument_removeProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
+        }
+
+        public unsafe void ClearProfiles()
+        {
+            Wellemex.Formats.Trs.TrsDocument.TrsDocument_clearProfiles_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer());
+        }
+
+        public unsafe Wellemex.Wrappers.Formats.LnsDocument Profile(double pk)
+        {
+            Wellemex.Formats.Lns.LnsDocument* ret = Wellemex.Formats.Trs.TrsDocument.TrsDocument_profile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
+            // A null native result is passed on as null rather than wrapped in an LnsDocument.
+            if (ret == null)
+            {
+                return null;
+            }
+            else
+            {
+                var value = new IntPtr((void*)ret);
+                return new Wellemex.Wrappers.Formats.LnsDocument(value);
+            }
+        }
+
+        public unsafe void AddProfile(double pk, Wellemex.Wrappers.Formats.LnsDocument profile)
+        {
+            Wellemex.Formats.Lns.LnsDocument* profile_nativePtr;
+            // A null profile throws NullReferenceException here, before the native document is
+            // touched.
+            var profile_nativePtr_tmp = profile.GetNativePtr();
+            profile_nativePtr = (Wellemex.Formats.Lns.LnsDocument*)profile_nativePtr_tmp.ToPointer();
+            Wellemex.Formats.Trs.TrsDocument.TrsDocument_addProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk, profile_nativePtr);
+        }
+
+        public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSection(Wellemex.Wrappers.Formats.LnsDocument.POINT_CRITERIA criteria, double minDist, double maxDist)
+        {
+            // The cross section is allocated first so the native call can fill this wrapper's own
+            // native object. When the call reports failure, null is returned instead of that
+            // object.
+            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* csec_nativePtr;
+            var csec_nativePtr_tmp = csec.GetNativePtr();
+            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSection_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), (Wellemex.Formats.Lns.LnsDocument.POINT_CRITERIA)criteria, minDist, maxDist, csec_nativePtr);
+            if (!success) return null;
+            return csec;
+        }
+
+        public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, [MarshalAs(UnmanagedType.U1)] bool close)
+        {
+            // Same pattern as GenerateCrossSection: the native call fills csec, and a false result
+            // yields null.
+            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* csec_nativePtr;
+            var csec_nativePtr_tmp = csec.GetNativePtr();
+            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, close, csec_nativePtr);
+            if (!success) return null;
+            return csec;
+        }
+
+        /// <summary>
+        /// This overload adds minLength and maxLength. Both radial overloads reach the same native
+        /// entry name with different argument lists.
+        /// </summary>
+        public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, double minLength, double maxLength, [MarshalAs(UnmanagedType.U1)] bool close)
+        {
+            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* csec_nativePtr;
+            var csec_nativePtr_tmp = csec.GetNativePtr();
+            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, minLength, maxLength, close, csec_nativePtr);
+            if (!success) return null;
+            return csec;
+        }
+
+        #region IDisposable Support
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            // The native destructor runs only when disposing is true, so a call with false
+            // releases nothing.
+            if (disposing)
+            {
+                Wellemex.Formats.Trs.TrsDocument.TrsDocument_destruct_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer());
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            // Finalisation is suppressed once the native document has been destroyed by
+            // Dispose(true).
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wellemex.Cad
+{
+    /// <summary>
+    /// Values are numbered from 0, so reordering them changes their integer values.
+    /// </summary>
+    public enum CAD_LAYER_COLLECTION_CHANGE
+    {
+        Added, Deleted
+    }
+}

@@ -1,0 +1,7 @@
+namespace Wellemex.Cad
+{
+    /// <summary>
+    /// Observable collection holding the canvas entities.
+    /// </summary>
+    public class ICADRenderablesCollection : MutableObservableCollection<ICADRenderable>{    }
+}
