@@ -19,6 +19,12 @@ namespace Wellemex.App.Icons
         public static readonly DependencyProperty IconSizeProperty = DependencyProperty.Register("IconSize", typeof(double),
             typeof(IconBase), new PropertyMetadata(32d));
 
+        /// <summary>
+        /// Scale applied on top of IconSize; tablet mode raises it for every icon.
+        /// </summary>
+        public static readonly DependencyProperty IconScaleProperty = DependencyProperty.Register("IconScale", typeof(double),
+            typeof(IconBase), new PropertyMetadata(1d));
+
         public IconBase()
         {
             Loaded += OnLoaded;
@@ -61,6 +67,12 @@ namespace Wellemex.App.Icons
         {
             get => (double) GetValue(IconSizeProperty);
             set => SetValue(IconSizeProperty, value);
+        }
+
+        public double IconScale
+        {
+            get => (double) GetValue(IconScaleProperty);
+            set => SetValue(IconScaleProperty, value);
         }
 
         /// <summary>
