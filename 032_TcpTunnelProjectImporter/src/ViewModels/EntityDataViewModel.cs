@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 
+using TcpTunnelManager.Core;
 using TcpTunnelManager.Core.Formats;
 
 namespace TcpTunnelProjectImporter.ViewModels

@@ -128,7 +128,7 @@ namespace TcpTunnelProjectImporter.ViewModels
             if (importer != null)
             {
                 var data = importer.GetData(path);
-                if (data.Any())
+                if (data.Any(e => !e.Unsupported))
                 {
                     foreach (var entity in data)
                     {

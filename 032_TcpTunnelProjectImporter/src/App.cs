@@ -1,0 +1,35 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows;
+using TcpTunnelManager.Core.Args;
+using TcpTunnelProjectImporter.Args;
+
+[assembly: InternalsVisibleTo("Wellemex.Tests")]
+
+namespace TcpTunnelProjectImporter
+{
+    /// <summary>
+    /// The importer program. Call: TcpTunnelProjectImporter.exe [--language xx] [folder\Project.prj]
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>
+        /// The positional command-line arguments; the first may name the project to write.
+        /// </summary>
+        public static string[] InvokationArgs { get; private set; } = new string[0];
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            new App().Run();
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            InvokationArgs = CommandLine.Read(e.Args, ImporterCliArgs.Options, ImporterCliArgs.OptionPositions.Lang);
+            MainWindow = new MainWindow();
+            MainWindow.Show();
+        }
+    }
+}
