@@ -12,7 +12,13 @@ namespace Wellemex.App.Editor.Contracts
         {
             INFO,
             WARNING,
-            ERROR
+            ERROR,
+            // The shared screens' spellings, and two levels only they show.
+            Info = INFO,
+            Warning = WARNING,
+            Error = ERROR,
+            Notification,
+            Awaiting
         }
 
         public object Sender { get; }

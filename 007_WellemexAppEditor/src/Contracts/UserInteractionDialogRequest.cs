@@ -11,7 +11,11 @@ namespace Wellemex.App.Editor.Contracts
         {
             YES_NO,
             OK,
-            OK_CANCEL
+            OK_CANCEL,
+            // The same kinds as the shared screens spell them.
+            YesNo = YES_NO,
+            Ok = OK,
+            OkCancel = OK_CANCEL
         }
 
         public REQUEST_TYPE Type { get; private set; }
