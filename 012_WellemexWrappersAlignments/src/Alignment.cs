@@ -94,11 +94,14 @@ namespace Wellemex.Wrappers.Alignments
 
 
         /// <summary>
-        /// The only file format declared is ASCII, with value 0.
+        /// File formats an alignment is written in: ASCII (value 0), the editor's .eje, TXT_II and TCP.
         /// </summary>
         public enum FILE_FORMATS : int
         {
             kASCII = 0,
+            EJE,
+            TXT_II,
+            TCP,
         }
 
         /// <summary>

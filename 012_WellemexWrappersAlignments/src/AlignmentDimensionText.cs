@@ -6,7 +6,7 @@ namespace Wellemex.Wrappers.Alignments
     /// Read-only view of a 520-byte native label: the position at offset 0, the field at offset 4,
     /// and inline text from offset 8.
     /// </summary>
-    public class AlignmentDimensionText : IDisposable
+    public partial class AlignmentDimensionText : IDisposable
     {
         /// <summary>
         /// Puntero al objeto nativo envuelto por esta clase

@@ -13,7 +13,10 @@ namespace Wellemex.Wrappers.Alignments
 	{
 		public enum FILE_FORMAT
 		{
-			ASCII
+			ASCII,
+			RAS,
+			TXT,
+			TCP
 		}
 
 		private IntPtr nativePtr;

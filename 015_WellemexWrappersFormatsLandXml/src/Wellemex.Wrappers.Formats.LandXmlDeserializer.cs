@@ -9,7 +9,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 	/// Owns a native locator pointer and deletes it on Dispose, so each native locator must be
 	/// wrapped only once.
 	/// </summary>
-	public class XmlItemLocator : IDisposable {
+	public partial class XmlItemLocator : IDisposable {
 		private IntPtr _NativePtr;
 
 		public unsafe LAND_XML_ENTITY Parent {
@@ -47,12 +47,13 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 	}
 
-	public class LandXmlDeserializer : IDisposable {
+	public partial class LandXmlDeserializer : IDisposable {
 		/// <summary>
 		/// Only SUCCESS is positive; zero and every negative code mean the import did not succeed.
 		/// </summary>
 		public enum ERROR_CODE : int {
 			SUCCESS = 1,
+			E_Ok = SUCCESS,
 			FAILED = 0,
 			PARSE_ERROR = -1,
 			IMPORT_FAILED = -2,

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Wellemex.Wrappers.Formats.LandXml
 {
-    public class LandXmlSerializer : IDisposable
+    public partial class LandXmlSerializer : IDisposable
     {
         protected IntPtr _NativePtr;
 

@@ -168,6 +168,7 @@ public unsafe Surface()
         public enum FILE_FORMAT
         {
             kSUP = 0,
+            SRF,
         }
         /// <summary>
         /// Native memory is released only when disposing is true. These classes have no finalizer,
