@@ -1906,6 +1906,7 @@ namespace WraperCAD
         {
             kVentanaReferencia,
             kNumeroPuntosVisibles,
+            TAMANO_PICK = kVentanaReferencia,
         }
 
         /// <summary>
@@ -1947,6 +1948,12 @@ namespace WraperCAD
             kLineaElastica,
             kFondo,
             kSeleccionNube,
+            nodoPersonal,
+            CONFIGURACION_COLOR_FONDO = kFondo,
+            filo = kLineaElastica,
+            filoCursor = kCursor,
+            filoSel = kSeleccionado,
+            hotSpot = kPuntosCalientes,
         }
 
         public enum tipoSeleccion
@@ -1995,6 +2002,9 @@ namespace WraperCAD
             kLineaContinua = 0xFFFF,
             kLineaPuntos = 0xAAAA,
             kLineaDiscontinua = 0xF0F0,
+            LINEA_CONTINUA = kLineaContinua,
+            LINEA_PUNTEADA = kLineaPuntos,
+            LINEA_DISCONTINUA = kLineaDiscontinua,
         }
 
         public enum tipoPropiedad
