@@ -28,8 +28,8 @@ namespace Wellemex.App.Icons
         public IconBase()
         {
             Loaded += OnLoaded;
-            // This is a local value, so it overrides both style setters and the metadata default.
-            Color = (SolidColorBrush) Application.Current.Resources["AccentColorBrush"];
+            // A resource reference, so the icon follows accent changes; a style setter still wins.
+            SetResourceReference(ColorProperty, "AccentColorBrush");
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
