@@ -28,8 +28,8 @@ namespace Wellemex.App.Icons
         public IconBase()
         {
             Loaded += OnLoaded;
-            // A resource reference, so the icon follows accent changes; a style setter still wins.
-            SetResourceReference(ColorProperty, "AccentColorBrush");
+            // Color comes from the theme style (AccentColorBrush as a dynamic resource), so style
+            // setters win over it and the icon follows accent changes.
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
