@@ -211,7 +211,7 @@ namespace Wellemex.Cad {
             // Block markers skip the start hook and the index check. Other states need a vertex
             // index of 0 or more.
             if (editionState != CAD_EDITION_STATE.BlockStart && editionState != CAD_EDITION_STATE.BlockEnd) {
-                if (editionState == CAD_EDITION_STATE.Start) {
+                if (editionState == CAD_EDITION_STATE.Started) {
                     EditionStarted(handler);
                 }
                 // Return if it shouldn't edit this entity.
@@ -305,6 +305,19 @@ namespace Wellemex.Cad {
             } else {
                 return canvas.CADControl.comandoEditar(myself.Handler, index, oneVertexOnly);
             }
+        }
+
+        /// <summary>
+        /// Same as the ID overload; with profileQuickEdit the engine's quick edit of a profile's
+        /// vertices (comandoEditarVertsPolPerfil) runs instead.
+        /// </summary>
+        public bool EnterEditMode(ICadCanvas canvas, string handlerID, int index, bool oneVertexOnly, bool profileQuickEdit) {
+            if (!profileQuickEdit) {
+                return EnterEditMode(canvas, handlerID, index, oneVertexOnly);
+            }
+            CADHandler handler = null;
+            cadHandlers.TryGetValue(handlerID, out handler);
+            return handler != null && canvas.CADControl.comandoEditarVertsPolPerfil(handler.Handler, index);
         }
 
         /// <summary>

@@ -110,6 +110,11 @@ namespace Wellemex.Cad
         Int64 GetEntityOnCursor(out ICADRenderable entity);
 
         /// <summary>
+        /// Every handle under the cursor, with the entity owning each one (null where none does).
+        /// </summary>
+        Int64[] GetEntitiesOnCursor(out ICADRenderable[] entities);
+
+        /// <summary>
         /// By default the image is not written to disk and no path is needed.
         /// </summary>
         bool SaveAsImg(bool saveToDisk = false, string filePath = null);
