@@ -14,6 +14,15 @@ namespace Wellemex.App.Editor
         SuperElevation,
         PointCloudProfileAligner,
         TunnelCrossSection,
+        // The names TypeEditorService switches on; the same editor kind keeps one value.
+        LONGITUDINAL_PROFILE = Profile,
+        CROSS_SECTION = CrossSection,
+        SECTION_CLOUD = ProfileCloud,
+        BIM_HORIZONTAL_ALIGMENT = HorizontalAlignment,
+        BIM_VERTICAL_ALIGMENT = VerticalAlignment,
+        BIM_SUPERELEVATION = SuperElevation,
+        LONGITUDINAL_PROFILE_STANDALONE = TunnelCrossSection + 1,
+        POINTS,
     }
 
     public enum HorizontalAlignmentType
@@ -51,6 +60,11 @@ namespace Wellemex.App.Editor
         None,
         Down,
         Up,
-        Hold
+        Hold,
+        // The edge states CanvasService's CadButton produces: a click ends with JustReleased.
+        Released = None,
+        JustPressed = Down,
+        JustReleased = Up,
+        StillPressed = Hold
     }
 }
