@@ -1,4 +1,3 @@
-using Wellemex.Cad.Structures;
 using OpenTK;
 using OpenTK.Graphics.OpenGL;
 using System;
@@ -9,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using Wellemex.Cad.RenderControl.WinForms;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
@@ -541,7 +539,7 @@ namespace Wellemex.Cad.Wpf {
             l.PropertyChanged += Layer_PropertyChanged;
             this._Layers[name] = l;
 
-            this.CADLayerCollectionChangedEvent?.Invoke(CAD_LAYER_COLLECTION_CHANGE.LAYER_ADDED, this._Layers.Count - 1, l);
+            this.CADLayerCollectionChangedEvent?.Invoke(CAD_LAYER_COLLECTION_CHANGE.Added, this._Layers.Count - 1, l);
 
             return l;
         }
@@ -612,7 +610,7 @@ namespace Wellemex.Cad.Wpf {
                 // The removal event fires only when both the native delete and the dictionary
                 // removal succeed, and it reports index -1.
                 if (this.CADControl.borraCapa(layer.Name) && this._Layers.Remove(layer.Name))
-                    this.CADLayerCollectionChangedEvent?.Invoke(CAD_LAYER_COLLECTION_CHANGE.LAYER_REMOVED, -1, layer);
+                    this.CADLayerCollectionChangedEvent?.Invoke(CAD_LAYER_COLLECTION_CHANGE.Deleted, -1, layer);
 
                 this.ForceRedisplay();
             }
@@ -668,7 +666,7 @@ namespace Wellemex.Cad.Wpf {
             this._TextStyles.Add(name, s);
             s.PropertyChanged += TextStyle_PropertyChanged;
 
-            this.CADTextStyleCollectionChangedEvent?.Invoke(CAD_TEXT_STYLES_COLLECTION_CHANGE.TEXT_STYLE_ADDED, this._TextStyles.Count - 1, s);
+            this.CADTextStyleCollectionChangedEvent?.Invoke(CAD_TEXT_STYLES_COLLECTION_CHANGE.Added, this._TextStyles.Count - 1, s);
 
             return s;
         }
@@ -688,7 +686,7 @@ namespace Wellemex.Cad.Wpf {
 
                 this._TextStyles.Remove(name);
 
-                this.CADTextStyleCollectionChangedEvent?.Invoke(CAD_TEXT_STYLES_COLLECTION_CHANGE.TEXT_STYLE_REMOVED, -1, s);
+                this.CADTextStyleCollectionChangedEvent?.Invoke(CAD_TEXT_STYLES_COLLECTION_CHANGE.Deleted, -1, s);
             }
         }
 
@@ -900,8 +898,7 @@ namespace Wellemex.Cad.Wpf {
             if (this.cadControl != null) {
                 this.CAD.LockRendering();
 
-                // The colour goes to the native control in B, G, R order.
-                this.cadControl.setColorConfiguracion(colorElemento.CONFIGURACION_COLOR_FONDO, this.ClearColor.B, this.ClearColor.G, this.ClearColor.R);
+                this.cadControl.setColorConfiguracion(colorElemento.CONFIGURACION_COLOR_FONDO, this.ClearColor.R, this.ClearColor.G, this.ClearColor.B);
                 this.CAD.Background = new SolidColorBrush(this.ClearColor);
 
                 this.CAD.UnlockRendering();
@@ -1131,18 +1128,18 @@ namespace Wellemex.Cad.Wpf {
             switch (state) {
                 case estadoComandoInteractivo.INTERACTIVECOMMAND_START:
                     this._ActiveCommands++;
-                    this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.COMMAND_STARTED);
+                    this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.Started);
                     break;
                 case estadoComandoInteractivo.INTERACTIVECOMMAND_CANCEL:
                     if (this._ActiveCommands > 0) {
                         this._ActiveCommands--;
-                        this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.COMMAND_CANCELED);
+                        this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.Cancelled);
                     }
                     break;
                 case estadoComandoInteractivo.INTERACTIVECOMMAND_END:
                     if (this._ActiveCommands > 0) {
                         this._ActiveCommands--;
-                        this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.COMMAND_STOPPED);
+                        this.CADCommandStateChangedEvent?.Invoke(CAD_COMMAND_STATE.Finished);
                     }
 
                     break;
@@ -1191,32 +1188,32 @@ namespace Wellemex.Cad.Wpf {
             if (this.CADEntityEditionEvent == null)
                 return true;
 
-            // Edition kinds outside the mapped cases reach subscribers as GENERIC_ERROR.
-            CAD_EDITION_STATE state = CAD_EDITION_STATE.GENERIC_ERROR;
+            // Edition kinds outside the mapped cases reach subscribers as Cancelled.
+            CAD_EDITION_STATE state = CAD_EDITION_STATE.Cancelled;
             switch (tipo) {
                 case WraperCAD.tipoEdicionEntidades.EDICION_MOVIENDO_START:
-                    state = CAD_EDITION_STATE.MOVING_START;
+                    state = CAD_EDITION_STATE.Started;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_MOVIENDO_TICK:
-                    state = CAD_EDITION_STATE.MOVING_TICK;
+                    state = CAD_EDITION_STATE.Modify;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_MOVIENDO_END:
-                    state = CAD_EDITION_STATE.MOVING_END;
+                    state = CAD_EDITION_STATE.Confirm;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_MOVIENDO_CANCEL:
-                    state = CAD_EDITION_STATE.MOVING_CANCEL;
+                    state = CAD_EDITION_STATE.Cancelled;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_EDITANDO_START:
-                    state = CAD_EDITION_STATE.EDITING_START;
+                    state = CAD_EDITION_STATE.Started;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_EDITANDO_TICK:
-                    state = CAD_EDITION_STATE.EDITING_TICK;
+                    state = CAD_EDITION_STATE.Modify;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_EDITANDO_END:
-                    state = CAD_EDITION_STATE.EDITING_END;
+                    state = CAD_EDITION_STATE.Confirm;
                     break;
                 case WraperCAD.tipoEdicionEntidades.EDICION_EDITANDO_CANCEL:
-                    state = CAD_EDITION_STATE.EDITING_CANCEL;
+                    state = CAD_EDITION_STATE.Cancelled;
                     break;
             }
 
@@ -1224,6 +1221,11 @@ namespace Wellemex.Cad.Wpf {
             // native control as the result.
             bool restore = false;
             this.CADEntityEditionEvent(handle, state, index, x, y, z, ref restore);
+            // An ended edition is confirmed first, then reported finished.
+            if (state == CAD_EDITION_STATE.Confirm) {
+                bool finished = restore;
+                this.CADEntityEditionEvent(handle, CAD_EDITION_STATE.Finished, index, x, y, z, ref finished);
+            }
             return (restore);
         }
 
