@@ -9,7 +9,7 @@ namespace Wellemex.Wrappers.Formats
     /// Managed wrapper over a native TRS document. Every member passes _NativePtr to the native
     /// side, so the object must not be used after Dispose.
     /// </summary>
-    public class TrsDocument : IDisposable
+    public partial class TrsDocument : IDisposable
     {
         protected IntPtr _NativePtr;
 
