@@ -10,7 +10,7 @@ namespace Wellemex.Wrappers.IO.PDF
     /// Always owns its native layer, since the close paths check only for a non-zero pointer and
     /// keep no ownership flag.
     /// </summary>
-    public sealed class CanvasLayer : IDisposable
+    public sealed partial class CanvasLayer : IDisposable
     {
         private IntPtr _nativePtr;
         public IntPtr GetNativePtr()
