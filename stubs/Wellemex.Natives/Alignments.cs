@@ -92,10 +92,17 @@ namespace Wellemex.Wrappers.Alignments
             int type = Heap.I(v, 0);
             double r = Heap.D(v, 40), a = Heap.D(v, 48);
             x = Heap.D(v, 16); y = Heap.D(v, 24); heading = Heap.D(v, 32) * Math.PI / 180;
+            if (type != 2 || a == 0 || r == 0)
+            {
+                double k0 = type == 1 && r != 0 ? 1 / r : 0, h1 = heading + k0 * s;
+                x += k0 == 0 ? s * Math.Sin(heading) : (Math.Cos(heading) - Math.Cos(h1)) / k0;
+                y += k0 == 0 ? s * Math.Cos(heading) : (Math.Sin(h1) - Math.Sin(heading)) / k0;
+                heading = h1;
+                return;
+            }
             int n = Math.Max(1, (int)Math.Ceiling(Math.Abs(s) / 0.25));
             double h = s / n, t = 0;
-            Func<double, double> k = u => type == 1 && r != 0 ? 1 / r
-                : type == 2 && a != 0 && r != 0 ? Math.Sign(r) * u / (a * a) : 0;
+            Func<double, double> k = u => Math.Sign(r) * u / (a * a);
             for (int i = 0; i < n; i++, t += h)
             {
                 double mid = heading + (k(t) + k(t + h)) * h / 4;

@@ -115,8 +115,8 @@ namespace Wellemex.Formats.LandXml
                         row.Type = 1;
                         row.Radius = sign * Attr(e, "radius", Dist(start, center));
                         row.Azimuth = (Az(start, center) - sign * 90 + 360) % 360;
-                        double sweep = Math.Abs(Az(center, end) - Az(center, start));
-                        row.Length = Attr(e, "length", Math.Abs(row.Radius) * Math.PI / 180 * Math.Min(sweep, 360 - sweep));
+                        double sweep = (sign * (Az(center, end) - Az(center, start)) + 360) % 360;
+                        row.Length = Attr(e, "length", Math.Abs(row.Radius) * Math.PI / 180 * sweep);
                         break;
                     case "Spiral":
                         var pi = Point(Child(e, "PI"));
