@@ -1,3 +1,4 @@
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.Printing.Document;
 
 namespace Wellemex.App.Editor.Printing {

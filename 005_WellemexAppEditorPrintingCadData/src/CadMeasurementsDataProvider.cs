@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Wellemex.App.Editor.Contracts;
+using Wellemex.App.Editor.Models.Cad;
 using Wellemex.App.Editor.Printing.Document;
 using Wellemex.App.Editor.Services;
 
@@ -44,9 +45,8 @@ namespace Wellemex.App.Editor.Printing.Cad.DataProviders
                 AddDimensionedLine(layer, measure.EndX, measure.StartY,
                     measure.EndX, measure.EndY);
 
-                // This is rise over run, not multiplied by 100; from (0,0) to (4,1) it gives 0.25
-                // and prints "0.25%".
-                var perc = (measure.EndY - measure.StartY) / (measure.EndX - measure.StartX);
+                // Slope in percent: from (0,0) to (4,1) it prints "25.00%".
+                var perc = (measure.EndY - measure.StartY) / (measure.EndX - measure.StartX) * 100;
                 // Add the percent indicator
                 LayerTextHorizontalAlignment halign = measure.EndX > measure.StartX
                     ? LayerTextHorizontalAlignment.Left

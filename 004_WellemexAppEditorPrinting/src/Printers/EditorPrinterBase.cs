@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.Printing.Document;
 
 namespace Wellemex.App.Editor.Printing.Printers {

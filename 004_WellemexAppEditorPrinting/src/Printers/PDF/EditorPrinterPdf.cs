@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.Printing.Document.PDF;
 
 namespace Wellemex.App.Editor.Printing.Printers.PDF {
