@@ -18,8 +18,8 @@ namespace TcpTunnelProjectImporter.LandXmlImporter
         {
             switch (type)
             {
-                case LAND_XML_ENTITY.ALIGNMENT: return ENTITY_TYPE.HORZ_ALIGN;
-                case LAND_XML_ENTITY.PROFILE: return ENTITY_TYPE.VERT_ALIGN;
+                case LAND_XML_ENTITY.Alignment: return ENTITY_TYPE.HORZ_ALIGN;
+                case LAND_XML_ENTITY.Profile: return ENTITY_TYPE.VERT_ALIGN;
                 // Entities other than alignments and profiles map to UNKNOWN.
                 default: return ENTITY_TYPE.UNKNOWN;
             }
@@ -30,6 +30,7 @@ namespace TcpTunnelProjectImporter.LandXmlImporter
             return new EntityData()
             {
                 Type = MapXmlItemType(locator.Entity),
+                Unsupported = MapXmlItemType(locator.Entity) == ENTITY_TYPE.UNKNOWN,
                 Name = string.IsNullOrEmpty(locator.Name)
                     ? locator.ParentName
                     : locator.Name,
@@ -84,9 +85,9 @@ namespace TcpTunnelProjectImporter.LandXmlImporter
             switch (entity.Type)
             {
                 case ENTITY_TYPE.HORZ_ALIGN:
-                    return deserializer.DeserializeAlignment(metadata, targetPath, Alignment.FILE_FORMATS.TXT_II);
+                    return deserializer.DeserializeAlignment(metadata, targetPath, Alignment.FILE_FORMATS.TXT_II) == LandXmlDeserializer.ERROR_CODE.E_Ok;
                 case ENTITY_TYPE.VERT_ALIGN:
-                    return deserializer.DeserializeVerticalAlignment(metadata, targetPath, VerticalAlignment.FILE_FORMAT.TXT);
+                    return deserializer.DeserializeVerticalAlignment(metadata, targetPath, VerticalAlignment.FILE_FORMAT.TXT) == LandXmlDeserializer.ERROR_CODE.E_Ok;
                 default: return false;
             }
         }

@@ -2,7 +2,10 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using TcpTunnelManager.Core.Args;
+using TcpTunnelManager.Core.Formats;
 using TcpTunnelProjectImporter.Args;
+using TcpTunnelProjectImporter.LandXmlImporter;
+using TcpTunnelProjectImporter.TxlImporter;
 
 [assembly: InternalsVisibleTo("Wellemex.Tests")]
 
@@ -28,6 +31,8 @@ namespace TcpTunnelProjectImporter
         {
             base.OnStartup(e);
             InvokationArgs = CommandLine.Read(e.Args, ImporterCliArgs.Options, ImporterCliArgs.OptionPositions.Lang);
+            FormatDatabase.Register(new LandXmlImport());
+            FormatDatabase.Register(new TxlImport());
             MainWindow = new MainWindow();
             MainWindow.Show();
         }

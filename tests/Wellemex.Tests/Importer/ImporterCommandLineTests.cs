@@ -1,6 +1,7 @@
 extern alias core;
+extern alias translations;
 using core::TcpTunnelManager.Core.Args;
-using TcpTunnelManager.Translations;
+using translations::TcpTunnelManager.Translations;
 using TcpTunnelProjectImporter.Args;
 using Xunit;
 
