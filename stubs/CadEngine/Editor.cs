@@ -140,7 +140,7 @@ namespace cad
         }
 
         public void guardaVistaActual() => Dibujo.De(E.Dibujo).guardaVista(Pantalla);
-        private PantallaCAD* Pantalla => (PantallaCAD*)Tablas.Busca<EstadoPantalla>(E.Pantalla)?.Nativa;
+        private PantallaCAD* Pantalla => (PantallaCAD*)(Tablas.Busca<EstadoPantalla>(E.Pantalla)?.Nativa ?? IntPtr.Zero);
 
         public void zoomEscala(double escala)
         {

@@ -288,7 +288,7 @@ namespace cad
         {
             uint[] basicos = { 0x000000, 0xFF0000, 0xFFFF00, 0x00FF00, 0x00FFFF, 0x0000FF, 0xFF00FF, 0xFFFFFF, 0x808080, 0xC0C0C0 };
             if (i >= 0 && i < basicos.Length) return 0xFF000000 | basicos[i];
-            if (i >= 250) return 0xFF000000 | (uint)(0x33 + (i - 250) * 0x29) * 0x010101u;
+            if (i >= 250) return 0xFF000000 | (uint)(0x33 + (i - 250) * 0x28) * 0x010101u;
             double h = (i - 10) / 10 * 15 / 60.0, v = new[] { 1, 0.65, 0.5, 0.3, 0.15 }[(i % 10) / 2], s = i % 2 == 0 ? 1 : 0.5;
             double f(double n) { double k = (n + h) % 6; return v - v * s * Math.Max(0, Math.Min(Math.Min(k, 4 - k), 1)); }
             return 0xFF000000 | (uint)(f(5) * 255) << 16 | (uint)(f(3) * 255) << 8 | (uint)(f(1) * 255);
