@@ -50,7 +50,7 @@ namespace Wellemex.App.Editor.Contracts
         /// By default only the command on the current canvas is cancelled.
         /// </summary>
         void CancelCurrentCommand(bool onlyCurrentCanvas = true);
-        void ExecuteCommandSync(ICADCommand command, ICADCommandParameters parameters);
+        void ExecuteCommandSync(ICADCommand command, ICADCommandParameters parameters = null);
         IObservable<System.Reactive.Unit> ExecuteCommand(ICADCommand command, ICADCommandParameters parameters);
     }
 }

@@ -102,10 +102,10 @@ namespace Wellemex.App.Editor.Services
             });
 
             // The state is moved to the main thread before being translated. InCommand is true
-            // exactly when the state is Sincom.
+            // exactly while a command has started and not yet ended.
             CurrentCommandState.ObserveOn(RxApp.MainThreadScheduler).Subscribe(state =>
             {
-                CurrentInCommand.OnNext(state == CAD_COMMAND_STATE.Sincom);
+                CurrentInCommand.OnNext(state == CAD_COMMAND_STATE.Started);
             });
         }
 
@@ -256,7 +256,7 @@ namespace Wellemex.App.Editor.Services
                            });
         }
 
-        public void ExecuteCommandSync(ICADCommand command, ICADCommandParameters parameters)
+        public void ExecuteCommandSync(ICADCommand command, ICADCommandParameters parameters = null)
         {
             // Any interactive command in progress is cancelled before the new one is checked and
             // run.

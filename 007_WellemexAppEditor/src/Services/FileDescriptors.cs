@@ -1,3 +1,4 @@
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Translations;
 
 namespace Wellemex.App.Editor.Services

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Wellemex.Tests.Editor
 {
-    /// <summary>The log writes level words in the current language, so these run one after another.</summary>
-    [Collection("Translations")]
+    /// <summary>The editor keeps static state (language, histories, save history): its tests run one after another.</summary>
+    [Collection("Editor")]
     public class LogAndTranslationTests
     {
         /// <summary>LogService.Log hands each message to this store; Log itself loads WPF, which Mono lacks.</summary>
