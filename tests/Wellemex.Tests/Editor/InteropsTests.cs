@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Wellemex.App.Editor;
+using Wellemex.App.Editor.Args;
 using Wellemex.App.Editor.Cad;
 using Wellemex.App.Editor.Models.Cad;
 using Wellemex.App.Editor.Services;
@@ -26,7 +27,10 @@ namespace Wellemex.Tests.Editor
             File.WriteAllLines(source, new[] { "1", "2" });
             var log = Path.Combine(folder, "saves.log");
             var models = new ModelService();
-            Assert.True(models.SetSaveLogFile(log, onlyLastSave: false));
+            // As EditorApplication.OnStartup hands options 11 and 12 on.
+            var options = EditorArgs.Args;
+            ArgParser.Parse(new[] { "--save_log", log }, options);
+            Assert.True(models.SetSaveLogFile(options[11].Value, options[12].Defined));
 
             var model = models.Load<NumberModel>(source);
             model.ModifyNode(new NumberModel.Number { Value = 5 }, 0);
@@ -45,7 +49,9 @@ namespace Wellemex.Tests.Editor
             Assert.Equal(new[] { "5", "2" }, File.ReadAllLines(second));
             Assert.Equal(new[] { first, second }, File.ReadAllLines(log));
 
-            models.SetSaveLogFile(log, onlyLastSave: true);
+            options = EditorArgs.Args;
+            ArgParser.Parse(new[] { "--save_log", log, "-save_log_last" }, options);
+            models.SetSaveLogFile(options[11].Value, options[12].Defined);
             models.Save(model, first);
             Assert.Equal(new[] { first }, File.ReadAllLines(log));
         }
