@@ -1,3 +1,4 @@
+using System;
 using DynamicData;
 using Wellemex.Apps.Editor.Services;
 using System.Reactive.Disposables;

@@ -1,4 +1,6 @@
+using System;
 using Wellemex.App.Editor;
+using Wellemex.App.Editor.Models.Cad;
 using Wellemex.App.Editor.ViewModels;
 using Wellemex.Cad;
 using ReactiveUI;

@@ -41,11 +41,11 @@ namespace Wellemex.Apps.Editor.ViewModels
 				var pols = Canvas.Entities.OfType<App.Editor.Cad.ICadTransferable>().ToArray();
                 if (!pols.Any())
                 {
-                    Log.LogError(this, TranslationSource.Instance["TransferErrorNoEntities"], true);
+                    Services.Log.LogError(this, TranslationSource.Instance["TransferErrorNoEntities"], true);
                     return;
                 }
                 var interaction = App.Editor.Services.ServicesHandler.GetService<IUserInteractionService>();
-                UserInteractionDialogRequest d = new UserInteractionDialogRequest(UserInteractionDialogRequest.REQUEST_TYPE.YespNop, TranslationSource.Instance["Transfer"],TranslationSource.Instance["TransferAskRemoveEntitiesAfter"]);
+                UserInteractionDialogRequest d = new UserInteractionDialogRequest(UserInteractionDialogRequest.REQUEST_TYPE.YesNo, TranslationSource.Instance["Transfer"],TranslationSource.Instance["TransferAskRemoveEntitiesAfter"]);
                 bool remove;
                 // The question is asked before the transfer, but its answer only matters if the
                 // transfer succeeds.
@@ -60,7 +60,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // StationProvider may be null, in which case a null station is passed on.
                 if (!App.Editor.Interops.TransferEntities(Canvas, StationProvider?.CurrentStation, pols))
                 {
-                    Log.LogError(this, TranslationSource.Instance["TransferFailed"], true);
+                    Services.Log.LogError(this, TranslationSource.Instance["TransferFailed"], true);
                 }
                 else
                 {

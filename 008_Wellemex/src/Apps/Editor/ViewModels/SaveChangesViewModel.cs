@@ -42,9 +42,9 @@ namespace Wellemex.Apps.Editor.ViewModels
 
             // Close is raised only after the removal observable emits. If it completes without a
             // value, the prompt stays open.
-            CloseCommand = ReactiveCommand.Create(() => Services.Model.Remove(Model).Subscribe(p => OnClose(true)));
+            CloseCommand = ReactiveCommand.Create(() => { Services.Model.Remove(Model).Subscribe(p => OnClose(true)); });
             // Choosing a path only updates the model's file path. Saving still needs SaveCommand.
-            SelectPath = ReactiveCommand.Create(() =>
+            SelectPath = ReactiveCommand.Create(() => {
                  Locator.Current.GetService<IFileDialogService>()
                      .SaveFileDialog(Model.FileName,
                          Services.TypeEditor.FileSaveDescriptors
@@ -52,8 +52,8 @@ namespace Wellemex.Apps.Editor.ViewModels
                  .Subscribe(path =>
                  {
                      Model.SetFilePath(path);
-                 })
-                 );
+                 });
+                 });
 
         }
 
