@@ -11,6 +11,7 @@ namespace Wellemex.Apps.Editor.SharedUI
         public LoaderView()
         {
             InitializeComponent();
+            ViewModel = new LoaderViewModel();
         }
     }
 }
