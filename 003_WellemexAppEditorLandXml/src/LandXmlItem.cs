@@ -1,10 +1,8 @@
-using Wellemex.App.Editor.ReactiveExtensions;
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Translations;
 using Wellemex.App.Editor.ViewModels;
 using Wellemex.Wrappers.Alignments;
 using Wellemex.Wrappers.Formats.LandXml;
-using Wellemex.Wrappers.Properties;
-using Wellemex.Wrappers.Settings;
 using Wellemex.Wrappers.Surfaces;
 
 namespace Wellemex.App.Editor.LandXml
@@ -92,8 +90,8 @@ namespace Wellemex.App.Editor.LandXml
                 case LAND_XML_ENTITY.Surface:
                     return new FileDescriptor
                     {
-                        Description = "TODO: traducir",
-                        Extensions = "TODO: extension"
+                        Description = TranslationSource.Instance["Surface"],
+                        Extensions = ".srf"
                     };
                 case LAND_XML_ENTITY.Alignment:
                     return new FileDescriptor

@@ -1,3 +1,4 @@
+using Wellemex.App.Editor.Contracts;
 using Wellemex.Wrappers.Formats.LandXml;
 
 namespace Wellemex.App.Editor.LandXml

@@ -1,5 +1,5 @@
 using Wellemex.App.Translations;
-using Wrappers = Wellemex.Wrappers.Formats;
+using WrapperFormats = Wellemex.Wrappers.Formats;
 
 namespace Wellemex.App.Editor.SbgGeo
 {
@@ -14,11 +14,11 @@ namespace Wellemex.App.Editor.SbgGeo
             switch (typeToImport)
             {
                 case SbgGeoTypes.HorizontalAlignment:
-                    return Wrappers.SbgGeoImporter.ImportHorizontalAlignment(inputFile, outputFile);
+                    return WrapperFormats.SbgGeoImporter.ImportHorizontalAlignment(inputFile, outputFile);
                 case SbgGeoTypes.VerticalAlignment:
-                    return Wrappers.SbgGeoImporter.ImportVerticalAlignment(inputFile, outputFile);
+                    return WrapperFormats.SbgGeoImporter.ImportVerticalAlignment(inputFile, outputFile);
                 case SbgGeoTypes.TunnelTemplate:
-                    return Wrappers.SbgGeoImporter.ImportTunnelTemplates(inputFile, outputFile, false, null);
+                    return WrapperFormats.SbgGeoImporter.ImportTunnelTemplates(inputFile, outputFile, false, null);
                 // Any value outside the three known kinds returns false instead of throwing.
                 default:
                     return false;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Translations;
 
 namespace Wellemex.App.Editor.SbgGeo

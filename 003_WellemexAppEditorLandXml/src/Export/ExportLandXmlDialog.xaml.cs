@@ -1,5 +1,6 @@
 using Wellemex.Apps.Editor.ViewModels;
 using System;
+using System.Reactive;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -15,6 +16,10 @@ namespace Wellemex.App.Editor.LandXml.Export
         public ExportLandXmlDialog()
         {
             InitializeComponent();
+
+            // The commands raise CloseInteraction; the click handlers close the window, so the
+            // handler only answers it.
+            DataContextChanged += (s, e) => (e.NewValue as LandXmlExportViewModel)?.CloseInteraction.RegisterHandler(ctx => ctx.SetOutput(Unit.Default));
         }
 
         /// <summary>

@@ -48,7 +48,8 @@ namespace Wellemex.App.Editor.LandXml.Export
                         vm.EntitiesToExport.Add(xmlItem);
 
                     var dlg = new ExportLandXmlDialog() { DataContext = vm };
-                    confirmed = dlg.ShowDialog().Value;
+                    // With no row ticked there is nothing to export, and nothing is saved.
+                    confirmed = dlg.ShowDialog().Value && xmlItems.Any(i => i.IsActive);
 
                     // Stops at the first failed export; unchecked rows are skipped.
                     foreach (var xmlItem in xmlItems)
