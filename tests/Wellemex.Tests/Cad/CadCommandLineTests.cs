@@ -9,17 +9,19 @@ namespace Wellemex.Tests.Cad
 {
     public class CadCommandLineTests
     {
-        public CadCommandLineTests()
+        private static CadCommandLine NewCommandLine(WrapDibujoCAD cad)
         {
-            // Without a context the command line logs inline, as on a thread that has none.
+            // Without a context the command line logs inline, as on a thread that has none. Set in
+            // the test itself: xunit installs its own asynchronous context after the constructor.
             SynchronizationContext.SetSynchronizationContext(null);
+            return new CadCommandLine(cad);
         }
 
         [Fact]
         public void SentTextReachesTheEngineAndItsOutputIsLoggedInOrder()
         {
             var cad = new WrapDibujoCAD(null, null);
-            var line = new CadCommandLine(cad);
+            var line = NewCommandLine(cad);
             var received = new List<string>();
             line.CadMessageReceivedEvent += received.Add;
 
@@ -37,7 +39,7 @@ namespace Wellemex.Tests.Cad
         public void ReportsWhetherACoordinateOrAValueIsAwaited()
         {
             var cad = new WrapDibujoCAD(null, null);
-            var line = new CadCommandLine(cad);
+            var line = NewCommandLine(cad);
             Assert.False(line.RequiresInput);
 
             cad.comandoZoomVentana();
