@@ -20,8 +20,7 @@ namespace Wellemex.Apps.Editor.ViewModels
         private readonly bool _goNextArrow;
 
         /// <summary>
-        /// These stay null until assigned; the properties below then read false instead of
-        /// throwing, so the arrows start disabled.
+        /// Until their sources emit, the properties below read false, so the arrows start disabled.
         /// </summary>
         private ObservableAsPropertyHelper<bool> inCommand;
         private ObservableAsPropertyHelper<bool> canGoBack;
@@ -38,5 +37,20 @@ namespace Wellemex.Apps.Editor.ViewModels
 
         [ObservableAsProperty]
         public bool CanGoNext => canGoNext?.Value ?? false;
+
+        /// <summary>
+        /// Follows the menu service, which the editor feeds with its history state and asks to go
+        /// back or forward; both arrows are off while a CAD command runs.
+        /// </summary>
+        public MenuHistoryViewModel()
+        {
+            inCommand = Services.Cad.CurrentInCommand.ToProperty(this, x => x.InCommand).DisposeWith(Disposables);
+            canGoBack = Services.Menu.CanGoBack.ToProperty(this, x => x.CanGoBack).DisposeWith(Disposables);
+            canGoNext = Services.Menu.CanGoNext.ToProperty(this, x => x.CanGoNext).DisposeWith(Disposables);
+            GoBackCommand = ReactiveCommand.Create(Services.Menu.RequestGoBack,
+                this.WhenAnyValue(x => x.CanGoBack, x => x.InCommand, (can, busy) => can && !busy));
+            GoNextCommand = ReactiveCommand.Create(Services.Menu.RequestGoNext,
+                this.WhenAnyValue(x => x.CanGoNext, x => x.InCommand, (can, busy) => can && !busy));
+        }
     }
 }
