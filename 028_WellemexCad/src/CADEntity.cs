@@ -198,7 +198,7 @@ namespace Wellemex.Cad {
             // from editing to not editing, so both Finished and cancellation trigger it.
             bool prevEditionStatus = InEdition;
             // InEdition having a false value doesn't necessarily imply finished...
-            InEdition = myself != null && editionState != CAD_EDITION_STATE.Finished;
+            InEdition = myself != null && editionState != CAD_EDITION_STATE.Finished && editionState != CAD_EDITION_STATE.Cancelled;
             // ... It could be cancelled.
             if (!InEdition) {
                 if (prevEditionStatus) {

@@ -1,0 +1,45 @@
+using System.ComponentModel;
+using System.Threading;
+using Wellemex.Cad;
+using WraperCAD;
+using Xunit;
+
+namespace Wellemex.Tests.Cad
+{
+    public class CadSlipTests
+    {
+        private class PointEntity : CADEntity
+        {
+            public long Rendered(WrapDibujoCAD cad)
+            {
+                long h = cad.nuevoPunto(1, 2, 0, 7);
+                cadHandlers.Add(new CADHandler("point", h));
+                return h;
+            }
+            public void Clean(WrapDibujoCAD cad) => cadHandlers.Clean(cad);
+            protected override void InternalRender(ICadCanvas Canvas) { }
+            protected override bool ValidateEdition(CADHandler handler, CAD_EDITION_STATE editionState, int index, double x, double y, double z) => true;
+            protected override void ApplyEdition(CADEditionData editionData) { }
+            public override bool RemovalRequested(long handler) => false;
+        }
+
+        public CadSlipTests()
+        {
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+        }
+
+        [Fact]
+        public void CancelledEditionEndsTheEdition()
+        {
+            var entity = new PointEntity();
+            long h = entity.Rendered(new WrapDibujoCAD(null, null));
+            // The handler that Render subscribes to the canvas's CADEntityEditionEvent.
+            var edition = (CADEntityEditionEventHandler)System.Delegate.CreateDelegate(typeof(CADEntityEditionEventHandler), entity, "CADEditionHandler");
+            bool valid = false;
+            edition(h, CAD_EDITION_STATE.Started, 0, 0, 0, 0, ref valid);
+            Assert.True(entity.InEdition);
+            edition(h, CAD_EDITION_STATE.Cancelled, 0, 0, 0, 0, ref valid);
+            Assert.False(entity.InEdition);
+        }
+    }
+}
