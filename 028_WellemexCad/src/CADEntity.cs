@@ -126,11 +126,12 @@ namespace Wellemex.Cad {
             // The whole rebuild runs under the lock. Marking, handle lookups and
             // IndexClosestToCursor never see cadHandlers half rebuilt.
             lock (RenderLockObj) {
-                // Marks are removed from the old handles before those entities are deleted. Every
-                // marked ID must still be a key in cadHandlers, otherwise the indexer throws
-                // KeyNotFoundException.
+                // Marks are removed from the old handles before those entities are deleted. A marked
+                // ID without a handle (cleaned already, as when its layer was hidden) is skipped.
                 foreach (var markedKey in MarkedCADHandlers.Keys) {
-                    Canvas.CADControl.quitaMarcasVerticesEntidad(cadHandlers[markedKey].Handler);
+                    if (cadHandlers.TryGetValue(markedKey, out CADHandler marked)) {
+                        Canvas.CADControl.quitaMarcasVerticesEntidad(marked.Handler);
+                    }
                 }
                 // Re-subscribes only when the canvas changes, so repeated renders on one canvas
                 // never attach the edit handler twice.
@@ -147,10 +148,13 @@ namespace Wellemex.Cad {
                 cadHandlers.Clean(Canvas.CADControl);
                 InternalRender(Canvas);
                 PostRender(Canvas);
-                // Reapply markings
+                // Reapply markings to the IDs this render produced; the others keep theirs.
                 foreach (var markingByHandler in MarkedCADHandlers) {
+                    if (!cadHandlers.TryGetValue(markingByHandler.Key, out CADHandler rendered)) {
+                        continue;
+                    }
                     foreach (Tuple<uint, uint> marking in markingByHandler.Value) {
-                        RunIndexMarking(Canvas, cadHandlers[markingByHandler.Key], marking.Item1, marking.Item2);
+                        RunIndexMarking(Canvas, rendered, marking.Item1, marking.Item2);
                     }
                 }
                 // Reapply selection state
@@ -431,12 +435,14 @@ namespace Wellemex.Cad {
         /// <param name="handlerID"></param>
         public void RemoveIndexesMarks(ICadCanvas canvas, string handlerID) {
             // Clears the marks on the control and forgets them, so later renders no longer replay
-            // them.
+            // them. Marks of an ID without a current handle are only forgotten.
             lock (RenderLockObj) {
                 CADHandler handler = null;
                 cadHandlers.TryGetValue(handlerID, out handler);
                 if (handler != null) {
                     RunRemoveIndexesMarks(canvas, handler);
+                } else {
+                    MarkedCADHandlers.Remove(handlerID);
                 }
             }
         }
@@ -456,10 +462,9 @@ namespace Wellemex.Cad {
 
         public void RemoveAllIndexesMarks(ICadCanvas canvas) {
             lock (RenderLockObj) {
-                // Each pass removes the first remaining key. Every marked ID must have a current
-                // handle, or the indexer throws.
+                // Each pass removes the first remaining key.
                 while (MarkedCADHandlers.Count > 0) {
-                    RunRemoveIndexesMarks(canvas, cadHandlers[MarkedCADHandlers.Keys.First()]);
+                    RemoveIndexesMarks(canvas, MarkedCADHandlers.Keys.First());
                 }
             }
         }

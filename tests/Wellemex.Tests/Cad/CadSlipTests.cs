@@ -41,5 +41,17 @@ namespace Wellemex.Tests.Cad
             edition(h, CAD_EDITION_STATE.Cancelled, 0, 0, 0, 0, ref valid);
             Assert.False(entity.InEdition);
         }
+
+        [Fact]
+        public void MarksOfHandlesCleanedByAHiddenLayerAreRemoved()
+        {
+            var cad = new WrapDibujoCAD(null, null);
+            var entity = new PointEntity();
+            entity.Rendered(cad);
+            entity.MarkIndexes(null, "point", 0, 0);
+            entity.Clean(cad);
+            entity.RemoveAllIndexesMarks(null);
+            Assert.Empty(entity.MarkedCADHandlers);
+        }
     }
 }
