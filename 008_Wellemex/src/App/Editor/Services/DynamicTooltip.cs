@@ -36,7 +36,7 @@ namespace Wellemex.App.Editor.Services
 			// never raises Closed and the service keeps this instance in its list.
 			if (_parentWindow == null)
 			{
-				ServicesHandler.GetService<LogService>().LogError(this, $"DynamicTooltip attempted to show but had a null parent window");
+				ServicesHandler.GetService<Contracts.ILogService>().LogError(this, $"DynamicTooltip attempted to show but had a null parent window");
 				return;
 			}
 
