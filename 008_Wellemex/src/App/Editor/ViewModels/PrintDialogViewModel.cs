@@ -99,10 +99,10 @@ namespace Wellemex.App.Editor.ViewModels
         [Reactive] public bool Processing { get; set; }
 
         /// <summary>
-        /// A new notifier is created on every read, so Initialize in LaunchPrintTaskAndAwait acts
-        /// on an instance nothing else holds.
+        /// One notifier for the dialog's lifetime: the window's progress bar follows what
+        /// LaunchPrintTaskAndAwait reports on it.
         /// </summary>
-        public ProgressNotifier Progress => new ProgressNotifier();
+        public ProgressNotifier Progress { get; } = new ProgressNotifier();
 
         public PrintDialogViewModel(IEditorPrinter printer, string path)
         {
