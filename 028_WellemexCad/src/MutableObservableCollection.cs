@@ -28,6 +28,16 @@ namespace Wellemex.Cad {
         }
 
         /// <summary>
+        /// Cleared items are unsubscribed here, since the Reset event lists no OldItems.
+        /// </summary>
+        protected override void ClearItems() {
+            foreach (T item in this) {
+                item.PropertyChanged -= Item_PropertyChanged;
+            }
+            base.ClearItems();
+        }
+
+        /// <summary>
         /// Added items are subscribed and removed items unsubscribed. A removed item stops raising
         /// ItemPropertyChanged and is no longer referenced by this handler.
         /// </summary>

@@ -53,5 +53,25 @@ namespace Wellemex.Tests.Cad
             entity.RemoveAllIndexesMarks(null);
             Assert.Empty(entity.MarkedCADHandlers);
         }
+
+        private class Item : INotifyPropertyChanged
+        {
+            public event PropertyChangedEventHandler PropertyChanged;
+            public void Change() => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("X"));
+        }
+
+        [Fact]
+        public void ClearedItemsAreNoLongerRelayed()
+        {
+            var items = new MutableObservableCollection<Item>();
+            var item = new Item();
+            items.Add(item);
+            int relayed = 0;
+            items.ItemPropertyChanged += (s, e) => relayed++;
+            item.Change();
+            items.Clear();
+            item.Change();
+            Assert.Equal(1, relayed);
+        }
     }
 }
