@@ -21,11 +21,6 @@ namespace Wellemex.Cad {
             this.owner = canvas;
         }
 
-        /// <summary>
-        /// Mode saved by Switch when disabling and restored when enabling.
-        /// </summary>
-        private int _PrevMode;
-
         public int Mode {
             get;
             private set;
@@ -90,17 +85,10 @@ namespace Wellemex.Cad {
         }
 
         /// <summary>
-        /// Turning on replaces the current Mode with the one saved at the last switch-off. Turning
-        /// off saves Mode, then zeroes it.
+        /// Mode is kept, so modes toggled while disabled apply once enabled again.
         /// </summary>
         public void Switch() {
             Enabled = !Enabled;
-            if (Enabled) {
-                Mode = _PrevMode;
-            } else {
-                _PrevMode = Mode;
-                Mode = 0;
-            }
             Notify("Enabled");
             Apply(owner);
         }
