@@ -213,13 +213,16 @@ namespace Wellemex.Cad {
             // Now we're sure the layer exists.
             byte rp = 0, gp = 0, bp = 0, ap = 0;
             Canvas.CADControl.getColorCapa(name, ref rp, ref gp, ref bp);
-            // Name is set first in the initializer because each following set triggers SaveLayer,
-            // which addresses the layer by Name.
+            // Everything is read before the initializer, whose sets each trigger SaveLayer: Name
+            // first, which addresses the layer, saves it with the other properties at defaults.
+            bool visible = Canvas.CADControl.capaVisible(name);
+            double width = Canvas.CADControl.grosorLineaCapa(name);
+            ushort pattern = Canvas.CADControl.patronLineaCapa(name);
             return new CADLayer(Canvas) {
                 Name = name,
-                Visible = Canvas.CADControl.capaVisible(name),
-                LineWidth = Canvas.CADControl.grosorLineaCapa(name),
-                LinePattern = TranslateModoLinea(Canvas.CADControl.patronLineaCapa(name)),
+                Visible = visible,
+                LineWidth = width,
+                LinePattern = TranslateModoLinea(pattern),
                 LayerColor = new Color() {
                     R = rp, G = gp, B = bp, A = ap
                 }
