@@ -211,7 +211,7 @@ namespace Wellemex.Cad {
                 }
             }
             // Now we're sure the layer exists.
-            byte rp = 0, gp = 0, bp = 0, ap = 0;
+            byte rp = 0, gp = 0, bp = 0, ap = 255;
             Canvas.CADControl.getColorCapa(name, ref rp, ref gp, ref bp);
             // Everything is read before the initializer, whose sets each trigger SaveLayer: Name
             // first, which addresses the layer, saves it with the other properties at defaults.
