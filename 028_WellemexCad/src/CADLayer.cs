@@ -275,7 +275,7 @@ namespace Wellemex.Cad {
             CADControl.colorCapa(Name, LayerColor.R, LayerColor.G, LayerColor.B);
             CADControl.visibilidadCapa(Name, Visible);
             CADControl.setGrosorLineaCapa(Name, LineWidth);
-            CADControl.setPatronLineaCapaActual(TranslateLinePattern(LinePattern));
+            CADControl.setPatronLineaCapa(Name, TranslateLinePattern(LinePattern));
             CADControl.capaActual(prevCAPlayer);
         }
 
