@@ -164,9 +164,6 @@ namespace Wellemex.App.Editor
             EventManager.RegisterClassHandler(typeof(TextBox), UIElement.GotFocusEvent, new RoutedEventHandler(TextBox_GotFocus));
             EventManager.RegisterClassHandler(typeof(NumericUpDown), UIElement.PreviewKeyDownEvent, new RoutedEventHandler(NumericUpDown_CheckStartDot));
 
-            // OnStartup of the base class runs a second time here, so its Startup event handlers
-            // fire twice.
-            base.OnStartup(e);
             ThemeManager.ChangeAppStyle(Application.Current, ThemeManager.GetAccent(Wellemex.App.Editor.Properties.Settings.Default.UserAccent),
                                                               ThemeManager.GetAppTheme(Wellemex.App.Editor.Properties.Settings.Default.UserTheme));
             try
