@@ -562,7 +562,7 @@ namespace Wellemex.Cad.Wpf {
                     this.CAD.LockRendering();
                     _disabledLayers.Add(layer);
 
-                    foreach (var e2 in this.Entities.Where(x => x.Layer.Resolve(this) == layer)) {
+                    foreach (var e2 in this.Entities.Where(x => x.Layer?.Resolve(this) == layer)) {
                         CADHandlerCollection h;
                         // An entity may not have a handler yet, so the lookup can fail.
                         if (this._Handlers.TryGetValue(e2, out h)) //After all layer might have just been created
@@ -573,7 +573,7 @@ namespace Wellemex.Cad.Wpf {
                 } else if (this._disabledLayers.Contains(layer)) {
                     _disabledLayers.Remove(layer);
                     // Re-rendered without zoom so showing a layer does not move the view.
-                    var purge = this.Entities.Where(x => x.Layer.Resolve(this) == layer);
+                    var purge = this.Entities.Where(x => x.Layer?.Resolve(this) == layer);
                     if (purge.Any())
                         this.Render(purge, false);
                 }
@@ -605,7 +605,7 @@ namespace Wellemex.Cad.Wpf {
                     return;
 
                 //Purge the layer if needed
-                this.Entities.Where(x => x.Layer.Resolve(this) == layer).ToList().ForEach(x => this.Entities.Remove(x));
+                this.Entities.Where(x => x.Layer?.Resolve(this) == layer).ToList().ForEach(x => this.Entities.Remove(x));
 
                 // The removal event fires only when both the native delete and the dictionary
                 // removal succeed, and it reports index -1.
@@ -650,7 +650,7 @@ namespace Wellemex.Cad.Wpf {
 
             // Entities on the layer get its current reference so they still resolve after the key
             // changes.
-            this.Entities.Where(x => x.Layer.Resolve(this) == layer).ToList().ForEach(x => x.Layer = layer.Reference);
+            this.Entities.Where(x => x.Layer?.Resolve(this) == layer).ToList().ForEach(x => x.Layer = layer.Reference);
 
             this._Layers.Remove(oldName);
             this._Layers[layer.Name] = layer;
