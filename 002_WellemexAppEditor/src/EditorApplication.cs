@@ -118,9 +118,8 @@ namespace Wellemex.App.Editor
 
                     if (newvalue.Length > 0)
                     {
-                        // The count is taken on the text before the edit, so a point typed after
-                        // an existing one is still let through once.
-                        char[] c = txtbox.Text.ToCharArray();
+                        // A second point is refused.
+                        char[] c = newvalue.ToCharArray();
                         if (c.Count(c1 => c1 == '.') > 1)
                             return;
                     }
@@ -135,12 +134,12 @@ namespace Wellemex.App.Editor
             }
 
             var txtboxx = (e.OriginalSource as TextBox);
-            // An empty field, a lone "-", or text that already holds a point is rewritten after
-            // the keystroke. For example, "-" becomes "-0." with the caret at 3.
-            if (String.IsNullOrEmpty(txtboxx.Text) || txtboxx.Text.Contains(".") || txtboxx.Text.Equals("-"))
+            // A field holding nothing before the point (empty, "-", "." or "-.") is rewritten
+            // after the keystroke. For example, "-" becomes "-0." with the caret at 3.
+            if (String.IsNullOrEmpty(txtboxx.Text) || txtboxx.Text.Equals(".") || txtboxx.Text.Equals("-") || txtboxx.Text.Equals("-."))
             {
                 string newText = string.Empty;
-                if (txtboxx.Text.Equals("-"))
+                if (txtboxx.Text.StartsWith("-"))
                 {
                     newText = "-0.";
                 }
