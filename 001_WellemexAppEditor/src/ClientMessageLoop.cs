@@ -122,7 +122,7 @@ namespace Wellemex.App.Editor
                         status = STATUS.ERROR;
                     }
                 });
-                while (!_mainWindowVisible) ;
+                if (status == STATUS.OK) while (!_mainWindowVisible) ;
                 _showingMainWindow = false;
                 if (status == STATUS.ERROR) {
                     ClientLog.LogError("MainWindow no se pudo mostrar");
