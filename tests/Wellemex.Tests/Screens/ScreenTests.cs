@@ -88,6 +88,8 @@ namespace Wellemex.Tests.Screens
             height.CancelCommand.Execute().Subscribe();
             Assert.Equal(20, target.Pks);
             Assert.Equal(0, target.Heights);
+            Assert.True(pk.Accepted);
+            Assert.False(height.Accepted);
             height.AcceptCommand.Execute().Subscribe();
             Assert.Equal(-1.5, target.Heights);
             Assert.Equal(3, closed);

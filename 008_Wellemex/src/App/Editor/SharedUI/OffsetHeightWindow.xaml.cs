@@ -33,9 +33,10 @@ namespace Wellemex.App.Editor.SharedUI
     /// </summary>
     public static bool ShowOffsetHeightDialog(IHeightOffsetable target)
     {
+      var vm = new OffsetHeightViewModel(target);
       var window = new OffsetHeightWindow()
       {
-        DataContext = new OffsetHeightViewModel(target)
+        DataContext = vm
       };
 
       // Without an application or main window the dialog opens unowned at its default position.
@@ -46,9 +47,9 @@ namespace Wellemex.App.Editor.SharedUI
         window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
       }
 
-      // Value throws if ShowDialog returns null; ShowDialog on a closed window returns false or
-      // true, so the result reads as accepted or not.
-      return window.ShowDialog().Value;
+      // The window closes without a DialogResult, so the view model tells whether OK ended it.
+      window.ShowDialog();
+      return vm.Accepted;
     }
   }
 }

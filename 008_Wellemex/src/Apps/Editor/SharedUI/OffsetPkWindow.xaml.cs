@@ -30,9 +30,10 @@ namespace Wellemex.Apps.Editor.SharedUI
 
         public static bool ShowOffsetPkDialog(ViewModels.IPkOffsetable target)
         {
+            var vm = new ViewModels.OffsetPkViewModel(target);
             var window = new OffsetPkWindow
             {
-                DataContext = new ViewModels.OffsetPkViewModel(target)
+                DataContext = vm
             };
             // Outside a running application, or before a main window exists, the dialog opens
             // without an owner at the default location.
@@ -41,8 +42,9 @@ namespace Wellemex.Apps.Editor.SharedUI
                 window.Owner = Application.Current.MainWindow;
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             }
-            // ShowDialog returns a nullable bool; this reads Value directly.
-            return window.ShowDialog().Value;
+            // The window closes without a DialogResult, so the view model tells whether OK ended it.
+            window.ShowDialog();
+            return vm.Accepted;
         }
     }
 }

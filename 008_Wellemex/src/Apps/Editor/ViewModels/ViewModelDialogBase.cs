@@ -13,6 +13,8 @@ namespace Wellemex.Apps.Editor.ViewModels
     {
         [Reactive]public bool CanAccept { get; protected set; }
         [Reactive]public bool CanCancel { get; protected set; }
+        /// <summary>True once AcceptExecute has run, for windows that report how the dialog ended.</summary>
+        public bool Accepted { get; private set; }
         public ReactiveCommand<Unit, Unit> AcceptCommand { get; }
         public ReactiveCommand<Unit, Unit> CancelCommand { get; }
         public Interaction<Unit, Unit> ShowInteraction { get; }
@@ -38,6 +40,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             AcceptCommand = ReactiveCommand.Create(() =>
             {
                 AcceptExecute();
+                Accepted = true;
                 // Handle does nothing until subscribed. Close is requested only after
                 // AcceptExecute returns without throwing.
                 CloseInteraction.Handle(Unit.Default).Subscribe();
