@@ -995,45 +995,53 @@ namespace Wellemex.Cad.Wpf {
                     this.LockRendering();
                     this.CAD.LockRendering();
 
-                    // The native current layer is saved here and put back after the loop, because
-                    // each entity switches it to "0" or its own layer while it is emitted.
-                    string currentLayer = this.CADControl.capaActual();
+                    // Released whatever an entity's render throws; a failed render also frees the
+                    // task slot, so later renders are not queued for good.
+                    try {
+                        // The native current layer is saved here and put back after the loop, because
+                        // each entity switches it to "0" or its own layer while it is emitted.
+                        string currentLayer = this.CADControl.capaActual();
 
-                    var q = new Queue<ICADRenderable>(entities);
-                    while (q.Any()) {
-                        var entity = q.Dequeue();
+                        var q = new Queue<ICADRenderable>(entities);
+                        while (q.Any()) {
+                            var entity = q.Dequeue();
 
-                        var ee = entity as ICADEditable;
-                        // An entity being edited is left alone; the edition process fires its own
-                        // redraw when it finishes.
-                        if (ee == null || !ee.InEdition) {
-                            // Each entity starts from layer "0" so an entity without a layer never
-                            // inherits the layer applied for the entity before it.
-                            this.cadControl.capaActual("0");
-                            var l = entity.Layer?.Resolve(this);
-                            if (l != null) {
-                                // Entities on hidden layers are skipped without touching their
-                                // handlers; Layer_PropertyChanged has already cleaned them and
-                                // re-renders them when the layer becomes visible again.
-                                if (!l.Visible)
-                                    continue;
+                            var ee = entity as ICADEditable;
+                            // An entity being edited is left alone; the edition process fires its own
+                            // redraw when it finishes.
+                            if (ee == null || !ee.InEdition) {
+                                // Each entity starts from layer "0" so an entity without a layer never
+                                // inherits the layer applied for the entity before it.
+                                this.cadControl.capaActual("0");
+                                var l = entity.Layer?.Resolve(this);
+                                if (l != null) {
+                                    // Entities on hidden layers are skipped without touching their
+                                    // handlers; Layer_PropertyChanged has already cleaned them and
+                                    // re-renders them when the layer becomes visible again.
+                                    if (!l.Visible)
+                                        continue;
 
-                                l.Apply();
+                                    l.Apply();
+                                }
+
+                                CADHandlerCollection handler = entity.Render(this);
+                                // The handler collection returned by Render replaces any earlier one
+                                // for the entity, so the entity stays tracked by
+                                // Entities_CollectionChanged for later cleanup.
+                                this._Handlers[entity] = handler;
                             }
-
-                            CADHandlerCollection handler = entity.Render(this);
-                            // The handler collection returned by Render replaces any earlier one
-                            // for the entity, so the entity stays tracked by
-                            // Entities_CollectionChanged for later cleanup.
-                            this._Handlers[entity] = handler;
                         }
+
+                        this.cadControl.capaActual(currentLayer);
+
+                        q = null;
+                    } catch {
+                        this._RenderTask = null;
+                        throw;
+                    } finally {
+                        this.UnlockRendering();
+                        this.CAD.UnlockRendering();
                     }
-
-                    this.cadControl.capaActual(currentLayer);
-
-                    q = null;
-                    this.UnlockRendering();
-                    this.CAD.UnlockRendering();
 
                     // Zoom and the completed event are posted to the UI context because the native
                     // control commands run off the render task otherwise.
