@@ -39,10 +39,6 @@ namespace Wellemex.App.Editor.ViewModels
         /// Tiles per side: 0 means a single capture, otherwise a power of two starting at 2.
         /// </summary>
         private int _Reductions = 0;
-        /// <summary>
-        /// Released by OnRenderEnd once the canvas reports a finished render.
-        /// </summary>
-        private ManualResetEvent _ResetEvent = new(false);
 
         private int _ViewportWidth;
         private int _ViewportHeight;
@@ -282,23 +278,11 @@ namespace Wellemex.App.Editor.ViewModels
         }
 
         /// <summary>
-        /// Detaches itself, so each subscription wakes only one wait.
+        /// Returns once the canvas has drawn the next frame, so the capture that follows holds it.
         /// </summary>
-        private void OnRenderEnd(ICadCanvas sender, EventArgs args)
+        private void WaitForCadFrameCompletion()
         {
-            Canvas.CadRenderEnd -= OnRenderEnd;
-            _ResetEvent.Set();
-        }
-
-        /// <summary>
-        /// Returns to the caller at the first await, so callers continue before the render has
-        /// finished.
-        /// </summary>
-        private async void WaitForCadFrameCompletion()
-        {
-            Canvas.CadRenderEnd += OnRenderEnd;
-            Canvas.ForceRedisplay();
-            await Task.Run(() => { _ResetEvent.WaitOne(); _ResetEvent.Reset(); });
+            Canvas.ForceRedisplay(true);
         }
 
         private bool CaptureFrame(string path, int screenshotWidth, int screenshotHeight, int reductions, IFrameProvider frameProvider, int frame)
