@@ -857,7 +857,9 @@ namespace Wellemex.Cad.Wpf {
                 if (saveToDisk) {
                     if (!string.IsNullOrWhiteSpace(filePath)) {
                         try {
-                            img.Save(filePath);
+                            // JPEG for a ".jpg"/".jpeg" path; any other keeps the default PNG.
+                            string ext = System.IO.Path.GetExtension(filePath).ToLowerInvariant();
+                            img.Save(filePath, ext == ".jpg" || ext == ".jpeg" ? System.Drawing.Imaging.ImageFormat.Jpeg : System.Drawing.Imaging.ImageFormat.Png);
                             ret = true;
                         } catch { ret = false; }
                     } else
