@@ -116,7 +116,7 @@ namespace Wellemex.App.Editor.ViewModels
         {
             if (RequiresCoordinates)
             {
-                Regex r = new Regex(@"\-?[0-9]+(\.\-?[0-9+])?,\-?[0-9]+(\.\-?[0-9+])?");
+                Regex r = new Regex(@"^-?\d+(\.\d+)?,-?\d+(\.\d+)?(,-?\d+(\.\d+)?)?$");
                 Match m = r.Match(InputValue);
                 if (!m.Success)
                 { 
