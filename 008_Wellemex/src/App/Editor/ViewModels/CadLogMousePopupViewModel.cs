@@ -164,12 +164,18 @@ namespace Wellemex.App.Editor.ViewModels
         }
 
         /// <summary>
-        /// The pointer's y is flipped against the viewport height first, e.g. h = 600 and py = 100
-        /// give 500. The display then maps the point to local coordinates and the CRS maps it to
-        /// world.
+        /// The pointer's screen position is taken into the canvas control first, then its y is
+        /// flipped against the viewport height, e.g. h = 600 and py = 100 give 500. The display
+        /// then maps the point to local coordinates and the CRS maps it to world.
         /// </summary>
         private void UpdateInputFromMouse(Wellemex.Cad.ICadCanvas canvas, int px, int py)
         {
+            if (canvas is System.Windows.Media.Visual control)
+            {
+                var inControl = control.PointFromScreen(new System.Windows.Point(px, py));
+                px = (int)inControl.X;
+                py = (int)inControl.Y;
+            }
             int w=0,h=0;
             canvas.CADDisplay.dimensionesViewPort(ref  w, ref h);
             double x=0,y=0,z=0;
