@@ -44,12 +44,12 @@ namespace Wellemex.App.Editor.ViewModels
             Services.Log.ClearRequest.Subscribe(ClearLogMessage)
                 .DisposeWith(this.Disposables);
 
-            // The interval is read once here, so later changes to ClearInterval have no effect.
+            // The interval is read at each change, so ClearInterval applies from the next entry.
             // With 3000, an entry is cleared 3 s after the last change, and a newer entry restarts
             // the wait.
             this.WhenAnyValue(x=> x.LastLogMessage, x=> x.AutoClear)
                 .Where(x => x.Item1 is not null && x.Item2)
-                .Throttle(TimeSpan.FromMilliseconds(ClearInterval))
+                .Throttle(_ => Observable.Timer(TimeSpan.FromMilliseconds(ClearInterval)))
                 .ObserveOnDispatcher()
                 .Subscribe(data => {
                      ClearLogMessage(Unit.Default);
