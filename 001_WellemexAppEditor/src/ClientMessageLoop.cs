@@ -34,7 +34,8 @@ namespace Wellemex.App.Editor
         }
 
         public void Finish() {
-            while (_handlingMessage || _keepAlive) ;
+            // Waits for the host's exit message while the host is still there.
+            while ((_handlingMessage || _keepAlive) && _requester.IsConnected) ;
         }
 
         public async Task<bool> Execute(IRequester requester) {

@@ -16,7 +16,7 @@ namespace Wellemex.App.Editor
         /// succeeded.
         /// </summary>
         public bool IsAlive { get { return _serverStream != null && _serverStream.IsConnected; } }
-        public bool IsConnected { get { return IsValid; } }
+        public bool IsConnected { get { return IsAlive; } }
 
         public PipeClient(string pipeName) {
             ClientLog.LogTrace("Conectando con: " + pipeName);
@@ -34,8 +34,8 @@ namespace Wellemex.App.Editor
             if (!disposedValue) {
                 if (IsValid) {
                     ClientLog.LogTrace("Cerrando pipe");
-                    // Blocks until the message loop has handled an exit request, so the pipe is
-                    // not disposed under a running handler.
+                    // Blocks until the message loop has handled an exit request or the host is
+                    // gone, so the pipe is not disposed under a running handler.
                     _mainJob?.Finish();
                     _serverStream?.Dispose(); _serverStream = null;
                     ClientLog.LogTrace("Pipe cerrado");
