@@ -117,9 +117,8 @@ namespace Wellemex.App.Editor
             {
                 var name = Path.GetFileNameWithoutExtension(FileName);
 
-                // The regex can match an empty string, so any name starting with $$$ passes; the
-                // prefix alone decides the rename.
-                if (name.StartsWith("$$$") && Regex.Match(name.Substring(3), @"_?[0-9]*").Success)
+                // Only temporary names ($$$, $$$_2, ...) are renamed.
+                if (name.StartsWith("$$$") && Regex.Match(name.Substring(3), @"^_?[0-9]*$").Success)
                 {
                     var extension = Path.GetExtension(fileName);
                     var type = EntityFormatAssociations.GetEntityTypeName(extension);
