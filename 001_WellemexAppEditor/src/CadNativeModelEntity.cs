@@ -120,6 +120,8 @@ namespace Wellemex.App.Editor
             }
             else
             {
+                // Forgotten first, so the same model subscribes again.
+                _NativeModel = null;
                 NativeModel = model;
                 // Later node changes arrive through the subscription; the current nodes are pushed
                 // at once just below.
