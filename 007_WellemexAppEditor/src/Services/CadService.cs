@@ -293,7 +293,7 @@ namespace Wellemex.App.Editor.Services
             _currentYScale = canvas.CADCRS.Scale.Y;
 
             CurrentLayers.OnNext(_currentCanvas.Layers.ToList());
-            _currentLayer = GetCurrentLayerSync();
+            _currentLayer = canvas.GetLayer(canvas.CADControl.capaActual());
             CurrentActiveLayer.OnNext(_currentLayer);
             Scale.OnNext(_currentCanvas.CADCRS.Scale);
 
