@@ -244,9 +244,9 @@ namespace Wellemex.Apps.Editor.Services
 
                 if (!stayingOnCurrent)
                 {
-                    // The current entity is skipped, so repeated clicks on overlapping entities
-                    // move through the other entities under the cursor.
-                    var entity = entities?.FirstOrDefault(e => CurrentEntity != e);
+                    // The current entity and handles owned by no entity are skipped, so repeated
+                    // clicks on overlapping entities move through the other entities under the cursor.
+                    var entity = entities?.FirstOrDefault(e => e != null && CurrentEntity != e);
 
                     long handler = 0;
                     if (entity != null)
