@@ -21,7 +21,7 @@ namespace Wellemex.App.Editor.Services
 
         public async void SetItemHeight(double height)
         {
-            if (ItemHeight > 0) return;
+            if (height <= 0) return;
 
             ItemHeight = height;
             await SetAvailablePositions();
