@@ -232,11 +232,9 @@ namespace Wellemex.Apps.Editor.Services
         public void ChangeCadOptions(double lineWidth = 0, double verticalFactor = 0)
         {
             if (lineWidth > 0)
-                App.Editor.Properties.Settings.Default.UserLineWidth = lineWidth;
-            // Only the saved setting changes here. CurrentLineWidth and CurrentVerticalFactor keep
-            // the values read at construction.
+                App.Editor.Properties.Settings.Default.UserLineWidth = CurrentLineWidth = lineWidth;
             if (verticalFactor> 0)
-                App.Editor.Properties.Settings.Default.UserVerticalFactor = verticalFactor;
+                App.Editor.Properties.Settings.Default.UserVerticalFactor = CurrentVerticalFactor = verticalFactor;
             Save();
         }
 
@@ -404,7 +402,6 @@ namespace Wellemex.Apps.Editor.Services
         {
             CurrentTheme = _previousTheme;
             CurrentAccent = _previousAccent;
-            CurrentLanguage = _previousLanguage;
             SetAppConfiguration();
             registryConfig?.Load();
         }
