@@ -28,12 +28,11 @@ namespace Wellemex.App.Editor.Services
 
         internal void SetCanvas(ICadCanvas canvas)
         {
+            // Detaches the handler from the old command line before taking the new one.
+            Dispose();
             _currentCanvas = canvas;
             _cmd = _currentCanvas.CommandLine;
 
-            // Detaches the handler from the new _cmd, not the old one. Reattaching right after
-            // keeps a single subscription on the new command line.
-            Dispose();
             _cmd.CadMessageReceivedEvent += new CadMessageReceivedEventHandler(_cmd_CadMessageReceivedEvent);
         }
 
