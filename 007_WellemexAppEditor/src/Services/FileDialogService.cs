@@ -57,9 +57,8 @@ namespace Wellemex.App.Editor.Services
                 Multiselect = true,
                 Filter = GetFilterString(descriptors, true)
             };
-            // HasValue is true on cancel too, so a cancelled dialog still pushes its file names,
-            // an empty array when nothing was picked.
-            if (dlg.ShowDialog().HasValue)
+            // A cancelled dialog pushes nothing.
+            if (dlg.ShowDialog() == true)
                 Files.OnNext(dlg.FileNames);
 
             // The dialog is modal and has already finished, so the returned observable only
@@ -74,8 +73,7 @@ namespace Wellemex.App.Editor.Services
                 Multiselect = false,
                 Filter = GetFilterString(descriptors, true)
             };
-            // As in OpenFilesDialog, a cancel also reaches the pushes below.
-            if (dlg.ShowDialog().HasValue)
+            if (dlg.ShowDialog() == true)
             {
                 // Files receives a one-element array before File receives the same path.
                 Files.OnNext(dlg.FileNames);
