@@ -48,10 +48,13 @@ namespace Wellemex.App.Editor.Services
         public bool SetCurrent(string filename)
         {
             _doc?.Dispose();
+            _doc = null;
+            _docFilePath = null;
 
             var doc = new TrsDocument();
             if (doc.Load(filename) == false)
             {
+                doc.Dispose();
                 return false;
             }
 
