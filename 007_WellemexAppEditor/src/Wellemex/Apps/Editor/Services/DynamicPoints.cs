@@ -120,9 +120,9 @@ namespace Wellemex.Apps.Editor.Services
 
             var minPk = GetPk(viewFromPoint);
             var maxPk = GetPk(viewLastPoint);
-            // Example: minPk 0, maxPk 100 and 5 slots give a step of 20, so the targets are 0,
-            // 100, 20, 40 and 60.
-            var step = (maxPk - minPk) / DisplayItemCount;
+            // Example: minPk 0, maxPk 100 and 5 slots give a step of 25, so the targets are 0,
+            // 100, 25, 50 and 75.
+            var step = (maxPk - minPk) / (DisplayItemCount - 1);
 
             if (pointsToView >= DisplayItemCount)
             {
