@@ -37,9 +37,8 @@ namespace Wellemex.App.Editor.Contracts
 
         public override string ToString()
         {
-            // The hour uses a 12-hour clock with no AM/PM marker, so 1 pm and 1 am both show as 1.
             // A null Sender throws here.
-            return LevelToString(Level) + " " + Timestamp.ToString("dd-MM-yyyy h:mm:ss") + " (logged by: " + Sender.GetType().FullName + ") - " + Message;
+            return LevelToString(Level) + " " + Timestamp.ToString("dd-MM-yyyy HH:mm:ss") + " (logged by: " + Sender.GetType().FullName + ") - " + Message;
         }
 
         /// <summary>
