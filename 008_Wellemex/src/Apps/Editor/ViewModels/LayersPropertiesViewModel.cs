@@ -134,9 +134,11 @@ namespace Wellemex.Apps.Editor.ViewModels
         {
             if (Layers != null)
             {
-                // The new name counts the visible layers, e.g. 3 layers give "USR_3"; if that name
-                // already exists a duplicate name can result.
-                Services.Cad.Layer.Add($"USR_{Layers.Count}").Subscribe();
+                // The new name counts the visible layers, e.g. 3 layers give "USR_3", moving on to
+                // the next number while that name is taken.
+                var n = Layers.Count;
+                while (Layers.Any(l => l.Name == $"USR_{n}")) n++;
+                Services.Cad.Layer.Add($"USR_{n}").Subscribe();
             }
             return Observable.Return(System.Reactive.Unit.Default);
         }
