@@ -19,7 +19,7 @@ namespace Wellemex.Apps.Editor.ViewModels
 
         /// <summary>
         /// Skip(1) drops the value WhenAnyValue emits on subscribe, so construction does not
-        /// rewrite layers or config. The config gets the width truncated: 2.7 becomes 2.
+        /// rewrite layers or config.
         /// </summary>
         private IDisposable ChangeLineHeight => this
             .WhenAnyValue(x => x.LineHeight)
@@ -27,7 +27,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             .Subscribe(height =>
             {
                 Services.Cad.Layer.ChangeLayerProperties(height, IgnoredLayers);
-                Services.AppConfiguration.ChangeCadOptions((int)height, 0);
+                Services.AppConfiguration.ChangeCadOptions(height, 0);
             });
 
         public MenuLineHeightViewModel()
