@@ -70,8 +70,15 @@ namespace Wellemex.Apps.Editor.ViewModels
                         Services.AppConfiguration.ChangeCadOptions(0, x);
 
                         // Only Y takes the factor: choosing 5 gives a scale of (1, 5, 1). Nothing
-                        // is saved or applied while there is no current canvas.
-                        Services.Cad.Canvas.ChangeScale(1.0, x, 1.0);
+                        // is saved or applied while there is no current canvas. A target canvas
+                        // takes the factor it was read from.
+                        if (TargetCanvasID < 0)
+                            Services.Cad.Canvas.ChangeScale(1.0, x, 1.0);
+                        else if (Services.Cad.Canvas.FindCanvas((uint)TargetCanvasID) is { } target)
+                        {
+                            target.CADCRS.Scale = new System.Windows.Media.Media3D.Vector3D(1.0, x, 1.0);
+                            target.ForceRedisplay();
+                        }
                     }
                 }).DisposeWith(Disposables);
         }
