@@ -24,9 +24,9 @@ namespace Wellemex.App.Editor.ViewModels
         public ClosingProfile(NativeModel model)
         {
             FileName = model.FileName;
-            // Name drops the last extension, e.g. "plan.v2.dwg" gives "plan.v2". A name without
-            // '.' makes Substring throw.
-            Name = model.FileName.Substring(0, model.FileName.LastIndexOf('.'));
+            // Name drops the last extension, e.g. "plan.v2.dwg" gives "plan.v2"; a name without
+            // '.' stays whole.
+            Name = System.IO.Path.GetFileNameWithoutExtension(model.FileName);
             IsSelected = true;
         }
     }
@@ -62,7 +62,8 @@ namespace Wellemex.App.Editor.ViewModels
 
         /// <summary>
         /// Updates stop first so _models and ClosingProfiles stay fixed during the loop. Every
-        /// listed model is removed, and only selected ones are saved before that.
+        /// listed model is removed, and only selected ones are saved before that; one whose save
+        /// fails stays open.
         /// </summary>
         private void SaveAndClose()
         {
@@ -71,7 +72,7 @@ namespace Wellemex.App.Editor.ViewModels
             {
                 if (ClosingProfiles.FirstOrDefault(x => x.FileName.Equals(model.FileName)).IsSelected)
                 {
-                    Services.Model.Save(model);
+                    if (!Services.Model.Save(model)) continue;
                 }
                 Services.Model.Remove(model);
             }
