@@ -107,38 +107,53 @@ namespace Wellemex.Tests.Screens
         private static string NewFolder() =>
             Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
+        /// <summary>A changed model whose folder is gone, so saving it fails.</summary>
+        private NumberModel UnsavableModel(string name)
+        {
+            var folder = NewFolder();
+            var model = ChangedModel(folder, name);
+            Directory.Delete(folder, true);
+            return model;
+        }
+
         [Fact]
-        public void SaveAndCloseSavesTheSelectedModelsAndClosesAll()
+        public void SaveAndCloseSavesTheSelectedModelsAndClosesAllThatDidNotFail()
         {
             var folder = NewFolder();
             var kept = ChangedModel(folder, "kept.num");
             var dropped = ChangedModel(folder, "dropped.num");
+            var failing = UnsavableModel("failing");
             var vm = new SaveAndCloseViewModel();
             var closed = false;
             vm.Close += (s, e) => closed = true;
 
-            Assert.Equal(new[] { "kept", "dropped" }, vm.ClosingProfiles.Select(p => p.Name));
+            Assert.Equal(new[] { "kept", "dropped", "failing" }, vm.ClosingProfiles.Select(p => p.Name));
             vm.ClosingProfiles[1].IsSelected = false;
             vm.SaveAndCloseCommand.Execute().Subscribe();
 
             Assert.True(closed);
             Assert.Equal(new[] { "7" }, File.ReadAllLines(kept.FilePath));
             Assert.Equal(new[] { "1" }, File.ReadAllLines(dropped.FilePath));
-            Assert.Empty(_models.GetModelsSync());
+            Assert.Equal(new NativeModel[] { failing }, _models.GetModelsSync());
         }
 
         [Fact]
-        public void SaveChangesSavesRemovesAndCloses()
+        public void SaveChangesClosesOnlyAfterASuccessfulSave()
         {
+            var failing = UnsavableModel("b.num");
             var model = ChangedModel(NewFolder(), "a.num");
-            var vm = new SaveChangesViewModel { Model = model };
             bool? result = null;
+            var vm = new SaveChangesViewModel { Model = failing };
             vm.Close += (s, e) => result = e;
+            vm.SaveCommand.Execute().Subscribe();
+            Assert.Null(result);
 
+            vm = new SaveChangesViewModel { Model = model };
+            vm.Close += (s, e) => result = e;
             vm.SaveCommand.Execute().Subscribe();
             Assert.True(result);
             Assert.Equal(new[] { "7" }, File.ReadAllLines(model.FilePath));
-            Assert.Empty(_models.GetModelsSync());
+            Assert.Equal(new NativeModel[] { failing }, _models.GetModelsSync());
         }
 
         /// <summary>ModelService logs its failures here; the editor's LogService would show an alert through WPF.</summary>

@@ -30,14 +30,13 @@ namespace Wellemex.Apps.Editor.ViewModels
             SaveCommand =
                 ReactiveCommand.Create(() =>
                 {
-                    // The model is removed only after a successful save. Close is still raised
-                    // with true when the save fails.
+                    // The model is removed and the prompt closed only after a successful save; after
+                    // a failure the prompt stays open.
                     if (Services.Model.Save(Model))
                     {
                         Services.Model.Remove(Model);
+                        OnClose(true);
                     }
-
-                    OnClose(true);
                 });
 
             // Close is raised only after the removal observable emits. If it completes without a
