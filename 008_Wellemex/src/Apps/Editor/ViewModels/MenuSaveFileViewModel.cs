@@ -80,8 +80,8 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.Printers = Array.Empty<IEditorPrinter>();
             IFileDialogService fileDialogService = ServicesHandler.GetService<IFileDialogService>();
             // Tied to Disposables so this subscription ends with the view model.
-            Services.Menu.ActiveModel.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.ActiveModel, (NativeModel)null, false, null).DisposeWith(base.Disposables);
-            Services.Cad.Canvas.Current.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.Canvas, (ICadCanvas)null, false, null);
+            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.ActiveModel, (NativeModel)null, false, null).DisposeWith(base.Disposables);
+            canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.Canvas, (ICadCanvas)null, false, null);
             this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>((Unit x) =>
             {
                 // Used only when no model is active. With a model that has no file path, the
