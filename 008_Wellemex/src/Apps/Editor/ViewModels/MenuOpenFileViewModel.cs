@@ -67,7 +67,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             // command.
             this.LoadFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>((Unit x) => (!Services.Menu.CanOpenFiles) ? Observable.Return(Unit.Default) : ((!SingleFile) ? fileDialogService.OpenFilesDialog(Services.TypeEditor.FileDescriptors) : fileDialogService.OpenFileDialog(Services.TypeEditor.FileDescriptors)), this.WhenAny((MenuOpenFileViewModel x) => x.InCommand, (IObservedChange<MenuOpenFileViewModel, bool> c) => !c.Value), null);
             // Starts as false, so the command is enabled until the canvas reports its first value.
-            Services.Cad.CurrentInCommand.ToPropertyEx(this, (MenuOpenFileViewModel x) => x.InCommand, false, false, null);
+            inCommandHelper = Services.Cad.CurrentInCommand.ToPropertyEx(this, (MenuOpenFileViewModel x) => x.InCommand, false, false, null);
         }
     }
 }
