@@ -166,8 +166,8 @@ namespace Wellemex.Apps.Editor.ViewModels
         {
             if (canvas != null)
             {
-                // The cast fails with an exception if CadMarksScale is null.
-                canvas.CADDisplay.setEscalaMarcas((float)CadMarksScale);
+                // A cleared box (null) draws the marks at scale 1.
+                canvas.CADDisplay.setEscalaMarcas((float)(CadMarksScale ?? 1.0));
                 canvas.CADControl.setColorConfiguracion(WraperCAD.WrapDibujoCAD.colorElemento.filo, CadCursorColor.R, CadCursorColor.G, CadCursorColor.B);           
                 canvas.CADControl.setColorConfiguracion(WraperCAD.WrapDibujoCAD.colorElemento.hotSpot, CadHotSpotsColor.R, CadHotSpotsColor.G, CadHotSpotsColor.B);
                 canvas.CADControl.setColorConfiguracion(WraperCAD.WrapDibujoCAD.colorElemento.filoSel, CadSelectionColor.R, CadSelectionColor.G, CadSelectionColor.B);
