@@ -72,6 +72,7 @@ namespace Wellemex.App.Editor.ViewModels
         [Reactive]
         public string InputValue { get; set;}
 
+        [Reactive]
         public ReactiveCommand<Unit,Unit> SendInputCommand { get; private set; }
 
         // Here we manage the IDataErrorInfo interface of the validation
