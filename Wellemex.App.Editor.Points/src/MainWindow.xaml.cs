@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Reactive.Linq;
 using System.Windows;
 using MahApps.Metro.Controls;
-using Wellemex.App.Editor.Cad;
 using Wellemex.App.Editor.ContextMenus;
 using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.Printing;
@@ -40,8 +38,8 @@ namespace Wellemex.App.Editor.Points
             Progress.ProgressNotifier = _progress;
 
             var cad = ServicesHandler.GetService<ICadService>();
-            cad.Canvas.Register(Canvas);
-            cad.Canvas.SetCurrent(Canvas.ID);
+            cad.Canvas.Register(CadCanvas);
+            cad.Canvas.SetCurrent(CadCanvas.ID);
 
             var interaction = ServicesHandler.GetService<ICanvasInteractionService>();
             var contextMenu = new CanvasInteractionMenu();
@@ -84,8 +82,8 @@ namespace Wellemex.App.Editor.Points
                 ShowPoints(doc, doc);
                 if (doc != null)
                 {
-                    lns.SetBreakLineIntersectionsFromCurrent(Canvas);
-                    _marks = lns.HighlightSingularPoints(Canvas);
+                    lns.SetBreakLineIntersectionsFromCurrent(CadCanvas);
+                    _marks = lns.HighlightSingularPoints(CadCanvas);
                 }
             }
             finally
@@ -101,7 +99,7 @@ namespace Wellemex.App.Editor.Points
         {
             ShowPoints(doc, doc != null && doc.ProfileCount() > 0 ? doc.Profile(doc.Pk(0)) : null);
             if (doc != null)
-                ServicesHandler.GetService<ITrsService>().CreateAllBreaklineLayers(Canvas);
+                ServicesHandler.GetService<ITrsService>().CreateAllBreaklineLayers(CadCanvas);
         }
 
         private void ShowPoints(object source, LnsDocument profile)
@@ -119,13 +117,13 @@ namespace Wellemex.App.Editor.Points
                 return true;
             });
 
-            if (Canvas.GetLayer(PointsLayerName) == null)
+            if (CadCanvas.GetLayer(PointsLayerName) == null)
             {
-                var layer = Canvas.NewLayer(PointsLayerName);
+                var layer = CadCanvas.NewLayer(PointsLayerName);
                 layer.CanBeDeleted = false;
                 layer.CanBeRenamed = false;
                 _points.Layer = layer.Reference;
-                Canvas.Entities.Add(_points);
+                CadCanvas.Entities.Add(_points);
             }
             _points.SetData(source, points, colors, zoomAfterRender: true);
         }
