@@ -1,4 +1,5 @@
 using Wellemex.App.Editor.Contracts;
+using Wellemex.App.Translations;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using System;
@@ -121,7 +122,7 @@ namespace Wellemex.App.Editor.ViewModels
                 Match m = r.Match(InputValue);
                 if (!m.Success)
                 { 
-                    return "AAA: Mal formateado";
+                    return TranslationSource.Instance["BadlyFormattedCoordinates"];
                 }
                 else
                 {

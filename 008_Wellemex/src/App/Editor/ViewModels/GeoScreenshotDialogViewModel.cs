@@ -392,7 +392,7 @@ namespace Wellemex.App.Editor.ViewModels
         private void GrabCanvasParameters(ICadCanvas canvas)
         {
             if (canvas.CADCRS.Scale.Y != 1)
-                Services.Log.LogWarning(this, "[Se está aplicando un factor vertical al dibujo]", false);
+                Services.Log.LogWarning(this, TranslationSource.Instance["VerticalFactorApplied"], false);
 
             GetScreenParameters();
 
