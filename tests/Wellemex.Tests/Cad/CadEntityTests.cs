@@ -1,13 +1,17 @@
 using System.ComponentModel;
 using System.Threading;
 using Wellemex.Cad;
+using Wellemex.Cad.Command;
 using WraperCAD;
 using Xunit;
 
 namespace Wellemex.Tests.Cad
 {
-    public class CadSlipTests
+    public class CadEntityTests
     {
+        /// <summary>
+        /// An entity whose render made one engine point, registered under "point".
+        /// </summary>
         private class PointEntity : CADEntity
         {
             public long Rendered(WrapDibujoCAD cad)
@@ -23,9 +27,27 @@ namespace Wellemex.Tests.Cad
             public override bool RemovalRequested(long handler) => false;
         }
 
-        public CadSlipTests()
+        public CadEntityTests()
         {
             SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+        }
+
+        [Fact]
+        public void CommandParametersResolveTheHandleOfTheCurrentRenderOnly()
+        {
+            var cad = new WrapDibujoCAD(null, null);
+            var entity = new PointEntity();
+            long h = entity.Rendered(cad);
+
+            var parameter = new CADCommandEntityHandlerParameter(entity, h);
+            Assert.Equal("point", parameter.HandlerId);
+            Assert.Equal(h, parameter.NativeHandler);
+            Assert.True(entity.EnterSelection(h));
+
+            entity.Clean(cad);
+            Assert.Equal(-1, parameter.NativeHandler);
+            Assert.False(entity.EnterSelection(h));
+            Assert.False(cad.borraEntidad(h));
         }
 
         [Fact]
