@@ -6,19 +6,17 @@ using NativeLnsDocument = Wellemex.Formats.Lns.LnsDocument;
 namespace Wellemex.Wrappers.Formats
 {
 	/// <summary>
-	/// A polyline of a profile document: its layer, its colour as ARGB and its vertices as x, y pairs.
+	/// A polyline of a profile document: its layer and its colour as ARGB.
 	/// </summary>
 	public class LnsPolyline
 	{
 		public string LayerName { get; }
 		public int LayerColor { get; }
-		public double[] Points { get; }
 
-		public LnsPolyline(string layerName, int layerColor, double[] points)
+		public LnsPolyline(string layerName, int layerColor)
 		{
 			LayerName = layerName;
 			LayerColor = layerColor;
-			Points = points;
 		}
 	}
 
@@ -82,8 +80,8 @@ namespace Wellemex.Wrappers.Formats
 		{
 			string layer;
 			int color;
-			double[] points = NativeLnsDocument.LnsDocument_polyline_Formats_Lns_impl(Native, i, out layer, out color);
-			return new LnsPolyline(layer, color, points);
+			NativeLnsDocument.LnsDocument_polyline_Formats_Lns_impl(Native, i, out layer, out color);
+			return new LnsPolyline(layer, color);
 		}
 
 		private unsafe bool GenerateLongitudinalLnsDocument(POINT_CRITERIA criteria, double minDist, double maxDist, IntPtr longitudinal)

@@ -20,8 +20,7 @@ namespace WraperCAD
 
     public enum tipoInsercionEntidades
     {
-        INSERTANDO,
-        BORRANDO,
+        BORRANDO = 1,
     }
 
     public enum estadoComandoInteractivo
@@ -32,14 +31,10 @@ namespace WraperCAD
     }
 
     /// <summary>
-    /// Same values as cad.Dibujo.tipoCursor.
+    /// Cast to cad.Dibujo.tipoCursor; nothing sets a cursor.
     /// </summary>
     public enum tipoCursor
     {
-        kNormal,
-        kCruz,
-        kMano,
-        kEspera,
     }
 
     public delegate void ActualizaDelegate(tipoActualizacion tipo);

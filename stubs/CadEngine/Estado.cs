@@ -107,7 +107,7 @@ namespace cad
         public HashSet<int> Seleccion = new HashSet<int>();
         public Dictionary<int, List<uint[]>> Marcas = new Dictionary<int, List<uint[]>>();
         public bool Espacio2D = true, RefGlobal;
-        public int RefMascara, Puntero;
+        public int RefMascara;
         public Dictionary<string, EstiloTexto> EstilosTexto = new Dictionary<string, EstiloTexto>();
         public string EstiloTextoActual;
         public List<double[]> Vistas = new List<double[]>();
@@ -207,7 +207,6 @@ namespace cad
         public IntPtr Nativa;
         public double Cx, Cy, Cz, Escala = 1;
         public double[] Orientacion = new double[3];
-        public int Vista, Proyeccion, Concurrencia;
         public bool Grid, GridEjes, Ejes, Marcas2d, Activo = true;
         public int[] ColoresGrid = new int[3];
         public double FactorGrid = 1;

@@ -1,6 +1,6 @@
 // Stand-in for the renderer behind the CAD canvas: WraperVisor.WrapVisor (the viewer) and
 // WraperCAD.WrapPantallaCAD (the drawing's handle on the viewer's screen). It keeps the view:
-// viewport size, camera position and orientation, zoom (world units per pixel), view, projection,
+// viewport size, camera position and orientation, zoom (world units per pixel),
 // 2D grid, reference axes and coordinate marks; mouse wheel and drag zoom and pan, a left click
 // gives the command in progress a coordinate. It draws nothing; a capture is an image of the
 // background colour.
@@ -15,9 +15,9 @@ namespace WraperVisor
 {
     public unsafe class WrapVisor : IDisposable
     {
-        public enum vista { SUPERIOR, INFERIOR, FRONTAL, POSTERIOR, IZQUIERDA, DERECHA }
-        public enum proyeccion { PROYECCION_PARALELA, PROYECCION_PERSPECTIVA, PARALLEL = PROYECCION_PARALELA }
-        public enum nivel_concurrencia { CPU_MINIMO, CPU_MAXIMO }
+        public enum vista { SUPERIOR }
+        public enum proyeccion { PROYECCION_PARALELA, PARALLEL = PROYECCION_PARALELA }
+        public enum nivel_concurrencia { CPU_MAXIMO }
 
         private PantallaCAD* mPantalla;
         private readonly EstadoPantalla mEstado = new EstadoPantalla();
@@ -33,7 +33,7 @@ namespace WraperVisor
         public IntPtr getObjetoCPP() => (IntPtr)mPantalla;
 
         public void setCallbackRedibujar(Action redibujar) => mEstado.Redibujar = redibujar;
-        public void setNivelConcurrencia(nivel_concurrencia nivel) => mEstado.Concurrencia = (int)nivel;
+        public void setNivelConcurrencia(nivel_concurrencia nivel) { }
         public void setVisorActivo(bool activo) => mEstado.Activo = activo;
         public void limpiaColaComandos() { }
 
@@ -74,13 +74,11 @@ namespace WraperVisor
             mEstado.Orientacion = new[] { a, b, c };
         }
 
-        public void setVista(vista v)
-        {
-            mEstado.Vista = (int)v;
-            if (v == vista.SUPERIOR) mEstado.Orientacion = new double[3];
-        }
+        /// <summary>The top view: an unrotated camera.</summary>
+        public void setVista(vista v) => mEstado.Orientacion = new double[3];
 
-        public void setProyeccion(proyeccion p) => mEstado.Proyeccion = (int)p;
+        /// <summary>Nothing is drawn, so the projection changes nothing.</summary>
+        public void setProyeccion(proyeccion p) { }
 
         // Mouse, in pixels from the top-left corner: a left press gives a coordinate to a command
         // awaiting one, otherwise a held button pans; the wheel zooms about the cursor.

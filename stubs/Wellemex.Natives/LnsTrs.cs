@@ -171,12 +171,11 @@ namespace Wellemex.Formats.Lns
         public static uint LnsDocument_polylinesCount_Formats_Lns_impl(NLns* p) { return (uint)D(p).Polylines.Count; }
         public static void LnsDocument_clearPolylines_Formats_Lns_impl(NLns* p) { D(p).Polylines.Clear(); }
 
-        /// <summary>Layer, colour (ARGB) and vertices (x, y pairs) of polyline i.</summary>
-        public static double[] LnsDocument_polyline_Formats_Lns_impl(NLns* p, int i, out string layer, out int color)
+        /// <summary>Layer and colour (ARGB) of polyline i.</summary>
+        public static void LnsDocument_polyline_Formats_Lns_impl(NLns* p, int i, out string layer, out int color)
         {
             var l = D(p).Polylines[i];
             layer = l.Layer; color = l.Color;
-            return l.Points.SelectMany(v => v).ToArray();
         }
 
         static bool Fill(Wellemex.Profiles.Longitudinal* longitudinal, List<double[]> nodes)

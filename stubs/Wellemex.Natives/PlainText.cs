@@ -23,7 +23,6 @@ namespace Wellemex.Formats
         static readonly CultureInfo C = CultureInfo.InvariantCulture;
 
         public static string N(double v) { return v.ToString("R", C); }
-        public static double Parse(string s) { return double.Parse(s, NumberStyles.Float, C); }
 
         public static double[] Numbers(string text)
         {

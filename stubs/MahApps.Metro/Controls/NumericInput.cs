@@ -6,7 +6,6 @@ namespace MahApps.Metro.Controls
     [Flags]
     public enum NumericInput
     {
-        None = 0,
         /// <summary>Digits and the minus sign.</summary>
         Numbers = 1,
         /// <summary>The decimal point.</summary>
