@@ -1,15 +1,13 @@
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
-using DynamicData;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 
 namespace Wellemex.App.Editor.SharedUI
 {
     /// <summary>
-    /// Page state behind PaginationControl: pages of PageSize over ItemCount items, first/back/forward/last,
-    /// and the page requests for a DynamicData Page() operator.
+    /// Page state behind PaginationControl: pages of PageSize over ItemCount items, first/back/forward/last.
     /// </summary>
     public class PageController : ReactiveObject
     {
@@ -19,8 +17,6 @@ namespace Wellemex.App.Editor.SharedUI
 
         public int PageCount => Math.Max(1, (ItemCount + PageSize - 1) / PageSize);
         public string CurrentPageText => $"{CurrentPage} / {PageCount}";
-
-        public IObservable<IPageRequest> Pager { get; }
 
         public ReactiveCommand<Unit, Unit> First { get; }
         public ReactiveCommand<Unit, Unit> Back { get; }
@@ -36,7 +32,6 @@ namespace Wellemex.App.Editor.SharedUI
                 this.RaisePropertyChanged(nameof(PageCount));
                 this.RaisePropertyChanged(nameof(CurrentPageText));
             });
-            Pager = this.WhenAnyValue(x => x.CurrentPage, x => x.PageSize, (p, s) => (IPageRequest)PageRequest.GoTo(p, s));
 
             var canBack = pages.Select(p => p > 1);
             var canForward = pages.Select(p => p < PageCount);
