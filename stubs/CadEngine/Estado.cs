@@ -106,8 +106,6 @@ namespace cad
         public bool Modificado, BaseModificado;
         public HashSet<int> Seleccion = new HashSet<int>();
         public Dictionary<int, List<uint[]>> Marcas = new Dictionary<int, List<uint[]>>();
-        public bool Espacio2D = true, RefGlobal;
-        public int RefMascara;
         public Dictionary<string, EstiloTexto> EstilosTexto = new Dictionary<string, EstiloTexto>();
         public string EstiloTextoActual;
         public List<double[]> Vistas = new List<double[]>();
@@ -179,7 +177,6 @@ namespace cad
         public List<double> Valores = new List<double>();
         public Action<Comando> Paso, Fin, Cancela;
         public Action<Comando, string> Opcion;
-        public int Handle, Indice = -1;
 
         private int Requeridos => Pasos.TrimEnd('*').Length;
         public int Dados => Puntos.Count + Valores.Count;
@@ -203,15 +200,11 @@ namespace cad
 
     internal sealed class EstadoPantalla
     {
-        public int Ancho = 1, Alto = 1, CursorX, CursorY, Boton, ArrastreX, ArrastreY, Editor;
+        public int Ancho = 1, Alto = 1, CursorX, CursorY, Boton, Editor;
         public IntPtr Nativa;
         public double Cx, Cy, Cz, Escala = 1;
         public double[] Orientacion = new double[3];
-        public bool Grid, GridEjes, Ejes, Marcas2d, Activo = true;
-        public int[] ColoresGrid = new int[3];
-        public double FactorGrid = 1;
-        public float EscalaMarcas = 1;
-        public Action Redibujar;
+        public bool Marcas2d;
 
         /// <summary>World point at a pixel whose origin is the bottom-left corner.</summary>
         public void Mundo(int px, int py, out double x, out double y)

@@ -247,7 +247,7 @@ namespace cad
             bool Reactor(int tipo, double[] v) => ed.Edicion?.Invoke(e.Handle, tipo, indice, v[0], v[1], v[2]) ?? true;
             var c = new Comando
             {
-                Nombre = "Editar", Pasos = soloUnaVez ? "C" : "C*", Handle = e.Handle, Indice = indice,
+                Nombre = "Editar", Pasos = soloUnaVez ? "C" : "C*",
                 Paso = cc =>
                 {
                     if (Reactor(5, cc.Puntos.Last())) e.Vertices[indice] = (double[])cc.Puntos.Last().Clone();
@@ -278,7 +278,7 @@ namespace cad
                 if (quedan.Count >= 2) e.Vertices = quedan;
                 else Salida(ed, "Una polilinea necesita dos vertices");
             }
-            var c = new Comando { Nombre = nombre, Pasos = pasos, Handle = e.Handle };
+            var c = new Comando { Nombre = nombre, Pasos = pasos };
             c.Paso = cc =>
             {
                 var p = cc.Puntos.Last();

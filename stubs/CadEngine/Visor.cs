@@ -1,7 +1,7 @@
 // Stand-in for the renderer behind the CAD canvas: WraperVisor.WrapVisor (the viewer) and
 // WraperCAD.WrapPantallaCAD (the drawing's handle on the viewer's screen). It keeps the view:
-// viewport size, camera position and orientation, zoom (world units per pixel),
-// 2D grid, reference axes and coordinate marks; mouse wheel and drag zoom and pan, a left click
+// viewport size, camera position and orientation, zoom (world units per pixel) and whether
+// coordinate marks show; mouse wheel and drag zoom and pan, a left click
 // gives the command in progress a coordinate. It draws nothing; a capture is an image of the
 // background colour.
 using System;
@@ -32,9 +32,10 @@ namespace WraperVisor
         /// <summary>The native screen, handed to WrapPantallaCAD.setPantalla.</summary>
         public IntPtr getObjetoCPP() => (IntPtr)mPantalla;
 
-        public void setCallbackRedibujar(Action redibujar) => mEstado.Redibujar = redibujar;
+        // Nothing is drawn: no redraw is ever asked for, and threads, activity and the queue change nothing.
+        public void setCallbackRedibujar(Action redibujar) { }
         public void setNivelConcurrencia(nivel_concurrencia nivel) { }
-        public void setVisorActivo(bool activo) => mEstado.Activo = activo;
+        public void setVisorActivo(bool activo) { }
         public void limpiaColaComandos() { }
 
         /// <summary>Nothing to draw: every frame is complete.</summary>
@@ -116,19 +117,15 @@ namespace WraperVisor
             mEstado.Cy = wy + (mEstado.Cy - wy) * f;
         }
 
-        public void activaGrid2D(bool activa, bool ejes)
-        {
-            mEstado.Grid = activa;
-            mEstado.GridEjes = ejes;
-        }
-
-        public void coloresGrid2D(int principal, int secundario, int fuente) => mEstado.ColoresGrid = new[] { principal, secundario, fuente };
-        public void factorVerticalGrid2D(double factor) => mEstado.FactorGrid = factor;
-        public void verEjesReferencia() => mEstado.Ejes = true;
-        public void ocultarEjesReferencia() => mEstado.Ejes = false;
+        // Grid, reference axes and the marks' scale are not drawn.
+        public void activaGrid2D(bool activa, bool ejes) { }
+        public void coloresGrid2D(int principal, int secundario, int fuente) { }
+        public void factorVerticalGrid2D(double factor) { }
+        public void verEjesReferencia() { }
+        public void ocultarEjesReferencia() { }
         public void activaMarcasCoordenadas2d(bool activa) => mEstado.Marcas2d = activa;
         public bool marcasCoordenadas2dVisibles() => mEstado.Marcas2d;
-        public void setEscalaMarcas(float escala) => mEstado.EscalaMarcas = escala;
+        public void setEscalaMarcas(float escala) { }
 
         /// <summary>The largest image side the stand-in captures.</summary>
         public int tamMaximoTextura() => 16384;

@@ -28,7 +28,7 @@ namespace Wellemex.Formats.LandXml
     /// <summary>Reading side: one parsed document (null when the file could not be read).</summary>
     public class LandXmlDocument
     {
-        public const int None = 0, Surface = 1, Alignment = 2, Profile = 3;
+        public const int Surface = 1, Alignment = 2, Profile = 3;
         public const int SUCCESS = 1, FAILED = 0, PARSE_ERROR = -1, FILE_WRITE_ERROR = -5, NO_ENTITIES_FOUND = -6;
         public const string Ns = "http://www.landxml.org/schema/LandXML-1.2";
 
