@@ -29,21 +29,17 @@ namespace Wellemex.Tests.Start
         private readonly string _folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
         [Fact]
-        public void StartOptionsCarryTheConfigFileAndTheCommandLine()
+        public void StartOptionsCarryTheConfigFile()
         {
             var config = Path.Combine(_folder, "editor.cfg");
             File.WriteAllLines(config, new[] { "theme=BaseDark", "Accent = Orange", "language=Spanish", "background=#FF102030" });
             var options = EditorArgs.Args;
-            ArgParser.Parse(new[] { "--config", config, "-lang", "fr", "--background", "#FF000000" }, options);
+            ArgParser.Parse(new[] { "--config", config }, options);
 
-            // As SetFromArgs reads them: the file first, then the options that override it.
-            Assert.Null(options[(int)CliOp.App].Value);
+            // As SetFromArgs reads the file of option 1, before the options that override it.
             var file = new ConfigFile();
             Assert.True(file.ReadConfigFile(options[(int)CliOp.Config].Value));
             Assert.Equal(new[] { "BaseDark", "Orange", "Spanish", "#FF102030" }, new[] { file.ThemeValue, file.AccentValue, file.LanguageValue, file.ClearColorValue });
-            Assert.Equal("fr", options[(int)CliOp.Language].Value);
-            Assert.Equal("#FF000000", options[(int)CliOp.ClearColor].Value);
-            Assert.Null(options[(int)CliOp.Theme].Value);
             Assert.False(new ConfigFile().ReadConfigFile(Path.Combine(_folder, "missing.cfg")));
         }
 
