@@ -58,11 +58,11 @@ namespace WraperCAD
         public void llama(int tipo) { mDelegado((tipoActualizacion)tipo); }
     }
 
+    /// <summary>
+    /// The engine has no event-processing callback, so nothing creates this one.
+    /// </summary>
     public class ProcesoEventosDelegate_Wrapper
     {
-        private readonly ProcesoEventosDelegate mDelegado;
-        public ProcesoEventosDelegate_Wrapper(ProcesoEventosDelegate delegado) { mDelegado = delegado; }
-        public void llama() { mDelegado(); }
     }
 
     public class SalidaTextoDelegate_Wrapper
