@@ -2,8 +2,8 @@
 // command line (typed text is echoed; coordinates "x,y[,z]", values and option names feed the
 // interactive command in progress; an empty line ends it), left clicks on the screen as
 // coordinates, and the callbacks to the wrapper. Commands act on the drawing's plain state; 3D
-// modelling, undo, clipboard, materials and the property sheet are not there (they report so and
-// return false). Picks that the engine would wait for use what is under the cursor.
+// modelling, pan, move/copy, the interactive distance, undo, clipboard, materials and the property
+// sheet are not there (they report so and return false). Picks that the engine would wait for use what is under the cursor.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -240,13 +240,8 @@ namespace cad
         public int comandoLinea() => Ordenes.Crea(E, "Linea", "CC", false, "POLYLINE") ? 1 : 0;
         public int comandoPolilinea(bool una, bool cerrar) => Ordenes.Crea(E, "Polilinea", "CC*", cerrar, "POLYLINE") ? 1 : 0;
         public bool comandoZoomVentana() => Ordenes.ZoomVentana(E);
-        public bool comandoEncuadre() => Ordenes.Encuadre(E);
         public bool comandoRotacion() => Ordenes.Rotacion(E);
-        public int comandoDistancia() => Ordenes.Distancia(E) ? 1 : 0;
         public int comandoBorrar() => Ordenes.Borrar(E) ? 1 : 0;
-        public int comandoMover() => Ordenes.Traslada(E, false) ? 1 : 0;
-        public int comandoCopiar() => Ordenes.Traslada(E, true) ? 1 : 0;
-        public int comandoMoverXYZ(double x, double y, double z) => Ordenes.MueveSeleccion(E, new[] { x, y, z }, false) ? 1 : 0;
         public bool comandoEditarEntidad(int handle, int indice, bool soloUnaVez, bool interactivo) => Ordenes.Edita(E, handle, indice, soloUnaVez);
         public bool comandoEditPol(int handle) => Ordenes.Edita(E, handle, -1, false);
         public bool comandoEditPol() => Ordenes.Edita(E, 0, -1, false);
@@ -271,6 +266,11 @@ namespace cad
 
         // Not in the stand-in
         private int No(string orden) => Ordenes.NoDisponible(E, orden) ? 1 : 0;
+        public bool comandoEncuadre() => No("Encuadre") != 0;
+        public int comandoDistancia() => No("Distancia");
+        public int comandoMover() => No("Mover");
+        public int comandoCopiar() => No("Copiar");
+        public int comandoMoverXYZ(double x, double y, double z) => No("Mover");
         public int comandoCara3D3() => No("Cara3D");
         public int comandoCara3D4() => No("Cara3D");
         public int comandoCara() => No("Cara");

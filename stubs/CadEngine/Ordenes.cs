@@ -160,33 +160,11 @@ namespace cad
             Fin = c => P(ed)?.Encuadra(c.Puntos[0][0], c.Puntos[0][1], c.Puntos[1][0], c.Puntos[1][1])
         });
 
-        public static bool Encuadre(EstadoEditor ed) => Inicia(ed, new Comando
-        {
-            Nombre = "Encuadre", Pasos = "CC",
-            Fin = c =>
-            {
-                var p = P(ed);
-                if (p == null) return;
-                p.Cx -= c.Puntos[1][0] - c.Puntos[0][0];
-                p.Cy -= c.Puntos[1][1] - c.Puntos[0][1];
-            }
-        });
-
         /// <summary>Turns the view about its axis by the given degrees.</summary>
         public static bool Rotacion(EstadoEditor ed) => Inicia(ed, new Comando
         {
             Nombre = "Rotacion", Pasos = "V",
             Fin = c => { if (P(ed) != null) P(ed).Orientacion[2] += c.Valores[0] * Math.PI / 180; }
-        });
-
-        public static bool Distancia(EstadoEditor ed) => Inicia(ed, new Comando
-        {
-            Nombre = "Distancia", Pasos = "CC",
-            Fin = c =>
-            {
-                double dx = c.Puntos[1][0] - c.Puntos[0][0], dy = c.Puntos[1][1] - c.Puntos[0][1];
-                Salida(ed, string.Format(CultureInfo.InvariantCulture, "Distancia = {0:0.###}, angulo = {1:0.###}", Ent.Hypot(dx, dy), Math.Atan2(dy, dx) * 180 / Math.PI));
-            }
         });
 
         /// <summary>Each picked entity is deleted unless the insertion reactor keeps it.</summary>
@@ -198,27 +176,6 @@ namespace cad
                 int h = BajoPunto(ed, c.Puntos.Last());
                 if (h > 0 && (ed.Insercion?.Invoke(h, 1) ?? true)) D(ed).Borra(h);
             }
-        });
-
-        public static bool MueveSeleccion(EstadoEditor ed, double[] v, bool copia)
-        {
-            var d = D(ed);
-            List<Ent> sel;
-            lock (d) sel = d.Seleccion.Select(d.Entidad).Where(e => e != null).ToList();
-            foreach (var e in sel)
-            {
-                var destino = copia ? Nueva(d, e.Tipo, e.Copia().Vertices) : e;
-                foreach (var p in destino.Vertices)
-                    for (int i = 0; i < 3; i++) p[i] += v[i];
-            }
-            d.Modificado = d.BaseModificado = true;
-            return sel.Count > 0;
-        }
-
-        public static bool Traslada(EstadoEditor ed, bool copia) => Inicia(ed, new Comando
-        {
-            Nombre = copia ? "Copiar" : "Mover", Pasos = "CC",
-            Fin = c => MueveSeleccion(ed, new[] { c.Puntos[1][0] - c.Puntos[0][0], c.Puntos[1][1] - c.Puntos[0][1], c.Puntos[1][2] - c.Puntos[0][2] }, copia)
         });
 
         /// <summary>The given entity, else the selected one, else the one under the cursor.</summary>
