@@ -355,7 +355,7 @@ namespace Wellemex.App.Editor.Services
                     var folder = Path.GetDirectoryName(model.FilePath) ?? String.Empty;
                     if (String.IsNullOrEmpty(folder))
                     {
-                        folder = Path.Combine(Environment.CurrentDirectory, model.FilePath);
+                        folder = Environment.CurrentDirectory;
                     }
                     var newFilename = $"{Path.Combine(folder, Path.GetFileNameWithoutExtension(model.FilePath))}{ext}";
 
