@@ -2,8 +2,8 @@ namespace Wellemex.Cad {
     /// <summary>
     /// A highlighted 2D coordinate: a horizontal one is a Y value, a vertical one an X value. The
     /// canvas shares one instance between the requests for the same coordinate and counts them.
-    /// The engine call that draws the mark is not in this tree: Apply only binds the mark to the
-    /// canvas it is shown on, and Clear releases it.
+    /// The engine call that draws the mark is not in this tree, so Apply and Clear draw and erase
+    /// nothing.
     /// </summary>
     public class CadHighlightedCoordinates2d {
         private int _RefCounter = 1;
@@ -12,18 +12,12 @@ namespace Wellemex.Cad {
 
         public double Coord { get; private set; }
 
-        /// <summary>
-        /// The canvas the mark was last applied to, null once cleared.
-        /// </summary>
-        public ICadCanvas Canvas { get; private set; }
-
         public CadHighlightedCoordinates2d(bool horizontal, double coord) {
             Horizontal = horizontal;
             Coord = coord;
         }
 
         public void Apply(ICadCanvas canvas) {
-            Canvas = canvas;
         }
 
         public void IncRefCounter() {
@@ -38,7 +32,6 @@ namespace Wellemex.Cad {
         }
 
         public void Clear() {
-            Canvas = null;
         }
     }
 }
