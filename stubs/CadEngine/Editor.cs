@@ -67,8 +67,9 @@ namespace cad
         public void fijaReactorEdicion(Func<int, int, int, double, double, double, bool> f) => E.Edicion = f;
         public void fijaReactorInsercion(Func<int, int, bool> f) => E.Insercion = f;
         public void fijaReactorComandoInteractivo(Action<int> f) => E.ComandoInteractivo = f;
-        public void fijaReactorInicioReferencia(Action f) => E.InicioReferencia = f;
-        public void fijaReactorFinReferencia(Action f) => E.FinReferencia = f;
+        // No entity reference (snap) process runs in the stand-in, so these are never called back.
+        public void fijaReactorInicioReferencia(Action f) { }
+        public void fijaReactorFinReferencia(Action f) { }
         public void fijaVisorPropiedades(Action f) => E.VisorPropiedades = f;
 
         // Command line

@@ -192,7 +192,7 @@ namespace cad
         public Action<int> Actualiza, ComandoInteractivo;
         public Func<int, int, int, double, double, double, bool> Edicion;
         public Func<int, int, bool> Insercion;
-        public Action InicioReferencia, FinReferencia, VisorPropiedades;
+        public Action VisorPropiedades;
         public Comando Comando;
         public std.ev* Opciones;
         public string Mensajes;
