@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
 
-// The log store is internal; the tests write through it directly, since LogService.Log loads WPF.
+// The log store and the PDF page content are internal; the tests reach them directly, since
+// LogService.Log and PrintableDocumentPdf load WPF.
 [assembly: InternalsVisibleTo("Wellemex.Tests")]
