@@ -34,5 +34,25 @@ namespace Wellemex.Tests.Cad
             var echoes = line.Log.Select(e => e.Message).Where(m => m == "0,0" || m == "10,10");
             Assert.Equal(new[] { "0,0", "10,10" }, echoes);
         }
+
+        [Fact]
+        public void ReportsWhetherACoordinateOrAValueIsAwaited()
+        {
+            var cad = new WrapDibujoCAD(null, null);
+            var line = NewCommandLine(cad);
+            Assert.False(line.RequiresInput);
+
+            cad.comandoZoomVentana();
+            Assert.True(line.AwaitsCoordinates);
+            Assert.False(line.AwaitsValue);
+
+            cad.cancelaComando();
+            cad.comandoRotacion();
+            Assert.True(line.AwaitsValue);
+            Assert.False(line.AwaitsCoordinates);
+
+            line.Send("15");
+            Assert.False(line.RequiresInput);
+        }
     }
 }
