@@ -5,6 +5,7 @@ using TcpTunnelManager.Core.Args;
 using TcpTunnelManager.Core.Formats;
 using TcpTunnelProjectImporter.Args;
 using TcpTunnelProjectImporter.LandXmlImporter;
+using TcpTunnelProjectImporter.Services;
 using TcpTunnelProjectImporter.TxlImporter;
 
 [assembly: InternalsVisibleTo("Wellemex.Tests")]
@@ -30,7 +31,17 @@ namespace TcpTunnelProjectImporter
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            InvokationArgs = CommandLine.Read(e.Args, ImporterCliArgs.Options, ImporterCliArgs.OptionPositions.Lang);
+            try
+            {
+                InvokationArgs = CommandLine.Read(e.Args, ImporterCliArgs.Options, ImporterCliArgs.OptionPositions.Lang);
+            }
+            catch (Exception ex)
+            {
+                // A wrong command line is reported and ends the program, with no window.
+                AlertService.Error(ex.Message);
+                Shutdown(1);
+                return;
+            }
             FormatDatabase.Register(new LandXmlImport());
             FormatDatabase.Register(new TxlImport());
             MainWindow = new MainWindow();
