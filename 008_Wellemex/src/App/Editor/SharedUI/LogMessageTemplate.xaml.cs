@@ -23,6 +23,12 @@ namespace Wellemex.App.Editor.SharedUI
 				this.OneWayBind(this.ViewModel, vm => vm.Icon, v => v.Icon.Content);
 				this.OneWayBind(this.ViewModel, vm => vm.Message, v => v.Message.Text);
 				this.OneWayBind(this.ViewModel, vm => vm.Timestamp, v => v.Timestamp.Text);
+				// A level with no brush keeps the text brush the template would have without one.
+				this.WhenAnyValue(v => v.ViewModel.MessageBrush).Subscribe(brush =>
+				{
+					if (brush == null) Message.ClearValue(TextBlock.ForegroundProperty);
+					else Message.Foreground = brush;
+				});
 			});
 		}
 
