@@ -31,7 +31,7 @@ namespace Wellemex.Tests.Printing
                     layer.AddLine(0, 0, 40, 10);
                     layer.AddText(40, 0, "25.00%", TextVertexHorizontalAlignment.Left, TextVertexVerticalAlignment.Bottom, 0, null, 6, false);
                     layer.AddPolyline(new double[] { 0, 0, 10, 5, 20, 0 });
-                    content.Layers.Add(new PdfPageContent.Layer { Canvas = layer, Color = XColors.Green, LineWidth = 1, PointSize = 1 });
+                    content.Layers.Add(new PdfPageContent.Layer { Canvas = layer, Color = XColors.White, LineWidth = 1, PointSize = 1 });
                     var section = content.DataGrid.AddSection("Page " + page);
                     section.AddScaleH("H");
                     section.AddScaleV("V");
@@ -44,6 +44,8 @@ namespace Wellemex.Tests.Printing
                 var texts = ops.Where(o => o.Name == "Tj").Select(o => ((CString)o.Operands[0]).Value).ToList();
                 Assert.Equal(new[] { "Road 1", "Page 1", "H" }, texts.Take(3));
                 Assert.Contains("25.00%", texts);
+                // The white layer is drawn black on the white page: no white fill or stroke.
+                Assert.DoesNotContain(ops, o => (o.Name == "rg" || o.Name == "RG") && o.Operands.All(x => (x is CInteger i ? i.Value : ((CReal)x).Value) == 1));
                 // The line and the two segments of the polyline.
                 Assert.Equal(3, ops.Count(o => o.Name == "l"));
                 // The vertical scale is the horizontal one divided by the vertical factor.

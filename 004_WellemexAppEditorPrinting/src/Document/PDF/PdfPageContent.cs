@@ -171,8 +171,10 @@ namespace Wellemex.App.Editor.Printing.Document.PDF {
 		}
 
 		private static void DrawLayer(XGraphics gfx, Layer layer, Fit fit) {
-			XPen pen = new XPen(layer.Color, layer.LineWidth) { LineCap = XLineCap.Round, LineJoin = XLineJoin.Round };
-			XSolidBrush brush = new XSolidBrush(layer.Color);
+			// On paper a white layer prints black; other colours stay.
+			XColor color = layer.Color.R == 255 && layer.Color.G == 255 && layer.Color.B == 255 ? XColors.Black : layer.Color;
+			XPen pen = new XPen(color, layer.LineWidth) { LineCap = XLineCap.Round, LineJoin = XLineJoin.Round };
+			XSolidBrush brush = new XSolidBrush(color);
 			foreach (double[] line in layer.Canvas.Lines)
 				gfx.DrawLine(pen, fit.ToPage(line[0], line[1]), fit.ToPage(line[2], line[3]));
 			foreach (double[] xy in layer.Canvas.Polylines)
