@@ -30,6 +30,7 @@ namespace Wellemex.App.Editor.Points
         private readonly ProgressNotifier _progress = new ProgressNotifier();
         private readonly CadPointCloud _points = new CadPointCloud();
         private IEnumerable<CadHighlightedCoordinates2d> _marks = new CadHighlightedCoordinates2d[0];
+        private readonly ConfigurationViewModel _cadSettings;
 
         public MainWindow(bool hosted)
         {
@@ -40,6 +41,9 @@ namespace Wellemex.App.Editor.Points
             var cad = ServicesHandler.GetService<ICadService>();
             cad.Canvas.Register(CadCanvas);
             cad.Canvas.SetCurrent(CadCanvas.ID);
+            // Applies the saved CAD colours and marks scale to the canvas from the start, as the
+            // Settings dialog's view model does to each canvas that becomes current.
+            _cadSettings = new ConfigurationViewModel();
 
             var interaction = ServicesHandler.GetService<ICanvasInteractionService>();
             var contextMenu = new CanvasInteractionMenu();
@@ -126,6 +130,20 @@ namespace Wellemex.App.Editor.Points
                 CadCanvas.Entities.Add(_points);
             }
             _points.SetData(source, points, colors, zoomAfterRender: true);
+        }
+
+        /// <summary>
+        /// Tablet mode shows the dropdown menus instead of their bar menus, as MenuLayers switches
+        /// its own parts. It is checked again on each activation.
+        /// </summary>
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
+            var tablet = DeviceInfo.ShouldEnableTabletMode();
+            foreach (var bar in new UIElement[] { ZoomBar, EntityRefBar, MeasureBar, VertexManipulationBar })
+                bar.Visibility = tablet ? Visibility.Collapsed : Visibility.Visible;
+            foreach (var dropdown in new UIElement[] { ZoomDropdown, EntityRefDropdown, MeasureDropdown, VertexManipulationDropdown })
+                dropdown.Visibility = tablet ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void Settings_Click(object sender, RoutedEventArgs e)
