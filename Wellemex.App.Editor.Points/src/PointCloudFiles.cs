@@ -46,7 +46,8 @@ namespace Wellemex.App.Editor.Points
 
         /// <summary>
         /// Opens each .lns file with the LNS service and each .trs file with the TRS service, which
-        /// keep it as their current document; any other file or a failed read is reported. Returns
+        /// keep it as their current document; the other service's document is let go first, so the
+        /// one kept is the one shown. Any other file or a failed read is reported. Returns
         /// how many were opened. Files are read off the caller's thread; the loader and the progress
         /// are told on it.
         /// </summary>
@@ -84,6 +85,7 @@ namespace Wellemex.App.Editor.Points
             switch (Path.GetExtension(path).ToLowerInvariant())
             {
                 case FileExtension.ProfileCloud:
+                    ServicesHandler.GetService<ITrsService>().Clear();
                     var lns = ServicesHandler.GetService<ILnsService>();
                     lns.BeginLnsRead();
                     try
@@ -95,6 +97,7 @@ namespace Wellemex.App.Editor.Points
                         lns.EndLnsRead();
                     }
                 case FileExtension.CrossSectionCloud:
+                    ServicesHandler.GetService<ILnsService>().Clear();
                     return ServicesHandler.GetService<ITrsService>().SetCurrent(path);
                 default:
                     return false;

@@ -65,7 +65,8 @@ namespace Wellemex.Tests.Start
             PointCloudFiles.Push(dialogs, "", files, options[7].Values.ToArray());
 
             Assert.Equal(new[] { 1, 1 }, opened.Result);
-            Assert.Equal(new[] { "lns " + lnsPath, "lns " + Path.Combine(_folder, "gone.lns"), "trs " + trsPath }, services.Opened);
+            // Opening one kind of document lets the other service's go, so save-as offers the one shown.
+            Assert.Equal(new[] { "clear trs", "lns " + lnsPath, "clear trs", "lns " + Path.Combine(_folder, "gone.lns"), "clear lns", "trs " + trsPath }, services.Opened);
             Assert.Equal(2, services.Errors);
         }
 
@@ -98,7 +99,9 @@ namespace Wellemex.Tests.Start
                 Opened.Add((_reading ? "lns " : "trs ") + filename);
                 return File.Exists(filename);
             }
-            public void Clear() { }
+            void ILnsService.Clear() => Opened.Add("clear lns");
+            void ITrsService.Clear() => Opened.Add("clear trs");
+            void ILogService.Clear() { }
             public bool SaveCurrent(string filepath) => false;
             public IEnumerable<string> SetBreakLineIntersectionsFromCurrent(ICadCanvas cadCanvas) => null;
             public IEnumerable<CadHighlightedCoordinates2d> HighlightSingularPoints(ICadCanvas cadCanvas) => null;
