@@ -1,7 +1,9 @@
 // Stand-in for the native alignment library behind Wellemex.Wrappers.Alignments (012, 014): the opaque
 // native types and Module1, the entry points the wrappers call. Plain geometry: a horizontal alignment is a
 // vector of 72-byte vertices {int type; double pk, x, y, azimuth (deg, clockwise from north), radius (+ right
-// turn), clothoid parameter, length}; positions along an element are found by integrating its curvature.
+// turn; a clothoid's at its end, 0 straight), clothoid parameter, length, a clothoid's radius at its start (0
+// straight)}; positions along an element are found by integrating its curvature, which along a clothoid goes
+// from the start curvature towards the end one at the rate 1 / parameter^2.
 // A vertical alignment is a vector of 72-byte nodes {int symmetry; double pk, z, kv, tangent, kv2, tangent2,
 // arrow, slope} with parabolic agreements (length = kv * |slope change|).
 using System;
@@ -86,15 +88,24 @@ namespace Wellemex.Wrappers.Alignments
             return -1;
         }
 
+        /// <summary>Curvature (+ right) at the start of the vertex's element and its change a unit of length.</summary>
+        static void Curvature(void* v, out double k0, out double dk)
+        {
+            int type = Heap.I(v, 0);
+            double r = Heap.D(v, 40), a = Heap.D(v, 48), r0 = type == 2 ? Heap.D(v, 64) : 0, k1 = r == 0 ? 0 : 1 / r;
+            k0 = type == 1 ? k1 : r0 == 0 ? 0 : 1 / r0;
+            dk = type != 2 || a == 0 ? 0 : Math.Sign(k1 - k0) / (a * a);
+        }
+
         /// <summary>Position and heading (radians, clockwise from north) at distance s from the vertex.</summary>
         public static void Pose(void* v, double s, out double x, out double y, out double heading)
         {
-            int type = Heap.I(v, 0);
-            double r = Heap.D(v, 40), a = Heap.D(v, 48);
+            double k0, dk;
+            Curvature(v, out k0, out dk);
             x = Heap.D(v, 16); y = Heap.D(v, 24); heading = Heap.D(v, 32) * Math.PI / 180;
-            if (type != 2 || a == 0 || r == 0)
+            if (dk == 0)
             {
-                double k0 = type == 1 && r != 0 ? 1 / r : 0, h1 = heading + k0 * s;
+                double h1 = heading + k0 * s;
                 x += k0 == 0 ? s * Math.Sin(heading) : (Math.Cos(heading) - Math.Cos(h1)) / k0;
                 y += k0 == 0 ? s * Math.Cos(heading) : (Math.Sin(h1) - Math.Sin(heading)) / k0;
                 heading = h1;
@@ -102,7 +113,7 @@ namespace Wellemex.Wrappers.Alignments
             }
             int n = Math.Max(1, (int)Math.Ceiling(Math.Abs(s) / 0.25));
             double h = s / n, t = 0;
-            Func<double, double> k = u => Math.Sign(r) * u / (a * a);
+            Func<double, double> k = u => k0 + dk * u;
             for (int i = 0; i < n; i++, t += h)
             {
                 double mid = heading + (k(t) + k(t + h)) * h / 4;
@@ -139,7 +150,9 @@ namespace Wellemex.Wrappers.Alignments
                 Heap.D((void*)v[i], 8, pk); pk += Len(v[i]);
                 Heap.D((void*)v[i], 16, x); Heap.D((void*)v[i], 24, y);
                 Heap.D((void*)v[i], 32, ((h * 180 / Math.PI + 180) % 360 + 360) % 360);
-                Heap.D((void*)v[i], 40, -Heap.D((void*)v[i], 40));
+                double r = Heap.D((void*)v[i], 40), r0 = Heap.D((void*)v[i], 64);
+                if (Heap.I((void*)v[i], 0) == 2) { Heap.D((void*)v[i], 64, -r); r = r0; }
+                Heap.D((void*)v[i], 40, -r);
                 reversed.Add(v[i]);
             }
             v.Clear(); v.AddRange(reversed);
@@ -160,6 +173,14 @@ namespace Wellemex.Wrappers.Alignments
             Heap.D(nv, 32, (h * 180 / Math.PI % 360 + 360) % 360);
             Heap.D(nv, 56, Len(v[i]) - s);
             Heap.D((void*)v[i], 56, s);
+            if (Heap.I(nv, 0) == 2)
+            {
+                // A clothoid's first part ends, and its second part starts, with the curvature at the split.
+                double k0, dk;
+                Curvature(nv, out k0, out dk);
+                double ks = k0 + dk * s;
+                Heap.D(nv, 64, ks == 0 ? 0 : 1 / ks); Heap.D((void*)v[i], 40, ks == 0 ? 0 : 1 / ks);
+            }
             v.Insert(i + 1, (IntPtr)nv);
             Heap.Sync(p);
         }

@@ -2,8 +2,8 @@
 // LandXML 1.2 with System.Xml.Linq: Alignments/Alignment (CoordGeom Line, Curve, Spiral), their
 // Profile/ProfAlign (PVI, ParaCurve, UnsymParaCurve, CircCurve) and Surfaces/Surface (Definition Pnts, Faces).
 // LandXML points are "northing easting [elevation]"; x is the easting. Entities are written in the plain text
-// form of PlainText.cs, or into the native alignment, profile and surface stand-ins. The serializer builds a
-// LandXML 1.2 document from those stand-ins.
+// form of PlainText.cs, or into the native alignment, profile and surface stand-ins. A Spiral is a clothoid
+// from its radiusStart to its radiusEnd. The serializer builds a LandXML 1.2 document from those stand-ins.
 // A locator is a 2056-byte block: int entity (0 none, 1 surface, 2 alignment, 3 profile), int ordinal among the
 // entities of its kind, then the name and the parent's name, 1024 UTF-8 bytes each.
 using System;
@@ -123,9 +123,10 @@ namespace Wellemex.Formats.LandXml
                         row.Type = 2;
                         row.Length = Attr(e, "length", Dist(start, end));
                         double r1 = Attr(e, "radiusStart", double.PositiveInfinity), r2 = Attr(e, "radiusEnd", double.PositiveInfinity);
-                        double r = double.IsInfinity(r2) ? r1 : r2;
-                        row.Radius = double.IsInfinity(r) ? 0 : sign * r;
-                        row.Parameter = Math.Sqrt(Math.Abs(row.Radius) * row.Length);
+                        row.Radius = double.IsInfinity(r2) ? 0 : sign * r2;
+                        row.StartRadius = double.IsInfinity(r1) ? 0 : sign * r1;
+                        double dk = Math.Abs((double.IsInfinity(r2) ? 0 : 1 / r2) - (double.IsInfinity(r1) ? 0 : 1 / r1));
+                        row.Parameter = dk == 0 ? 0 : Math.Sqrt(row.Length / dk);
                         row.Azimuth = pi != null ? Az(start, pi) : Az(start, end);
                         break;
                     default:
@@ -280,6 +281,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
                 {
                     Heap.I(v, 0, r.Type); Heap.D(v, 8, r.Pk); Heap.D(v, 16, r.X); Heap.D(v, 24, r.Y);
                     Heap.D(v, 32, r.Azimuth); Heap.D(v, 40, r.Radius); Heap.D(v, 48, r.Parameter); Heap.D(v, 56, r.Length);
+                    Heap.D(v, 64, r.StartRadius);
                     Heap.PushBack(alignment, v, AModule.VertexSize);
                 }
                 Heap.Delete(v);
@@ -362,12 +364,13 @@ namespace Wellemex.Wrappers.Formats.LandXml
                 void* v = (void*)ptr;
                 int type = Heap.I(v, 0);
                 double x = Heap.D(v, 16), y = Heap.D(v, 24), r = Heap.D(v, 40), len = Heap.D(v, 56), h0 = Heap.D(v, 32) * Math.PI / 180;
+                double r0 = type == 2 ? Heap.D(v, 64) : 0;
                 double ex, ey, h;
                 AModule.Pose(v, len, out ex, out ey, out h);
                 length += len;
                 var start = new XElement(NS + "Start", NE(x, y));
                 var end = new XElement(NS + "End", NE(ex, ey));
-                string rot = r < 0 ? "ccw" : "cw";
+                string rot = r < 0 || r0 < 0 ? "ccw" : "cw";
                 if (type == 1)
                     geom.Add(new XElement(NS + "Curve", new XAttribute("rot", rot), new XAttribute("radius", PlainText.N(Math.Abs(r))),
                         new XAttribute("length", PlainText.N(len)), start,
@@ -377,7 +380,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
                     // Tangent intersection: start + t * dir(h0) meets end - u * dir(h).
                     double det = Math.Sin(h0 - h), t = det == 0 ? len / 2 : ((ex - x) * Math.Cos(h) - (ey - y) * Math.Sin(h)) / det;
                     geom.Add(new XElement(NS + "Spiral", new XAttribute("rot", rot), new XAttribute("length", PlainText.N(len)),
-                        new XAttribute("radiusStart", "INF"), new XAttribute("radiusEnd", r == 0 ? "INF" : PlainText.N(Math.Abs(r))),
+                        new XAttribute("radiusStart", r0 == 0 ? "INF" : PlainText.N(Math.Abs(r0))), new XAttribute("radiusEnd", r == 0 ? "INF" : PlainText.N(Math.Abs(r))),
                         new XAttribute("spiType", "clothoid"), start,
                         new XElement(NS + "PI", NE(x + t * Math.Sin(h0), y + t * Math.Cos(h0))), end));
                 }

@@ -2,6 +2,8 @@
 // sections) that the native format libraries write; those formats are not in the tree. Every format is
 // written in one plain text form, one item a line, numbers in invariant culture:
 //   alignment: <STRAIGHT_LINE|ARC_CURVE|CLOTHOID_CURVE> pk x y azimuth(deg) radius(+ right) parameter length
+//              startRadius; a clothoid's radius is the one at its end, startRadius the one at its start (0 for
+//              other elements; a row without it has 0); a radius 0 is straight
 //   profile:   pk z curveLength
 //   surface:   P x y z  and  F i j k (1-based point numbers)
 //   sections:  SECTION name, then one "offset height" line a point
@@ -13,7 +15,7 @@ using System.Linq;
 
 namespace Wellemex.Formats
 {
-    public class VertexRow { public int Type; public double Pk, X, Y, Azimuth, Radius, Parameter, Length; }
+    public class VertexRow { public int Type; public double Pk, X, Y, Azimuth, Radius, Parameter, Length, StartRadius; }
     public class NodeRow { public double Pk, Z, LengthIn, LengthOut; }
     public class SectionRow { public string Name; public List<double[]> Points = new List<double[]>(); }
 
@@ -34,7 +36,7 @@ namespace Wellemex.Formats
         public static void WriteAlignment(string path, IEnumerable<VertexRow> rows)
         {
             File.WriteAllLines(path, rows.Select(r => string.Join(" ", SegmentTypes[r.Type], N(r.Pk), N(r.X), N(r.Y),
-                N(r.Azimuth), N(r.Radius), N(r.Parameter), N(r.Length))));
+                N(r.Azimuth), N(r.Radius), N(r.Parameter), N(r.Length), N(r.StartRadius))));
         }
 
         public static void WriteProfile(string path, IEnumerable<NodeRow> rows)
