@@ -2,8 +2,9 @@
 // LandXML 1.2 with System.Xml.Linq: Alignments/Alignment (CoordGeom Line, Curve, Spiral), their
 // Profile/ProfAlign (PVI, ParaCurve, UnsymParaCurve, CircCurve) and Surfaces/Surface (Definition Pnts, Faces).
 // LandXML points are "northing easting [elevation]"; x is the easting. Entities are written in the plain text
-// form of PlainText.cs, or into the native alignment, profile and surface stand-ins. A Spiral is a clothoid
-// from its radiusStart to its radiusEnd. The serializer builds a LandXML 1.2 document from those stand-ins.
+// form of PlainText.cs (none, and IMPORT_FAILED, when nothing of the entity is readable), or into the native
+// alignment, profile and surface stand-ins. A Spiral is a clothoid from its radiusStart to its radiusEnd. The
+// serializer builds a LandXML 1.2 document from those stand-ins.
 // A locator is a 2056-byte block: int entity (0 none, 1 surface, 2 alignment, 3 profile), int ordinal among the
 // entities of its kind, then the name and the parent's name, 1024 UTF-8 bytes each.
 using System;
@@ -29,7 +30,7 @@ namespace Wellemex.Formats.LandXml
     public class LandXmlDocument
     {
         public const int Surface = 1, Alignment = 2, Profile = 3;
-        public const int SUCCESS = 1, FAILED = 0, PARSE_ERROR = -1, FILE_WRITE_ERROR = -5, NO_ENTITIES_FOUND = -6;
+        public const int SUCCESS = 1, FAILED = 0, PARSE_ERROR = -1, IMPORT_FAILED = -2, FILE_WRITE_ERROR = -5, NO_ENTITIES_FOUND = -6;
         public const string Ns = "http://www.landxml.org/schema/LandXML-1.2";
 
         public XDocument Doc;
@@ -228,7 +229,8 @@ namespace Wellemex.Wrappers.Formats.LandXml
         public static string XmlItemLocator_Name(NLocator* loc) { return Heap.Str(loc, 8); }
         public static string XmlItemLocator_ParentName(NLocator* loc) { return Heap.Str(loc, 8 + NameSize); }
 
-        /// <summary>Finds the located element and hands it on; the result is an ERROR_CODE value.</summary>
+        /// <summary>Finds the located element and hands it on; the result is an ERROR_CODE value (IMPORT_FAILED when
+        /// nothing of it was readable, see Readable).</summary>
         static int With(NDeserializer* p, NLocator* loc, int entity, Action<LandXmlDocument, System.Xml.Linq.XElement> use)
         {
             if (loc == null || Heap.I(loc, 0) != entity) return LandXmlDocument.FAILED;
@@ -239,7 +241,15 @@ namespace Wellemex.Wrappers.Formats.LandXml
             try { use(doc, e); }
             catch (System.IO.IOException) { return LandXmlDocument.FILE_WRITE_ERROR; }
             catch (UnauthorizedAccessException) { return LandXmlDocument.FILE_WRITE_ERROR; }
+            catch (System.IO.InvalidDataException) { return LandXmlDocument.IMPORT_FAILED; }
             return LandXmlDocument.SUCCESS;
+        }
+
+        /// <summary>The rows read, refused (no file is written) when there are none, as the TXL and SbgGeo readers do.</summary>
+        static List<T> Readable<T>(List<T> rows)
+        {
+            if (rows.Count == 0) throw new System.IO.InvalidDataException();
+            return rows;
         }
 
         public static int DeserializeSurfaceToFile(NDeserializer* p, NLocator* loc, string path, int format)
@@ -248,18 +258,18 @@ namespace Wellemex.Wrappers.Formats.LandXml
             {
                 var pts = new List<double[]>(); var tris = new List<int[]>();
                 doc.SurfaceRows(e, pts, tris);
-                PlainText.WriteSurface(path, pts, tris);
+                PlainText.WriteSurface(path, Readable(pts), tris);
             });
         }
 
         public static int DeserializeAlignmentToFile(NDeserializer* p, NLocator* loc, string path, int format)
         {
-            return With(p, loc, LandXmlDocument.Alignment, (doc, e) => PlainText.WriteAlignment(path, doc.AlignmentRows(e)));
+            return With(p, loc, LandXmlDocument.Alignment, (doc, e) => PlainText.WriteAlignment(path, Readable(doc.AlignmentRows(e))));
         }
 
         public static int DeserializeVerticalAlignmentToFile(NDeserializer* p, NLocator* loc, string path, int format)
         {
-            return With(p, loc, LandXmlDocument.Profile, (doc, e) => PlainText.WriteProfile(path, doc.ProfileRows(e)));
+            return With(p, loc, LandXmlDocument.Profile, (doc, e) => PlainText.WriteProfile(path, Readable(doc.ProfileRows(e))));
         }
 
         public static int yn(NDeserializer* p, NLocator* loc, Surface* surface)
