@@ -1,6 +1,7 @@
 // Stand-in for the native CAD engine's interactive commands behind 033_WraperCAD (see Editor.cs).
 // Reactor codes as the wrapper's enums number them: command 0 start, 1 cancel, 2 end; update
 // 1 = objects modified; edition 4..7 = editing start, tick, end, cancel; insertion 1 = deleting.
+// A command's output ends with an empty line when it ends or is cancelled, as the engine's does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -111,6 +112,7 @@ namespace cad
             if (c == null) return;
             ed.Comando = null;
             c.Fin?.Invoke(c);
+            Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(2);
             ed.Actualiza?.Invoke(1);
         }
@@ -122,6 +124,7 @@ namespace cad
             ed.Comando = null;
             c.Cancela?.Invoke(c);
             Salida(ed, "*Cancelado*");
+            Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(1);
             ed.Actualiza?.Invoke(1);
         }
