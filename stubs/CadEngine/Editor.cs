@@ -1,9 +1,10 @@
 // Stand-in for the native CAD engine's editor (cad.EditorDibujo) that 033_WraperCAD wraps: the
 // command line (typed text is echoed; coordinates "x,y[,z]", values and option names feed the
 // interactive command in progress; an empty line ends it), left clicks on the screen as
-// coordinates, and the callbacks to the wrapper. Commands act on the drawing's plain state; 3D
-// modelling, pan, move/copy, the interactive distance, undo, clipboard, materials and the property
-// sheet are not there (they report so and return false). Picks that the engine would wait for use what is under the cursor.
+// coordinates, and the callbacks to the wrapper. Commands act on the drawing's plain state; a
+// measure (comandoDistancia with its results) waits inside the call for its two points. 3D
+// modelling, pan, move/copy, the distance command without results, undo, clipboard, materials
+// and the property sheet are not there (they report so and return false). Picks that the engine would wait for use what is under the cursor.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -109,12 +110,25 @@ namespace cad
             Tablas.Quita(id);
         }
 
-        /// <summary>A measure needs two picks the engine would wait for; the stand-in does not
-        /// wait, so no measure is taken.</summary>
+        /// <summary>One measure: waits inside the call, as the engine does, for two points (left
+        /// clicks or typed coordinates), then fills in both, their distance and the direction from
+        /// the first to the second (in the XY plane, as the measure callers draw it; radians
+        /// anticlockwise from the X axis) and returns true; Escape or an empty line ends it with false.</summary>
         public bool comandoDistancia(ref double x0, ref double y0, ref double z0, ref double x1, ref double y1, ref double z1, ref double distancia, ref double angulo, bool mostrarXY)
         {
-            Ordenes.Salida(E, "Distancia: designe dos puntos");
-            return false;
+            var ed = E;
+            var c = new Comando { Nombre = "Distancia", Pasos = "CC" };
+            double Dx() => c.Puntos[1][0] - c.Puntos[0][0];
+            double Dy() => c.Puntos[1][1] - c.Puntos[0][1];
+            c.Fin = cc => Ordenes.Salida(ed, string.Format(CultureInfo.InvariantCulture,
+                mostrarXY ? "Distancia = {0:0.000} (X {1:0.000}, Y {2:0.000})" : "Distancia = {0:0.000}", Ent.Hypot(Dx(), Dy()), Dx(), Dy()));
+            Ordenes.Modal(ed, c);
+            if (c.Puntos.Count < 2) return false;
+            x0 = c.Puntos[0][0]; y0 = c.Puntos[0][1]; z0 = c.Puntos[0][2];
+            x1 = c.Puntos[1][0]; y1 = c.Puntos[1][1]; z1 = c.Puntos[1][2];
+            distancia = Ent.Hypot(Dx(), Dy());
+            angulo = Math.Atan2(Dy(), Dx());
+            return true;
         }
 
         // Cursor, camera and view

@@ -176,6 +176,8 @@ namespace cad
         public List<double[]> Puntos = new List<double[]>();
         public List<double> Valores = new List<double>();
         public Action<Comando> Paso, Fin, Cancela;
+        /// <summary>Called last, once the command has ended or been cancelled.</summary>
+        public Action Acabado;
         public Action<Comando, string> Opcion;
 
         private int Requeridos => Pasos.TrimEnd('*').Length;

@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
 
 namespace cad
 {
@@ -115,6 +117,7 @@ namespace cad
             Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(2);
             ed.Actualiza?.Invoke(1);
+            c.Acabado?.Invoke();
         }
 
         public static void Cancela(EstadoEditor ed)
@@ -127,6 +130,24 @@ namespace cad
             Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(1);
             ed.Actualiza?.Invoke(1);
+            c.Acabado?.Invoke();
+        }
+
+        /// <summary>Starts the command and waits inside the call, as a modal dialog does, until it
+        /// ends or is cancelled: on a thread with a dispatcher (the UI thread) a nested frame keeps
+        /// clicks and keys coming in; on another thread the call blocks until the UI thread ends it.</summary>
+        public static void Modal(EstadoEditor ed, Comando c)
+        {
+            var marco = Dispatcher.FromThread(Thread.CurrentThread) == null ? null : new DispatcherFrame();
+            var hecho = new ManualResetEventSlim();
+            c.Acabado = () =>
+            {
+                hecho.Set();
+                if (marco != null) marco.Continue = false;
+            };
+            Inicia(ed, c);
+            if (marco != null) Dispatcher.PushFrame(marco);
+            else hecho.Wait();
         }
 
         private static Ent Nueva(EstadoDibujo d, string tipo, IEnumerable<double[]> vertices)
