@@ -14,7 +14,8 @@ namespace cad
         public int Handle;
         public string Tipo;
         public string Capa = "0";
-        public uint Color = 0xFFFFFFFF;
+        /// <summary>0xFFRRGGBB, or null for by layer: no colour was set.</summary>
+        public uint? Color;
         public double Grosor = 1;
         public ushort Patron = 0xFFFF;
         public List<double[]> Vertices = new List<double[]>();
@@ -98,7 +99,8 @@ namespace cad
     {
         public List<Capa> Capas = new List<Capa> { new Capa { Nombre = "0" } };
         public string CapaActual = "0";
-        public uint Color = 0xFFFFFFFF;
+        /// <summary>The current colour, null (by layer) until one is set.</summary>
+        public uint? Color;
         public double Grosor = 1;
         public ushort Patron = 0xFFFF;
         public SortedDictionary<int, Ent> Entidades = new SortedDictionary<int, Ent>();
