@@ -1,10 +1,13 @@
 // Stand-in for the native CAD engine's interactive commands behind 033_WraperCAD (see Editor.cs).
 // Reactor codes as the wrapper's enums number them: command 0 start, 1 cancel, 2 end; update
 // 1 = objects modified; edition 4..7 = editing start, tick, end, cancel; insertion 1 = deleting.
+// A command's output ends with an empty line when it ends or is cancelled, as the engine's does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
 
 namespace cad
 {
@@ -111,8 +114,10 @@ namespace cad
             if (c == null) return;
             ed.Comando = null;
             c.Fin?.Invoke(c);
+            Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(2);
             ed.Actualiza?.Invoke(1);
+            c.Acabado?.Invoke();
         }
 
         public static void Cancela(EstadoEditor ed)
@@ -122,8 +127,27 @@ namespace cad
             ed.Comando = null;
             c.Cancela?.Invoke(c);
             Salida(ed, "*Cancelado*");
+            Salida(ed, "");
             ed.ComandoInteractivo?.Invoke(1);
             ed.Actualiza?.Invoke(1);
+            c.Acabado?.Invoke();
+        }
+
+        /// <summary>Starts the command and waits inside the call, as a modal dialog does, until it
+        /// ends or is cancelled: on a thread with a dispatcher (the UI thread) a nested frame keeps
+        /// clicks and keys coming in; on another thread the call blocks until the UI thread ends it.</summary>
+        public static void Modal(EstadoEditor ed, Comando c)
+        {
+            var marco = Dispatcher.FromThread(Thread.CurrentThread) == null ? null : new DispatcherFrame();
+            var hecho = new ManualResetEventSlim();
+            c.Acabado = () =>
+            {
+                hecho.Set();
+                if (marco != null) marco.Continue = false;
+            };
+            Inicia(ed, c);
+            if (marco != null) Dispatcher.PushFrame(marco);
+            else hecho.Wait();
         }
 
         private static Ent Nueva(EstadoDibujo d, string tipo, IEnumerable<double[]> vertices)
