@@ -112,8 +112,8 @@ namespace Wellemex.App.Editor
                 _showingMainWindow = true;
                 Interops.InvocationArgs = message.Args;
                 // The show must run on the WPF dispatcher thread; status is captured by the lambda
-                // and read after the await.
-                await Application.Current.Dispatcher.InvokeAsync(() => {
+                // and read after the await. With no WPF application it stays ERROR.
+                if (Application.Current != null) await Application.Current.Dispatcher.InvokeAsync(() => {
                     try {
                         if (Application.Current.MainWindow != null && !Application.Current.MainWindow.IsVisible) {
                             Application.Current.MainWindow.Show();
