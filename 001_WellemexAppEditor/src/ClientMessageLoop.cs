@@ -94,10 +94,9 @@ namespace Wellemex.App.Editor
                             Interops.SetOwner(Application.Current.MainWindow);
                         }
                     });
-                    // With no WPF application, no reply is sent, although the handle is still
-                    // stored.
-                    _requester.SendMessage(new WellemexPipeMessageWithStatus(STATUS.OK));
                 }
+                // With no WPF application the handle is only stored.
+                _requester.SendMessage(new WellemexPipeMessageWithStatus(STATUS.OK));
             } else {
                 _requester.SendMessage(new WellemexPipeMessageWithStatus(STATUS.ERROR));
             }
