@@ -65,9 +65,11 @@ namespace Wellemex.App.Editor
                     }
                 }
             } catch {
+                // A handler that threw is no longer busy.
+                _handlingMessage = false;
             }
-            // Reached when nothing was read or a receive threw; while a handler is still busy this
-            // returns true, which keeps the caller's loop going.
+            // Reached when nothing was read or a receive or handler threw; while a handler is still
+            // busy this returns true, which keeps the caller's loop going.
             return _handlingMessage;
         }
 

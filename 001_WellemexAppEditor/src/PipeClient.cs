@@ -83,7 +83,7 @@ namespace Wellemex.App.Editor
                     bool processCanRun = true;
                     _mainJob = new ClientMessageLoop();
                     // Stops on pipe loss or when Execute returns false, which happens after an
-                    // exit message or when a failed receive leaves no handler busy.
+                    // exit message or when a failed receive or handler leaves no handler busy.
                     while (IsAlive && processCanRun) {
                         processCanRun = await _mainJob.Execute(this);
                     }

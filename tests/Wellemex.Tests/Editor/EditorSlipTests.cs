@@ -87,5 +87,20 @@ namespace Wellemex.Tests.Editor
                 .SetValue(message, new DateTime(2026, 1, 2, 13, 5, 0));
             Assert.Contains("02-01-2026 13:05:00", message.ToString());
         }
+
+        /// <summary>A host that sends a handshake and whose pipe breaks on the reply.</summary>
+        private class BrokenHost : IRequester
+        {
+            public bool IsConnected => true;
+            public bool ReceiveMessage(out WellemexPipeMessage message) { message = new HandshakeMessage(); return true; }
+            public bool SendMessage(WellemexPipeMessage message) => throw new System.IO.IOException("Pipe is broken.");
+            public Task<WellemexPipeMessage> Request(WellemexPipeMessage message) => Task.FromResult<WellemexPipeMessage>(null);
+        }
+
+        [Fact]
+        public void AFailedHandlerDoesNotKeepTheLoopBusy()
+        {
+            Assert.False(new ClientMessageLoop().Execute(new BrokenHost()).Result);
+        }
     }
 }
