@@ -240,9 +240,9 @@ namespace Wellemex.App.Editor
                 if (_points == null || _points.Length == 0)
                     return;
 
-                // With no transform function the stored array is rewritten in place, so the points
-                // are kept in canvas-local coordinates after the first render.
-                var transformedPoints = transformFunc == null ? _points : new double[_points.Length];
+                // With no transform function and heights kept, the stored array is rewritten in
+                // place, so the points are kept in canvas-local coordinates after such a render.
+                var transformedPoints = transformFunc == null && !ignoreZ ? _points : new double[_points.Length];
 
                 int[] solidColors = null;
                 if (solidColor != null)
@@ -255,8 +255,8 @@ namespace Wellemex.App.Editor
                 //get transformed points
                 var originDif = _currentTransformation == null ? new Vector3D() : this._currentTransformation.Origin - canvas.CADCRS.Origin;
                 var scaleDif = _currentTransformation == null ? new Vector3D() : this._currentTransformation.Scale - canvas.CADCRS.Scale;
-                // With no transform function the arrays are the same object, so recomputing is
-                // skipped only if the canvas origin and scale are unchanged since the last render.
+                // When the arrays are the same object, recomputing is skipped only if the canvas
+                // origin and scale are unchanged since the stored array was last rewritten.
                 if (_currentTransformation == null || solidColor != null || transformFunc != null || !Equals(_points, transformedPoints) || originDif.LengthSquared > 1e-10 || scaleDif.LengthSquared > 1e-10)
                 {
                     for (var i = 0; i < _points.Length; i += 3)
@@ -304,9 +304,10 @@ namespace Wellemex.App.Editor
 
 
 
-                // Copies the canvas origin and scale, so later changes to the canvas system are
-                // seen as a difference on the next render.
-                this._currentTransformation = new CRS() { Origin = new Point3D(canvas.CADCRS.Origin.X, canvas.CADCRS.Origin.Y, canvas.CADCRS.Origin.Z), Scale = new Vector3D(canvas.CADCRS.Scale.X, canvas.CADCRS.Scale.Y, canvas.CADCRS.Scale.Z) };
+                // Copies the canvas origin and scale the stored points are now local to, so later
+                // changes to the canvas system are seen as a difference on the next render.
+                if (Equals(_points, transformedPoints))
+                    this._currentTransformation = new CRS() { Origin = new Point3D(canvas.CADCRS.Origin.X, canvas.CADCRS.Origin.Y, canvas.CADCRS.Origin.Z), Scale = new Vector3D(canvas.CADCRS.Scale.X, canvas.CADCRS.Scale.Y, canvas.CADCRS.Scale.Z) };
 
                 //Show
                 if (canvas.CADControl != null)
