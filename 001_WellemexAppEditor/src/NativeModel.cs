@@ -26,6 +26,8 @@ namespace Wellemex.App.Editor
 
         private IDisposable UpdateNotificationDisposable;
 
+        private EventHandler ReloadReadOnlyModelsHandler;
+
         public string GID => _GID;
 
         public event EventHandler<int> CadPointSelected;
@@ -81,7 +83,10 @@ namespace Wellemex.App.Editor
             UpdateNotificationDisposable = Nodes.Subscribe(NotifyEdition);
 
 
-            Interops.ReloadReadOnlyModelsRequest += OnReloadReadOnlyModelsRequest;
+            // The static event holds the model only weakly, so a closed model can be collected.
+            var weakModel = new WeakReference<NativeModel>(this);
+            ReloadReadOnlyModelsHandler = (sender, e) => { if (weakModel.TryGetTarget(out var model)) model.OnReloadReadOnlyModelsRequest(sender, e); };
+            Interops.ReloadReadOnlyModelsRequest += ReloadReadOnlyModelsHandler;
         }
 
         private void OnReloadReadOnlyModelsRequest(object sender, EventArgs e)
@@ -159,15 +164,15 @@ namespace Wellemex.App.Editor
         }
 
         /// <summary>
-        /// Unsubscription from the static event happens only here; since that static event holds
-        /// the model, the finalizer cannot run while it stays subscribed.
+        /// Unsubscription from the static event happens only here; that event holds the model only
+        /// weakly, so the finalizer runs once nothing else holds it.
         /// </summary>
         ~NativeModel()
         {
             UpdateNotificationDisposable?.Dispose();
             UpdateNotificationDisposable = null;
 
-            Interops.ReloadReadOnlyModelsRequest -= OnReloadReadOnlyModelsRequest;
+            Interops.ReloadReadOnlyModelsRequest -= ReloadReadOnlyModelsHandler;
         }
 
         public virtual bool Reload()

@@ -102,5 +102,23 @@ namespace Wellemex.Tests.Editor
         {
             Assert.False(new ClientMessageLoop().Execute(new BrokenHost()).Result);
         }
+
+        [Fact]
+        public void AClosedModelIsCollected()
+        {
+            var model = new WeakReference(null);
+            var open = new System.Threading.Thread(() =>
+            {
+                var opened = NumberModel.Open(1, 2);
+                opened.Dispose();
+                model.Target = opened;
+            });
+            open.Start();
+            open.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(model.IsAlive);
+        }
     }
 }
