@@ -52,6 +52,9 @@ namespace Wellemex.App.Editor
         /// </summary>
         public void SetData(object source, List<double> points, List<int> colors, bool zoomAfterRender = false)
         {
+            // Dropped after Dispose, as in AddBuffer.
+            if (_pointsBuffers == null)
+                return;
             lock (_pointsBuffers)
             {
                 Source = source;

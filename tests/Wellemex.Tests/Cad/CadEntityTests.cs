@@ -95,5 +95,13 @@ namespace Wellemex.Tests.Cad
             item.Change();
             Assert.Equal(1, relayed);
         }
+
+        [Fact]
+        public void ALoadAfterDisposeIsDropped()
+        {
+            var cloud = new Wellemex.App.Editor.CadPointCloud();
+            cloud.Dispose();
+            cloud.SetData("late.lns", new System.Collections.Generic.List<double> { 1, 2, 3 }, new System.Collections.Generic.List<int> { 7 });
+        }
     }
 }
