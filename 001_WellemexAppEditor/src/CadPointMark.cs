@@ -130,15 +130,14 @@ namespace Wellemex.App.Editor
             double fCenterX = this._X;
             double fCenterY = this._Y;
             double fCenterZ = this._Z;
-            // The coordinate conversion is skipped when CADCRS is null, yet the scale below reads
-            // CADCRS unconditionally.
+            // With no CADCRS the coordinate conversion is skipped and the scale below is 1.
             if (canvas.CADCRS != null)
                 canvas.CADCRS.FromWorldToLocal(ref fCenterX, ref fCenterY, ref fCenterZ);
 
             // The half size is scaled per axis, e.g. size 0.1 at scale 2 gives arms 0.1 either
             // side.
-            double sx = r * canvas.CADCRS.Scale.X;
-            double sy = r * canvas.CADCRS.Scale.Y;
+            double sx = r * (canvas.CADCRS?.Scale.X ?? 1);
+            double sy = r * (canvas.CADCRS?.Scale.Y ?? 1);
 
             long hline = canvas.CADControl.nuevaLinea(fCenterX, fCenterY - sy, fCenterZ, fCenterX, fCenterY + sy, fCenterZ);
             long vline = canvas.CADControl.nuevaLinea(fCenterX - sx, fCenterY, fCenterZ, fCenterX + sx, fCenterY, fCenterZ);
