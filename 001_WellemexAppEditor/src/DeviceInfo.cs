@@ -37,12 +37,13 @@ namespace Wellemex.App.Editor
 
         private static double GetScreenInches()
         {
-            // The desktop device context is never released here, and each call takes another.
             var g = Graphics.FromHwnd(System.IntPtr.Zero);
             var desktop = g.GetHdc();
             // HORZSIZE and VERTSIZE report physical size in millimetres.
             int w = GetDeviceCaps(desktop, (int)DeviceCap.HORZSIZE);
             int h = GetDeviceCaps(desktop, (int)DeviceCap.VERTSIZE);
+            g.ReleaseHdc(desktop);
+            g.Dispose();
 
             // Millimetres to inches, e.g. 345 by 194 mm gives about 396 mm, 15.6 inches; a zero
             // size gives 0 and turns tablet mode on.

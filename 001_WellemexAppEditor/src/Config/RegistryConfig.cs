@@ -96,6 +96,7 @@ namespace Wellemex.App.Editor.Config
             foreach (var item in rutaRegistro)
             {
                 regKey = regSoftware.OpenSubKey(item, true);
+                regSoftware.Close();
                 if (regKey == null)
                 {
                     // Any missing key in the path means false and the properties are left
