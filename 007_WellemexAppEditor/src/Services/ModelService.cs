@@ -361,9 +361,10 @@ namespace Wellemex.App.Editor.Services
 
                     try
                     {
-                        // File.Copy does not overwrite, so an existing target file raises and is
-                        // logged as a write error.
-                        File.Copy(bindedFile, newFilename);
+                        // An existing target file is overwritten; a linked file that already has
+                        // the target name is kept as it is.
+                        if (!string.Equals(Path.GetFullPath(bindedFile), newFilename, StringComparison.OrdinalIgnoreCase))
+                            File.Copy(bindedFile, newFilename, true);
                     }
                     catch (Exception e)
                     {
