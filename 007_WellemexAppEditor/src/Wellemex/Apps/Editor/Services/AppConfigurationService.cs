@@ -119,6 +119,9 @@ namespace Wellemex.Apps.Editor.Services
         /// </summary>
         private RegistryConfig SetFromRegistry(string app = null)
         {
+            // The config in use is let go first, so the values applied below are not written
+            // into its key.
+            registryConfig = null;
             var config = new RegistryConfig(app);
             if (!config.Load())
             {
