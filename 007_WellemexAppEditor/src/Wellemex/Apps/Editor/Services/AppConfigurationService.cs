@@ -398,14 +398,12 @@ namespace Wellemex.Apps.Editor.Services
         }
 
         /// <summary>
-        /// Reverts theme and accent to the last Save or construction, and reloads the registry
-        /// values.
+        /// Reverts theme and accent to the last Save or construction, in the registry too, and
+        /// reloads the registry values.
         /// </summary>
         public void Cancel()
         {
-            CurrentTheme = _previousTheme;
-            CurrentAccent = _previousAccent;
-            SetAppConfiguration();
+            ChangeThemeAndAccent(_previousTheme, _previousAccent);
             registryConfig?.Load();
         }
 
