@@ -108,9 +108,9 @@ namespace Wellemex.App.Editor.Services
 
             lock (_entityLock)
             {
-                // The query is lazy, so the lock covers only building it. Enumeration happens
-                // later, outside the lock.
-                return _currentCanvas.Entities.Where(x => x.Layer.Resolve(_currentCanvas).Name == layerName);
+                // The list is taken under the lock, so later changes do not reach the caller's
+                // enumeration.
+                return _currentCanvas.Entities.Where(x => x.Layer.Resolve(_currentCanvas).Name == layerName).ToList();
             }
         }
     }
