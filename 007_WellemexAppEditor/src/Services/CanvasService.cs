@@ -137,9 +137,10 @@ namespace Wellemex.App.Editor.Services
             // Dispose the previous subscription first, so click events from an earlier current
             // canvas stop updating the button states.
             cadClickEvents?.Dispose();
+            var current = _current;
             cadClickEvents = Observable.FromEventPattern<CadClickEventHandler, CadClickArgs>(
-                    ev => _current.CadClickEvent += ev,
-                    ev => _current.CadClickEvent -= ev
+                    ev => current.CadClickEvent += ev,
+                    ev => current.CadClickEvent -= ev
                 ).Subscribe(
                     x =>
                     {
