@@ -64,7 +64,7 @@ namespace Wellemex.Tests.Editor
         private class Point
         {
             public double Pk;
-            public bool Hidden, OutOfRange;
+            public bool Hidden, OutOfRange, Deleted;
         }
 
         [Fact]
@@ -79,9 +79,15 @@ namespace Wellemex.Tests.Editor
             Set("CurrentMaxX", 101.0);
             var points = Enumerable.Range(0, 21).Select(i => new Point { Pk = i * 5 }).ToList();
 
-            dynamicPoints.ChangeUiList(points, p => p.OutOfRange, p => false, p => p.Hidden, p => p.Pk, (p, v) => p.OutOfRange = v, (p, v) => p.Hidden = v);
+            void Thin() => dynamicPoints.ChangeUiList(points, p => p.OutOfRange, p => p.Deleted, p => p.Hidden, p => p.Pk, (p, v) => p.OutOfRange = v, (p, v) => p.Hidden = v);
+            Thin();
 
             Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, points.Where(p => !p.Hidden).Select(p => p.Pk));
+
+            // Deleted points take no slot and do not count as shown.
+            points.Add(new Point { Pk = 50, Deleted = true });
+            Thin();
+            Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, points.Where(p => !p.Hidden && !p.Deleted).Select(p => p.Pk));
         }
 
         [Fact]

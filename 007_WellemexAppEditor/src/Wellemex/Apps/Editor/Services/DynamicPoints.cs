@@ -135,8 +135,8 @@ namespace Wellemex.Apps.Editor.Services
 
                 var noHide = new List<T>();
                 // Aggregate cannot throw here because the early return guarantees at least one
-                // point. On a tie in distance, the later point wins.
-                pkList.ForEach(p => noHide.Add(_points.Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
+                // shown point. On a tie in distance, the later point wins.
+                pkList.ForEach(p => noHide.Add(_points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)).Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
                 foreach (var item in _points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)))
                 {
                     // With the class constraint, == compares references, so only the exact points
