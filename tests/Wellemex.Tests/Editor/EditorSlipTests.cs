@@ -88,6 +88,9 @@ namespace Wellemex.Tests.Editor
             points.Add(new Point { Pk = 50, Deleted = true });
             Thin();
             Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, points.Where(p => !p.Hidden && !p.Deleted).Select(p => p.Pk));
+            points.ForEach(p => p.Deleted |= p.Pk > 10 && p.Pk < 100);
+            Thin();
+            Assert.Equal(new[] { 0.0, 5, 10, 100 }, points.Where(p => !p.Hidden && !p.Deleted).Select(p => p.Pk));
         }
 
         [Fact]

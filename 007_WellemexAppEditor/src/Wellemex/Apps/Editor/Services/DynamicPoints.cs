@@ -109,7 +109,7 @@ namespace Wellemex.Apps.Editor.Services
                     SetOutOfRange(item, newValue);
             }
 
-            var pointsToView = _points.Count(x => GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
+            var pointsToView = _points.Count(x => !IsDeleted(x) && GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
             var viewFromPoint = _points.OrderBy(x => GetPk(x)).FirstOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
             var viewLastPoint = _points.OrderBy(x => GetPk(x)).LastOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
 
