@@ -26,8 +26,9 @@ namespace Wellemex.App.Editor.Services
             // another type must not keep the old value.
             SingleFile = false;
             RegisterFileDescriptors();
-            // Each call adds another handler and none is ever removed. Registering twice rebuilds
-            // the descriptors twice for every language change.
+            // The handler of an earlier call is removed first, so one language change rebuilds
+            // the descriptors once.
+            Wellemex.App.Translations.TranslationSource.Instance.PropertyChanged -= LanguageChanged;
             Wellemex.App.Translations.TranslationSource.Instance.PropertyChanged += LanguageChanged;
         }
 
