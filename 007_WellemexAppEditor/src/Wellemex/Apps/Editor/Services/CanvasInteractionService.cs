@@ -33,6 +33,8 @@ namespace Wellemex.Apps.Editor.Services
 
         private readonly CompositeDisposable _disposables = new CompositeDisposable();
 
+        private readonly SerialDisposable _canvasMouseMove = new SerialDisposable();
+
         List<CommandItem> _contextualMenu;
 
         private bool IsLocked;
@@ -93,6 +95,7 @@ namespace Wellemex.Apps.Editor.Services
             // Starts observers with "nothing in edition" so they see a known first state.
             EditingEntity.OnNext(null);
             GetCurrentCanvas.DisposeWith(_disposables);
+            _canvasMouseMove.DisposeWith(_disposables);
             GetEntities.DisposeWith(_disposables);
             ListenLeftButton.DisposeWith(_disposables);
             ListenRightButton.DisposeWith(_disposables);
@@ -318,14 +321,13 @@ namespace Wellemex.Apps.Editor.Services
                     Canvas = x;
                     if (Canvas != null)
                     {
-                        // The move subscription goes into the service-wide disposables, so it
-                        // lasts as long as the service, not as long as this canvas.
-                        Observable
+                        // The move subscription lasts as long as this canvas is current; taking
+                        // it disposes the previous canvas's one.
+                        _canvasMouseMove.Disposable = Observable
                             .FromEventPattern(Canvas, "MouseMove")
                             .Distinct()
                             .ObserveOnDispatcher()
-                            .Subscribe(CanvasOnMouseMove)
-                            .DisposeWith(_disposables);
+                            .Subscribe(CanvasOnMouseMove);
 
                     }
                 }
