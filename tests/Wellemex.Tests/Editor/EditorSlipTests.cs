@@ -1,14 +1,19 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reactive;
 using System.Reactive.Linq;
+using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using ReactiveUI;
+using Splat;
 using Wellemex.App.Editor;
 using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.InteropsCore;
+using Wellemex.App.Editor.Progress;
 using Wellemex.App.Editor.Services;
 using Wellemex.Apps.Editor.Services;
 using Xunit;
@@ -59,7 +64,7 @@ namespace Wellemex.Tests.Editor
         private class Point
         {
             public double Pk;
-            public bool Hidden, OutOfRange;
+            public bool Hidden, OutOfRange, Deleted;
         }
 
         [Fact]
@@ -74,9 +79,18 @@ namespace Wellemex.Tests.Editor
             Set("CurrentMaxX", 101.0);
             var points = Enumerable.Range(0, 21).Select(i => new Point { Pk = i * 5 }).ToList();
 
-            dynamicPoints.ChangeUiList(points, p => p.OutOfRange, p => false, p => p.Hidden, p => p.Pk, (p, v) => p.OutOfRange = v, (p, v) => p.Hidden = v);
+            void Thin() => dynamicPoints.ChangeUiList(points, p => p.OutOfRange, p => p.Deleted, p => p.Hidden, p => p.Pk, (p, v) => p.OutOfRange = v, (p, v) => p.Hidden = v);
+            Thin();
 
             Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, points.Where(p => !p.Hidden).Select(p => p.Pk));
+
+            // Deleted points take no slot and do not count as shown.
+            points.Add(new Point { Pk = 50, Deleted = true });
+            Thin();
+            Assert.Equal(new[] { 0.0, 25, 50, 75, 100 }, points.Where(p => !p.Hidden && !p.Deleted).Select(p => p.Pk));
+            points.ForEach(p => p.Deleted |= p.Pk > 10 && p.Pk < 100);
+            Thin();
+            Assert.Equal(new[] { 0.0, 5, 10, 100 }, points.Where(p => !p.Hidden && !p.Deleted).Select(p => p.Pk));
         }
 
         [Fact]
@@ -119,6 +133,42 @@ namespace Wellemex.Tests.Editor
             GC.WaitForPendingFinalizers();
             GC.Collect();
             Assert.False(model.IsAlive);
+        }
+
+        /// <summary>Says yes to every question and counts the errors logged.</summary>
+        private class YesUser : IUserInteractionService, ILogService
+        {
+            public int Errors;
+            public Task<bool> ShowUserDialog(UserInteractionDialogRequest request) => Task.FromResult(true);
+            public Task<bool> ShowWaitingWindow(string title, string message, Task task, IProgressNotifier progress = null) => Task.FromResult(true);
+            public Subject<LogMessage> LogEntrySubject { get; } = new Subject<LogMessage>();
+            public Subject<Unit> ClearRequest { get; } = new Subject<Unit>();
+            public Action<LogMessage> CustomAlertCallback { get; set; }
+            public void Log(object sender, LogMessage.LOG_LEVEL level, string msg, bool asAlert = false) { }
+            public void LogInfo(object sender, string msg, bool asAlert = false) { }
+            public void LogWarning(object sender, string msg, bool asAlert = false) { }
+            public void LogError(object sender, string msg, bool asAlert = false) => Errors++;
+            public void Clear() { }
+        }
+
+        [Fact]
+        public void LinkedFileIsSavedAgainAndInPlace()
+        {
+            var user = new YesUser();
+            Locator.CurrentMutable.RegisterConstant<IUserInteractionService>(user);
+            Locator.CurrentMutable.RegisterConstant<ILogService>(user);
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(folder, "a.prf"), "linked");
+            var model = NumberModel.Open(1);
+            model.AddBindedFile(Path.Combine(folder, "a.prf"));
+            var models = new ModelService();
+
+            Assert.True(models.Save(model, Path.Combine(folder, "a.num")));
+            Assert.True(models.Save(model, Path.Combine(folder, "b.num")));
+            Assert.True(models.Save(model));
+
+            Assert.Equal(0, user.Errors);
+            Assert.Equal("linked", File.ReadAllText(Path.Combine(folder, "b.prf")));
         }
     }
 }

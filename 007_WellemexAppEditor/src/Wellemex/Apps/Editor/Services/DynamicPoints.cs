@@ -109,7 +109,7 @@ namespace Wellemex.Apps.Editor.Services
                     SetOutOfRange(item, newValue);
             }
 
-            var pointsToView = _points.Count(x => GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
+            var pointsToView = _points.Count(x => !IsDeleted(x) && GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
             var viewFromPoint = _points.OrderBy(x => GetPk(x)).FirstOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
             var viewLastPoint = _points.OrderBy(x => GetPk(x)).LastOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
 
@@ -135,8 +135,8 @@ namespace Wellemex.Apps.Editor.Services
 
                 var noHide = new List<T>();
                 // Aggregate cannot throw here because the early return guarantees at least one
-                // point. On a tie in distance, the later point wins.
-                pkList.ForEach(p => noHide.Add(_points.Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
+                // shown point. On a tie in distance, the later point wins.
+                pkList.ForEach(p => noHide.Add(_points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)).Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
                 foreach (var item in _points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)))
                 {
                     // With the class constraint, == compares references, so only the exact points
