@@ -135,9 +135,9 @@ namespace Wellemex.App.Editor.ViewModels
             }
         }
         /// <summary>
-        /// Parses up to three comma-separated local values, converts them to world coordinates and
-        /// returns only x and y. A missing z stays 0, parts past the third are ignored, and a part
-        /// Double.Parse cannot read throws FormatException.
+        /// Parses up to three comma-separated world values, as the box shows them, converts them to
+        /// the canvas's local coordinates and returns only x and y. A missing z stays 0, parts past
+        /// the third are ignored, and a part Double.Parse cannot read throws FormatException.
         /// </summary>
         private string CorrectCoordinates(string value, Wellemex.Cad.CRS crs)
         {
@@ -147,7 +147,7 @@ namespace Wellemex.App.Editor.ViewModels
             {
                 new_values[i]=Double.Parse(splitted_coordinates[i], CultureInfo.InvariantCulture);
             }
-            crs.FromLocalToWorld(ref new_values[0], ref new_values[1], ref new_values[2]);
+            crs.FromWorldToLocal(ref new_values[0], ref new_values[1], ref new_values[2]);
             var ret = FormatInputDouble(new_values[0]) + "," + FormatInputDouble(new_values[1]);
             return ret;
         } 
