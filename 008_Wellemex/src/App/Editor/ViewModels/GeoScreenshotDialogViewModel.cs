@@ -300,8 +300,9 @@ namespace Wellemex.App.Editor.ViewModels
                     Path.GetExtension(path);
                 frameFilePath = Path.Combine(Path.GetDirectoryName(path)!, frameFilePath);
             }
-            // Briefly resizes the display to the requested size to read the world coordinates of
-            // its two corners, then restores the viewport size.
+            // Briefly resizes the display to the requested size, or to one tile's with a
+            // reduction, to read the world coordinates of its two corners, then restores the
+            // viewport size.
             void GetCornerCoordinates(out double _ox, out double _oy, out double _ex, out double _ey, int reduction)
             {
                 _ox = 0; _oy = 0; _ex = 0; _ey = 0; double _fix = 0;
@@ -348,7 +349,7 @@ namespace Wellemex.App.Editor.ViewModels
                         if (GenerateGeoRef)
                         {
                             double cox, coy, cex, cey;
-                            GetCornerCoordinates(out cox, out coy, out cex, out cey, 1);
+                            GetCornerCoordinates(out cox, out coy, out cex, out cey, reductions);
                             if (!IncludeOrigin)
                             {
                                 // Without the origin, tile offsets are relative to the first
