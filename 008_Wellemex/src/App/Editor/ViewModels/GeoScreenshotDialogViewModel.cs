@@ -435,7 +435,7 @@ namespace Wellemex.App.Editor.ViewModels
 
             double dx = max_x - min_x;
             double dy = max_y - min_y;
-            _PixelAspectRatio = dx / dy;
+            _PixelAspectRatio = Math.Abs(dx / dy);
 
             // Visible extent equals viewport pixels times the per-pixel size; the axis may be
             // flipped, so the widths take absolute values.
