@@ -162,7 +162,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 }
             }
 
-            await Application.Current.Dispatcher.InvokeAsync(async () =>
+            await await Application.Current.Dispatcher.InvokeAsync(async () =>
             {
                 // Captured before the awaits so the rename compares against the edited value.
                 var newName = Name;
