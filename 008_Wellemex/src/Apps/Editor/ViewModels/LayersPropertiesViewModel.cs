@@ -152,16 +152,27 @@ namespace Wellemex.Apps.Editor.ViewModels
             //Desactivar la escucha de cambios de las capas. Así creamos una sola operacion de 
             //cambios múltiples capas.
             Services.Cad.EnableLayersUpdatesNotifications(false);
-            // Copied first because awaiting UpdateLayer can change Layers while the loop runs.
-            var layers = Layers.ToList();
-            foreach (var layer in layers)
+            try
             {
-                // Layers are updated one at a time, in list order, while notifications are off, so
-                // the document refresh comes once at the end instead of once per layer.
-                await layer.UpdateLayer();
+                // Copied first because awaiting UpdateLayer can change Layers while the loop runs.
+                var layers = Layers.ToList();
+                foreach (var layer in layers)
+                {
+                    // Layers are updated one at a time, in list order, while notifications are off, so
+                    // the document refresh comes once at the end instead of once per layer.
+                    await layer.UpdateLayer();
+                }
             }
-            //Activar la escucha de cambios de las capas.
-            Services.Cad.EnableLayersUpdatesNotifications(true);
+            catch (Exception e)
+            {
+                // Nothing awaits this method, so a failed update is reported here.
+                Services.Log.LogError(this, e.Message, true);
+            }
+            finally
+            {
+                //Activar la escucha de cambios de las capas.
+                Services.Cad.EnableLayersUpdatesNotifications(true);
+            }
         }
 
         protected override void CancelExecute()
