@@ -23,6 +23,8 @@ namespace Wellemex.App.Editor.ViewModels
         /// </summary>
         private IObservable<Unit> RunEraseCommand()
         {
+            if (canvas is null)
+                return Observable.Return(Unit.Default);
             if (canvas.InInteractiveCommand)
             {
                 canvas.CADControl.cancelaComando();

@@ -156,6 +156,8 @@ namespace Wellemex.Apps.Editor.ViewModels
 
         private IObservable<Unit> RunEraseCommand()
         {
+            if (Canvas is null)
+                return Observable.Return(Unit.Default);
             // An interactive command still running is cancelled first, so erase does not start on
             // top of it.
             if (Canvas.InInteractiveCommand)
