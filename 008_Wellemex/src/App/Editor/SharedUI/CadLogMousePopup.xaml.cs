@@ -40,7 +40,7 @@ namespace Wellemex.App.Editor.SharedUI
 				this.OneWayBind(this.ViewModel, vm => vm.Msg, v => v.Log_Text.Text)
 				    .DisposeWith(d);
 
-				this.OneWayBind(this.ViewModel, vm => vm.RequiresInput, v => v.Log_Text.Visibility, b => b ? Visibility.Visible : Visibility.Collapsed)
+				this.OneWayBind(this.ViewModel, vm => vm.RequiresInput, v => v.Log_Input.Visibility, b => b ? Visibility.Visible : Visibility.Collapsed)
 				    .DisposeWith(d);
 			});
 		}
