@@ -55,8 +55,8 @@ namespace Wellemex.App.Editor.SharedUI
 						SystemSounds.Exclamation.Play();
 						break;
 					case LogMessage.LOG_LEVEL.Error:
-						// Errors use the Asterisk system sound and warnings use Exclamation.
-						SystemSounds.Asterisk.Play();
+						// Errors use the Hand system sound and warnings use Exclamation.
+						SystemSounds.Hand.Play();
 						break;
 					case LogMessage.LOG_LEVEL.Info:
 					default:
