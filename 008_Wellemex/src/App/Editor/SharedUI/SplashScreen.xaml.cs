@@ -24,12 +24,14 @@ namespace Wellemex.App.Editor.SharedUI
         public static void ShowSplashScreen(string appName)
         {
             //Display the SplashScreen on a separate thread.
+            var shown = new ManualResetEventSlim();
             var splashScreenThread = new Thread(() =>
             {
                 _Instance = new SplashScreen();
 
                 _Instance.AppName.Text = appName;
                 _Instance.Show();
+                shown.Set();
 
                 //When the window closes, shut down the dispatcher.
                 _Instance.Closed += (s, e) =>
@@ -46,6 +48,8 @@ namespace Wellemex.App.Editor.SharedUI
             //Set the apartment state and start the thread.
             splashScreenThread.SetApartmentState(ApartmentState.STA);
             splashScreenThread.Start();
+            // Returns once the window is shown, so CloseSplashScreen finds it.
+            shown.Wait();
         }
 
         public static void CloseSplashScreen()
