@@ -44,6 +44,7 @@ namespace Wellemex.App.Editor.ViewModels
         private IDisposable Updating;
         private IEnumerable<NativeModel> _models;
 
+        [Reactive]
         public ObservableCollection<ClosingProfile> ClosingProfiles { get; set; }
 
         public ReactiveCommand<Unit,Unit> SaveAndCloseCommand { get; }
