@@ -70,8 +70,11 @@ namespace Wellemex.Apps.Editor.SharedUI
                         x => LayerColor.SelectedColorChanged -= x)
                     .Subscribe(e =>
                     {
-                        ViewModel.Color = e.EventArgs.NewValue.Value;
-                    });
+                        // The picker shows the colour opaque, so the layer keeps its own alpha.
+                        var c = e.EventArgs.NewValue.Value;
+                        ViewModel.Color = Color.FromArgb(ViewModel.Color.A, c.R, c.G, c.B);
+                    })
+                    .DisposeWith(d);
 
 
                 // In a menu row, a left click opens the full layers dialog instead of the picker.
