@@ -144,7 +144,7 @@ namespace Wellemex.Apps.Editor.ViewModels
 
             MergePolylilinesCommand = ReactiveCommand.CreateFromObservable(() =>
             {
-                Services.CanvasInteraction.RunRepeatableCommand(TranslationSource.Instance["VertexRemoveWindow"], async () =>
+                Services.CanvasInteraction.RunRepeatableCommand(TranslationSource.Instance["MergePolylines"], async () =>
                     await ExecuteCommand(new MergePolylinesCommand(), new CADCommandEntityHandlerParameter(CurrentEntity, CurrentEntityHandler))
                 );
 
