@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using System.Reactive.Disposables;
 using System.Windows;
 using ReactiveUI;
 using Wellemex.App.Editor.ViewModels;
@@ -23,7 +24,8 @@ namespace Wellemex.App.Editor.SharedUI
                 // command's can-execute state.
                 this.BindCommand(ViewModel,
                         vm => vm.EraseCommand,
-                        v => v.EraseEntity);
+                        v => v.EraseEntity)
+                    .DisposeWith(d);
             });
         }
     }
