@@ -15,9 +15,9 @@ namespace Wellemex.Apps.Editor.SharedUI
 
             this.WhenActivated(d =>
             {
-                this.OneWayBind(ViewModel, vm => vm.EditorSettingsContent, v => v.EditorContent.Content);
+                this.OneWayBind(ViewModel, vm => vm.EditorSettingsContent, v => v.EditorContent.Content).DisposeWith(d);
                 // Hides the Editor tab while the view model supplies no editor-specific content.
-                this.OneWayBind(ViewModel, vm => vm.EditorSettingsContent, v => v.EditorContent.Visibility, content => content == null ? Visibility.Collapsed : Visibility.Visible);
+                this.OneWayBind(ViewModel, vm => vm.EditorSettingsContent, v => v.EditorContent.Visibility, content => content == null ? Visibility.Collapsed : Visibility.Visible).DisposeWith(d);
 
                 this.BindCommand(ViewModel, vm => vm.AcceptCommand, v => v.Accept).DisposeWith(d);
                 this.BindCommand(ViewModel, vm => vm.CancelCommand, v => v.Cancel).DisposeWith(d);
@@ -40,7 +40,7 @@ namespace Wellemex.Apps.Editor.SharedUI
                 {
                     Window.GetWindow(this)?.Close();
                     x.SetOutput(Unit.Default);
-                });
+                }).DisposeWith(d);
             });
         }
     }
