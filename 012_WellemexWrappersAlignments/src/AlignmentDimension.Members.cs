@@ -24,6 +24,7 @@ namespace Wellemex.Wrappers.Alignments
         public AlignmentDimensionText(IntPtr native)
         {
             _NativePtr = native;
+            isPtrOwner = false;
         }
     }
 }

@@ -14,6 +14,11 @@ namespace Wellemex.Wrappers.Alignments
         protected IntPtr _NativePtr;
 
         /// <summary>
+        /// Indica si esta clase es la propietaria del objeto nativo
+        /// </summary>
+        private bool isPtrOwner;
+
+        /// <summary>
         /// Devuelve la direccion del objeto nativo AlignmentDimensionText envuelto por esta clase
         /// </summary>
         /// <returns></returns>
@@ -29,9 +34,10 @@ namespace Wellemex.Wrappers.Alignments
         unsafe void DisposeAlignmentDimensionText()
         {
 
-            // Always deletes, whoever owns the pointer; the instances that
-            // AlignmentDimension.Texts builds point into the dimension's own vector.
-            Module1.delete(_NativePtr.ToPointer(), 520u);
+            // Borrowed pointers are left alone; the instances that AlignmentDimension.Texts
+            // builds point into the dimension's own vector, which frees them.
+            if (this.isPtrOwner)
+                Module1.delete(_NativePtr.ToPointer(), 520u);
         }
 
         /// <summary>

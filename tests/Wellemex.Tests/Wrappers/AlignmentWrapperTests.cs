@@ -1,0 +1,26 @@
+using Wellemex.Wrappers.Alignments;
+using Xunit;
+
+namespace Wellemex.Tests.Wrappers
+{
+    /// <summary>
+    /// A wrapper taken from a collection points into it: disposing the wrapper leaves the item there.
+    /// </summary>
+    public class AlignmentWrapperTests
+    {
+        [Fact]
+        public void DisposingADimensionTextKeepsTheDimensionsText()
+        {
+            var alignment = new Alignment();
+            alignment.Add(new AlignmentVertex { Type = SEGMENT_TYPE.STRAIGHT_LINE, Length = 100 });
+            var dimension = alignment.Dimensions(0, 100, false, 50, 100)[1];
+
+            dimension.Texts[0].Dispose();
+
+            Assert.Equal("50", dimension.Texts[0].Text);
+            dimension.Dispose();
+            alignment.Dispose();
+        }
+
+    }
+}
