@@ -11,6 +11,11 @@ namespace Wellemex.Wrappers.Alignments
 	{
 		private IntPtr nativePtr;
 
+		/// <summary>
+		/// Whether this wrapper owns the native node; a node of a VerticalAlignment belongs to it.
+		/// </summary>
+		private bool isPtrOwner;
+
 		public IntPtr GetNativePtr()
 		{
 			return nativePtr;
@@ -19,12 +24,14 @@ namespace Wellemex.Wrappers.Alignments
 		public VerticalAlignNode(IntPtr nativeNode)
 		{
 			nativePtr = nativeNode;
+			isPtrOwner = false;
 		}
 
 		private unsafe void DeleteNative()
 		{
-			// Frees the node as a 72-byte native block.
-			Module1.delete(nativePtr.ToPointer(), 72uL);
+			// Frees the node as a 72-byte native block, only if this wrapper owns it.
+			if (isPtrOwner)
+				Module1.delete(nativePtr.ToPointer(), 72uL);
 		}
 
 		public unsafe VERTICAL_AGREEMENT_SIMMETRY Type

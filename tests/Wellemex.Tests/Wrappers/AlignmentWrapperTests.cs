@@ -22,5 +22,18 @@ namespace Wellemex.Tests.Wrappers
             alignment.Dispose();
         }
 
+        [Fact]
+        public void DisposingANodeKeepsTheVerticalAlignmentsNode()
+        {
+            var vertical = new VerticalAlignment();
+            vertical.AddNode(0, 10);
+            vertical.AddNode(100, 12);
+            vertical[0].Type = VERTICAL_AGREEMENT_SIMMETRY.kAsymmetric;
+
+            vertical[0].Dispose();
+
+            Assert.Equal(VERTICAL_AGREEMENT_SIMMETRY.kAsymmetric, vertical[0].Type);
+            vertical.Dispose();
+        }
     }
 }
