@@ -124,10 +124,11 @@ namespace Wellemex.Wrappers.Formats
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // The native destructor runs only when disposing is true, so a call with false
-            // releases nothing.
-            if (disposing)
+            // releases nothing; the pointer is cleared so a second Dispose destroys nothing.
+            if (disposing && _NativePtr != IntPtr.Zero)
             {
                 Wellemex.Formats.Trs.TrsDocument.TrsDocument_destruct_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer());
+                _NativePtr = IntPtr.Zero;
             }
         }
 
