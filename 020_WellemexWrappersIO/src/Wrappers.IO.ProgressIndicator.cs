@@ -80,10 +80,12 @@ namespace Wellemex.Wrappers.IO
         private unsafe void Dispose_unmanaged()
         {
             Wellemex.IO.ProgressIndicator* ptr = ((Wellemex.IO.ProgressIndicator*)_NativePtr.ToPointer());
-            // A zero pointer means there is no native tracker, so the native dispose is skipped.
+            // A zero pointer means there is no native tracker, so the native dispose is skipped;
+            // it is zeroed after the dispose, so a second Dispose releases nothing.
             if ((ptr != null))
             {
                 Wellemex.IO.ProgressIndicator.Dispose(ptr, 1);
+                _NativePtr = IntPtr.Zero;
             }
         }
 
