@@ -986,6 +986,10 @@ namespace Wellemex.Cad.Wpf {
                     return false;
                 }
 
+                // The entities are listed here, on the caller's thread, so the task never enumerates
+                // a collection that the UI thread is changing.
+                entities = entities.ToList();
+
                 // The task is created unstarted so the continuation can be attached before Start;
                 // otherwise a fast task could finish before RunPendingRenders is chained.
                 this._RenderTask = new Task(() => {
@@ -1010,8 +1014,9 @@ namespace Wellemex.Cad.Wpf {
 
                             var ee = entity as ICADEditable;
                             // An entity being edited is left alone; the edition process fires its own
-                            // redraw when it finishes.
-                            if (ee == null || !ee.InEdition) {
+                            // redraw when it finishes. One removed since the request is skipped too: its
+                            // removal cleans only the handlers it already had.
+                            if ((ee == null || !ee.InEdition) && this.Entities.Contains(entity)) {
                                 // Each entity starts from layer "0" so an entity without a layer never
                                 // inherits the layer applied for the entity before it.
                                 this.cadControl.capaActual("0");
