@@ -26,6 +26,8 @@ namespace Wellemex.Cad.Wpf.Controls
             base.OnApplyTemplate();
 
             grid = (Grid)GetTemplateChild("PART_Grid");
+            // Commands set before the template was applied were only stored; they are built here.
+            CommandsChanged(this, new DependencyPropertyChangedEventArgs(CommandsProperty, null, Commands));
         }
 
         public IEnumerable<CommandItem> Commands
@@ -103,8 +105,9 @@ namespace Wellemex.Cad.Wpf.Controls
         }
 
         /// <summary>
-        /// Before the template is applied, grid is null and the value is only stored. Children are
-        /// always cleared, but columns are rebuilt only for a non-null sequence.
+        /// Before the template is applied, grid is null and the value is only stored, to be built
+        /// by OnApplyTemplate. Children are always cleared, but columns are rebuilt only for a
+        /// non-null sequence.
         /// </summary>
         private static void CommandsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
