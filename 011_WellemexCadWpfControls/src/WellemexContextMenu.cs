@@ -40,6 +40,8 @@ namespace Wellemex.Cad.Wpf.Controls
             // applied more than once.
             commandsPanel.Closed -= MenuOnClosed;
             commandsPanel.Closed += MenuOnClosed;
+            // Commands set before the template was applied were only stored; they are built here.
+            CommandsChanged(this, new DependencyPropertyChangedEventArgs(CommandsProperty, null, Commands));
         }
 
         /// <summary>
@@ -80,8 +82,8 @@ namespace Wellemex.Cad.Wpf.Controls
         }
 
         /// <summary>
-        /// Items are rebuilt from scratch on every change. A null value, or one that is not
-        /// IEnumerable&lt;CommandItem&gt;, leaves the menu empty.
+        /// Items are rebuilt from scratch on every change and when the template is applied. A
+        /// null value, or one that is not IEnumerable&lt;CommandItem&gt;, leaves the menu empty.
         /// </summary>
         private static void CommandsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
