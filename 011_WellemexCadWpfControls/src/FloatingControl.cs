@@ -28,6 +28,7 @@ namespace Wellemex.Cad.Wpf.Controls
             _container = (Border) GetTemplateChild("PART_Container");
 
             this.Unloaded += OnUnloaded;
+            this.Loaded += OnLoaded;
 
             this.MouseEnter += ContainerOnMouseEnter;
             this.MouseLeave += ContainerOnMouseLeave;
@@ -126,6 +127,24 @@ namespace Wellemex.Cad.Wpf.Controls
 
             this.MouseEnter -= ContainerOnMouseEnter;
             this.MouseLeave -= ContainerOnMouseLeave;
+        }
+
+        /// <summary>
+        /// A control loaded again, e.g. on switching tabs, gets back the handlers OnUnloaded
+        /// removed; they are removed first, so the first load keeps one subscription.
+        /// </summary>
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            OnUnloaded(sender, e);
+
+            this.MouseEnter += ContainerOnMouseEnter;
+            this.MouseLeave += ContainerOnMouseLeave;
+            if (_container != null)
+            {
+                _container.PreviewMouseLeftButtonDown += ContainerOnPreviewMouseLeftButtonDown;
+                _container.PreviewMouseLeftButtonUp += ContainerOnPreviewMouseLeftButtonUp;
+                _container.PreviewMouseMove += ContainerOnPreviewMouseMove;
+            }
         }
     }
 }
