@@ -106,6 +106,8 @@ namespace Wellemex.Wrappers.IO.PDF
             if (fDisposing)
             {
                 ReleaseManaged();
+                // Finalization is suppressed after this, so an explicit Dispose frees the block too.
+                DeleteBlock();
             }
             else
             {
