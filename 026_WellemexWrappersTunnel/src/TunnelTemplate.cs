@@ -58,6 +58,9 @@ namespace Wellemex.Wrappers.Tunnel
             if (this.isOwner)
             {
                 NativeModule.delete(((System.IntPtr)this._NativePtr).ToPointer(), 48);
+                // Cleared, so a second Dispose frees nothing.
+                this._NativePtr = System.IntPtr.Zero;
+                this.isOwner = false;
             }
         }
 
