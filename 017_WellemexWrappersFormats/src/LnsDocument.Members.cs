@@ -34,7 +34,8 @@ namespace Wellemex.Wrappers.Formats
 
 		private unsafe void DisposeLnsDocumentInstance()
 		{
-			NativeLnsDocument.LnsDocument_destruct_Formats_Lns_impl(Native);
+			if (isPtrOwner)
+				NativeLnsDocument.LnsDocument_destruct_Formats_Lns_impl(Native);
 			_NativePtr = IntPtr.Zero;
 		}
 

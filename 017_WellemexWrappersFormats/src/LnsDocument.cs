@@ -18,21 +18,24 @@ namespace Wellemex.Wrappers.Formats
 		}
 		
 		protected IntPtr _NativePtr;
+		private bool isPtrOwner;
 		public IntPtr GetNativePtr() { return _NativePtr; }
 		
 		/// <summary>
-		/// Wraps an existing native pointer without creating one, yet Dispose still calls the
-		/// native dispose on it.
+		/// Wraps an existing native pointer without creating one, such as a profile of a
+		/// TrsDocument, so Dispose leaves it to its owner.
 		/// </summary>
 		public LnsDocument(IntPtr native)
 		{
 			_NativePtr = native;
+			isPtrOwner = false;
 		}
 		
 		public LnsDocument()
 		{
 			IntPtr native = CreateNewLnsDocumentInstance();
 			_NativePtr = native;
+			isPtrOwner = true;
 		}
 		
 		/// <summary>

@@ -1,4 +1,6 @@
+using System.IO;
 using Wellemex.Wrappers.Alignments;
+using Wellemex.Wrappers.Formats;
 using Xunit;
 
 namespace Wellemex.Tests.Wrappers
@@ -6,7 +8,7 @@ namespace Wellemex.Tests.Wrappers
     /// <summary>
     /// A wrapper taken from a collection points into it: disposing the wrapper leaves the item there.
     /// </summary>
-    public class AlignmentWrapperTests
+    public class BorrowedWrapperTests
     {
         [Fact]
         public void DisposingADimensionTextKeepsTheDimensionsText()
@@ -34,6 +36,21 @@ namespace Wellemex.Tests.Wrappers
 
             Assert.Equal(VERTICAL_AGREEMENT_SIMMETRY.kAsymmetric, vertical[0].Type);
             vertical.Dispose();
+        }
+
+        [Fact]
+        public void DisposingAProfileKeepsTheCrossSectionsProfile()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "TRS\nK 5\nP 1 2 0\nP 3 4 0\n");
+            var trs = new TrsDocument();
+            Assert.True(trs.Load(path));
+
+            trs.Profile(5).Dispose();
+
+            Assert.Equal(2, trs.Profile(5).PointCount());
+            trs.Dispose();
+            File.Delete(path);
         }
     }
 }
