@@ -163,9 +163,14 @@ namespace Wellemex.Wrappers.Alignments
         unsafe void DisposeAlignmentVertex()
         {
             // Borrowed pointers are left alone; only memory created by the parameterless
-            // constructor is released, using the same 72-byte size it was allocated with.
+            // constructor is released, using the same 72-byte size it was allocated with, and
+            // only once.
             if (this.isPtrOwner)
+            {
                 Module1.delete(nativePtr.ToPointer(), 72u);
+                nativePtr = IntPtr.Zero;
+                isPtrOwner = false;
+            }
         }
 
 
