@@ -108,9 +108,8 @@ namespace Wellemex.Cad {
         protected virtual void PostRender(ICadCanvas canvas) { }
 
         /// <summary>
-        /// Captured when the entity is constructed. Notify posts through it, so the entity must be
-        /// created on a thread that has a SynchronizationContext, or Notify throws
-        /// NullReferenceException.
+        /// Captured when the entity is constructed. Notify posts through it; it is null when the
+        /// entity is created on a thread without a SynchronizationContext.
         /// </summary>
         private SynchronizationContext _syncCtx = SynchronizationContext.Current;
         private ICadCanvas _subscribeTo;
@@ -248,8 +247,12 @@ namespace Wellemex.Cad {
         public event PropertyChangedEventHandler PropertyChanged;
         protected void Notify(string prop) {
             // Posted rather than raised inline, so subscribers run later on the captured context,
-            // never inside the setter.
-            _syncCtx.Post(_ => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(prop)), null);
+            // never inside the setter. Without a context it is raised inline.
+            if (_syncCtx != null) {
+                _syncCtx.Post(_ => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(prop)), null);
+            } else {
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(prop));
+            }
         }
         #endregion
 

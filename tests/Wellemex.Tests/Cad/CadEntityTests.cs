@@ -95,5 +95,17 @@ namespace Wellemex.Tests.Cad
             item.Change();
             Assert.Equal(1, relayed);
         }
+
+        [Fact]
+        public void EntityBuiltOnAThreadWithoutContextNotifies()
+        {
+            // Set in the test itself: xunit installs its own context after the constructor.
+            SynchronizationContext.SetSynchronizationContext(null);
+            var entity = new PointEntity();
+            string changed = null;
+            entity.PropertyChanged += (s, e) => changed = e.PropertyName;
+            entity.EnterSelection("point");
+            Assert.Equal("IsSelected", changed);
+        }
     }
 }
