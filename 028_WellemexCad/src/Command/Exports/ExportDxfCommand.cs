@@ -6,8 +6,7 @@ namespace Wellemex.Cad.Command.Exports
         {
             // The target path comes from ExportDxfCommandParameters.
             var p = parameter as ExportDxfCommandParameters;
-            canvas.SaveAsDXF(p.Path);
-            return false;
+            return canvas.SaveAsDXF(p.Path);
         }
     }
     /// <summary>
