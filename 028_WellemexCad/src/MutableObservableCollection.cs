@@ -23,7 +23,13 @@ namespace Wellemex.Cad {
             BindEvents();
         }
 
+        /// <summary>
+        /// Items copied in by a constructor raise no CollectionChanged, so they are subscribed here.
+        /// </summary>
         private void BindEvents() {
+            foreach (T item in this) {
+                item.PropertyChanged += Item_PropertyChanged;
+            }
             this.CollectionChanged += MutableObservableCollection_CollectionChanged;
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using Wellemex.Cad;
@@ -106,6 +107,17 @@ namespace Wellemex.Tests.Cad
             entity.PropertyChanged += (s, e) => changed = e.PropertyName;
             entity.EnterSelection("point");
             Assert.Equal("IsSelected", changed);
+        }
+
+        [Fact]
+        public void ItemsGivenToTheConstructorAreRelayed()
+        {
+            var item = new Item();
+            var items = new MutableObservableCollection<Item>(new List<Item> { item });
+            int relayed = 0;
+            items.ItemPropertyChanged += (s, e) => relayed++;
+            item.Change();
+            Assert.Equal(1, relayed);
         }
     }
 }
