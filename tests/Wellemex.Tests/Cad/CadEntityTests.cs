@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading;
 using Wellemex.Cad;
@@ -102,6 +103,29 @@ namespace Wellemex.Tests.Cad
             var cloud = new Wellemex.App.Editor.CadPointCloud();
             cloud.Dispose();
             cloud.SetData("late.lns", new System.Collections.Generic.List<double> { 1, 2, 3 }, new System.Collections.Generic.List<int> { 7 });
+        }
+
+        [Fact]
+        public void EntityBuiltOnAThreadWithoutContextNotifies()
+        {
+            // Set in the test itself: xunit installs its own context after the constructor.
+            SynchronizationContext.SetSynchronizationContext(null);
+            var entity = new PointEntity();
+            string changed = null;
+            entity.PropertyChanged += (s, e) => changed = e.PropertyName;
+            entity.EnterSelection("point");
+            Assert.Equal("IsSelected", changed);
+        }
+
+        [Fact]
+        public void ItemsGivenToTheConstructorAreRelayed()
+        {
+            var item = new Item();
+            var items = new MutableObservableCollection<Item>(new List<Item> { item });
+            int relayed = 0;
+            items.ItemPropertyChanged += (s, e) => relayed++;
+            item.Change();
+            Assert.Equal(1, relayed);
         }
     }
 }
