@@ -102,7 +102,7 @@ namespace Wellemex.Tests.Cad
         {
             var cloud = new Wellemex.App.Editor.CadPointCloud();
             cloud.Dispose();
-            cloud.SetData("late.lns", new System.Collections.Generic.List<double> { 1, 2, 3 }, new System.Collections.Generic.List<int> { 7 });
+            cloud.SetData("late.lns", new List<double> { 1, 2, 3 }, new List<int> { 7 });
         }
 
         [Fact]

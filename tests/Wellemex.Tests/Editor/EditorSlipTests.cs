@@ -1,19 +1,14 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reactive;
 using System.Reactive.Linq;
-using System.Reactive.Subjects;
 using System.Reactive.Threading.Tasks;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using ReactiveUI;
-using Splat;
 using Wellemex.App.Editor;
 using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Editor.InteropsCore;
-using Wellemex.App.Editor.Progress;
 using Wellemex.App.Editor.Services;
 using Wellemex.Apps.Editor.Services;
 using Xunit;
@@ -133,42 +128,6 @@ namespace Wellemex.Tests.Editor
             GC.WaitForPendingFinalizers();
             GC.Collect();
             Assert.False(model.IsAlive);
-        }
-
-        /// <summary>Says yes to every question and counts the errors logged.</summary>
-        private class YesUser : IUserInteractionService, ILogService
-        {
-            public int Errors;
-            public Task<bool> ShowUserDialog(UserInteractionDialogRequest request) => Task.FromResult(true);
-            public Task<bool> ShowWaitingWindow(string title, string message, Task task, IProgressNotifier progress = null) => Task.FromResult(true);
-            public Subject<LogMessage> LogEntrySubject { get; } = new Subject<LogMessage>();
-            public Subject<Unit> ClearRequest { get; } = new Subject<Unit>();
-            public Action<LogMessage> CustomAlertCallback { get; set; }
-            public void Log(object sender, LogMessage.LOG_LEVEL level, string msg, bool asAlert = false) { }
-            public void LogInfo(object sender, string msg, bool asAlert = false) { }
-            public void LogWarning(object sender, string msg, bool asAlert = false) { }
-            public void LogError(object sender, string msg, bool asAlert = false) => Errors++;
-            public void Clear() { }
-        }
-
-        [Fact]
-        public void LinkedFileIsSavedAgainAndInPlace()
-        {
-            var user = new YesUser();
-            Locator.CurrentMutable.RegisterConstant<IUserInteractionService>(user);
-            Locator.CurrentMutable.RegisterConstant<ILogService>(user);
-            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
-            File.WriteAllText(Path.Combine(folder, "a.prf"), "linked");
-            var model = NumberModel.Open(1);
-            model.AddBindedFile(Path.Combine(folder, "a.prf"));
-            var models = new ModelService();
-
-            Assert.True(models.Save(model, Path.Combine(folder, "a.num")));
-            Assert.True(models.Save(model, Path.Combine(folder, "b.num")));
-            Assert.True(models.Save(model));
-
-            Assert.Equal(0, user.Errors);
-            Assert.Equal("linked", File.ReadAllText(Path.Combine(folder, "b.prf")));
         }
     }
 }

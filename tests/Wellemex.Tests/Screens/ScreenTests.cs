@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Reactive;
+using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using ReactiveUI;
 using Splat;
@@ -154,6 +156,32 @@ namespace Wellemex.Tests.Screens
             Assert.True(result);
             Assert.Equal(new[] { "7" }, File.ReadAllLines(model.FilePath));
             Assert.Equal(new NativeModel[] { failing }, _models.GetModelsSync());
+        }
+
+        /// <summary>Says yes to every question.</summary>
+        private class YesUser : IUserInteractionService
+        {
+            public Task<bool> ShowUserDialog(UserInteractionDialogRequest request) => Task.FromResult(true);
+            public Task<bool> ShowWaitingWindow(string title, string message, Task task, IProgressNotifier progress = null) => Task.FromResult(true);
+        }
+
+        [Fact]
+        public void LinkedFileIsSavedAgainAndInPlace()
+        {
+            Locator.CurrentMutable.RegisterConstant<IUserInteractionService>(new YesUser());
+            var errors = 0;
+            _log.LogEntrySubject.Where(m => m.Level == LogMessage.LOG_LEVEL.ERROR).Subscribe(_ => errors++);
+            var folder = NewFolder();
+            File.WriteAllText(Path.Combine(folder, "a.prf"), "linked");
+            var model = NumberModel.Open(1);
+            model.AddBindedFile(Path.Combine(folder, "a.prf"));
+
+            Assert.True(_models.Save(model, Path.Combine(folder, "a.num")));
+            Assert.True(_models.Save(model, Path.Combine(folder, "b.num")));
+            Assert.True(_models.Save(model));
+
+            Assert.Equal(0, errors);
+            Assert.Equal("linked", File.ReadAllText(Path.Combine(folder, "b.prf")));
         }
 
         /// <summary>ModelService logs its failures here; the editor's LogService would show an alert through WPF.</summary>
