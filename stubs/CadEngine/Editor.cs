@@ -1,4 +1,4 @@
-// Stand-in for the native CAD engine's editor (cad.EditorDibujo) that 033_WraperCAD wraps: the
+// Stand-in for the native CAD engine's editor (cad.EditorDibujo) that WraperCAD wraps: the
 // command line (typed text is echoed; coordinates "x,y[,z]", values and option names feed the
 // interactive command in progress; an empty line ends it), left clicks on the screen as
 // coordinates, and the callbacks to the wrapper. Commands act on the drawing's plain state; a

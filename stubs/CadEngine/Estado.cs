@@ -1,5 +1,5 @@
-// Stand-in for the native CAD engine behind 033_WraperCAD: the plain state it keeps. The native
-// structs in Cad.cs carry only an id; what they stand for lives in these side tables, because 033
+// Stand-in for the native CAD engine behind WraperCAD: the plain state it keeps. The native
+// structs in Cad.cs carry only an id; what they stand for lives in these side tables, because WraperCAD
 // copies the structs bit for bit into unmanaged memory. Nothing is drawn.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the native CAD engine's interactive commands behind 033_WraperCAD (see Editor.cs).
+// Stand-in for the native CAD engine's interactive commands behind WraperCAD (see Editor.cs).
 // Reactor codes as the wrapper's enums number them: command 0 start, 1 cancel, 2 end; update
 // 1 = objects modified; edition 4..7 = editing start, tick, end, cancel; insertion 1 = deleting.
 // A command's output ends with an empty line when it ends or is cancelled, as the engine's does.

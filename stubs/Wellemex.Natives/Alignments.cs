@@ -1,4 +1,4 @@
-// Stand-in for the native alignment library behind Wellemex.Wrappers.Alignments (012, 014): the opaque
+// Stand-in for the native alignment library behind Wellemex.Wrappers.Alignments: the opaque
 // native types and Module1, the entry points the wrappers call. Plain geometry: a horizontal alignment is a
 // vector of 72-byte vertices {int type; double pk, x, y, azimuth (deg, clockwise from north), radius (+ right
 // turn; a clothoid's at its end, 0 straight), clothoid parameter, length, a clothoid's radius at its start (0

@@ -1,4 +1,4 @@
-// Stand-in for the native LandXML library behind Wellemex.Wrappers.Formats.LandXml (015, 016). It reads
+// Stand-in for the native LandXML library behind Wellemex.Wrappers.Formats.LandXml. It reads
 // LandXML 1.2 with System.Xml.Linq: Alignments/Alignment (CoordGeom Line, Curve, Spiral), their
 // Profile/ProfAlign (PVI, ParaCurve, UnsymParaCurve, CircCurve) and Surfaces/Surface (Definition Pnts, Faces).
 // LandXML points are "northing easting [elevation]"; x is the easting. Entities are written in the plain text

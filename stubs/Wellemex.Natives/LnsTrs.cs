@@ -1,5 +1,5 @@
 // Stand-in for the native LNS (profile point cloud) and TRS (cross-section point clouds) documents behind
-// Wellemex.Wrappers.Formats.LnsDocument (017) and TrsDocument (024). The .lns/.trs formats are not in the
+// Wellemex.Wrappers.Formats.LnsDocument and TrsDocument. The .lns/.trs formats are not in the
 // tree; the stand-in reads and writes this plain text form, one item a line, numbers in invariant culture:
 //   .lns: a first line LNS or LNS1 (the version), then  H z (height), P x y color (points),
 //         S pk (singular points), L argb layer name (starts a polyline), V x y (vertex of that polyline)

@@ -1,4 +1,4 @@
-// Stand-in for the native PDF library behind Wellemex.Wrappers.IO.PDF (019): only what CanvasLayer's
+// Stand-in for the native PDF library behind Wellemex.Wrappers.IO.PDF: only what CanvasLayer's
 // release path calls. The layer's drawing is kept by the wrapper itself.
 namespace Wellemex.IO.PDF
 {

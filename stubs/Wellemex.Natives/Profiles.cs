@@ -1,4 +1,4 @@
-// Stand-in for the native profile library behind Wellemex.Wrappers.Profiles (022, 023). A cross section is a
+// Stand-in for the native profile library behind Wellemex.Wrappers.Profiles. A cross section is a
 // vector of 16-byte nodes {double pk (or, skewed, inclination); int id}, the id naming the node's points
 // (lateral distance, height) in a side table, so copies of a node share them. A longitudinal profile is a
 // vector of 272-byte nodes {double pk; double height}.

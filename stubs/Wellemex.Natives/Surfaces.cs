@@ -1,5 +1,5 @@
-// Stand-in for the native TIN library behind Wellemex.Wrappers.Surfaces (025) and the progress object of
-// Wellemex.Wrappers.IO (020). A surface keeps its points and triangles in a side table keyed by its
+// Stand-in for the native TIN library behind Wellemex.Wrappers.Surfaces and the progress object of
+// Wellemex.Wrappers.IO. A surface keeps its points and triangles in a side table keyed by its
 // address; TriangulatePoints is a plain Bowyer-Watson Delaunay triangulation. Iterator blocks hold the
 // surface's address at offset 0 and a position at offset 8 (and, for triangle nodes, side 12 and edge 16).
 using System;

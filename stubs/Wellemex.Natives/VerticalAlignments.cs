@@ -1,4 +1,4 @@
-// Stand-in for the native vertical alignment (014), continued from Alignments.cs: Module1's short entry
+// Stand-in for the native vertical alignment, continued from Alignments.cs: Module1's short entry
 // names, as the wrapper calls them. Nodes {int symmetry; double pk, z, kv, tangent, kv2, tangent2, arrow,
 // slope}; the agreement at node i joins the slopes before and after it with a parabola whose tangent
 // length is kv * |slope change| / 2 and whose arrow is tangent^2 / (2 kv).
