@@ -26,8 +26,7 @@ namespace Wellemex.App.Editor.Printing.Cad.DataProviders
                 resolved = measure.Layer?.Resolve(canvas);
             if (resolved == null)
                 return null;
-            var editorLayer = document.CreateLayer(resolved.LayerColor, (float)resolved.LineWidth, 1.0f);
-            return editorLayer;
+            return document.CreateLayer(resolved.LayerColor, (float)resolved.LineWidth, 1.0f);
         }
 
         public static void AddMeasurementToLayer(IPrintableLayer layer, CadMeasure measure)
