@@ -40,12 +40,12 @@ namespace TcpTunnelProjectImporter.LandXmlImporter
 
         protected override List<EntityData> InternalGetData(string filename)
         {
-            var list = new LandXmlDeserializer(filename).FindEntities();
+            var locators = new LandXmlDeserializer(filename).FindEntities();
             // A file with no entities found still yields an empty list rather than null.
-            if (list == null)
+            if (locators == null)
                 return new List<EntityData>();
 
-            var result = list.Select(MapXmlItemLocator).ToList();
+            var result = locators.Select(MapXmlItemLocator).ToList();
 
             // The four entries below are always appended, even when the file holds no alignments,
             // and share the file name without extension; Unsupported marks them as listed but not
