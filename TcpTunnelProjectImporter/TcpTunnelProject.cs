@@ -51,10 +51,10 @@ namespace TcpTunnelProjectImporter
         /// </summary>
         private bool SavePrj ()
         {
-            var p = GetFilePath(Name + ".prj");
+            var path = GetFilePath(Name + ".prj");
             try
             {
-                using (var writer = new StreamWriter(p, false))
+                using (var writer = new StreamWriter(path, false))
                 {
                     writer.WriteLine("[Version]");
                     writer.WriteLine("8");
@@ -103,10 +103,10 @@ namespace TcpTunnelProjectImporter
         /// </summary>
         private bool SaveInf()
         {
-            var p = GetFilePath(Name + ".inf");
+            var path = GetFilePath(Name + ".inf");
             try
             {
-                using (var writer = new StreamWriter(p, false))
+                using (var writer = new StreamWriter(path, false))
                 {
                     writer.WriteLine(Name);
                     writer.WriteLine(Author);
@@ -135,10 +135,10 @@ namespace TcpTunnelProjectImporter
             {
                 return true;
             }
-            var p = GetFilePath(Name + ".asg");
+            var path = GetFilePath(Name + ".asg");
             try
             {
-                using (File.Create(p))
+                using (File.Create(path))
                 {
                 }
             }
