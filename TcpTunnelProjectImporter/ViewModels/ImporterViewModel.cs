@@ -132,8 +132,7 @@ namespace TcpTunnelProjectImporter.ViewModels
                 {
                     foreach (var entity in data)
                     {
-                        var vm = new EntityDataViewModel(entity);
-                        Entities.Add(vm);
+                        Entities.Add(new EntityDataViewModel(entity));
                     }
                     SourceFile = path;
                     // Defaults to the source file's folder only while no target has been chosen,
@@ -258,13 +257,12 @@ namespace TcpTunnelProjectImporter.ViewModels
 
         private TcpTunnelProject MakeProject()
         {
-            var project = new TcpTunnelProject
+            return new TcpTunnelProject
             {
                 ProjectFolder = TargetPath,
                 Name = ProjectFileName ?? Path.GetFileNameWithoutExtension(SourceFile),
                 Author = "Wellemex"
             };
-            return project;
         }
 
     }
