@@ -172,7 +172,7 @@ namespace Wellemex.Cad.Wpf.Controls
                         continue;
                     }
 
-                    (mitem as MenuItem).Click += (s, e) =>
+                    mitem.Click += (s, e) =>
                     {
                         item.Action.Invoke();
                         menu.IsOpen = false;
