@@ -56,7 +56,7 @@ namespace Wellemex.Cad.Wpf.Controls
         static WellemexContextMenu()
         {
             OpenMenuProperty = DependencyProperty.Register("OpenMenu", typeof(Boolean), typeof(WellemexContextMenu),
-                new PropertyMetadata(false, PropertyChangedCallback));
+                new PropertyMetadata(false, OpenMenuChanged));
             CommandsProperty = DependencyProperty.Register("Commands", typeof(IEnumerable), typeof(WellemexContextMenu),
                 new PropertyMetadata(null, CommandsChanged));
 
@@ -68,7 +68,7 @@ namespace Wellemex.Cad.Wpf.Controls
         /// Before the template is applied, menu is null and the new value is only stored. After
         /// that, the popup and the context menu are always opened and closed together.
         /// </summary>
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OpenMenuChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             WellemexContextMenu control = (WellemexContextMenu) d;
 
