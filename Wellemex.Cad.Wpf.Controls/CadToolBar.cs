@@ -88,20 +88,20 @@ namespace Wellemex.Cad.Wpf.Controls
                 return null;
             }
 
-            Button b = new Button()
+            Button button = new Button()
             {
                 Style = (Style) Application.Current.Resources["ButtonContainerStyle"],
                 Content = command.Image,
                 ToolTip = command.Description
             };
 
-            b.Click += (s, e) =>
+            button.Click += (s, e) =>
             {
                 // Action must be set on every toolbar item. It runs directly on click.
                 command.Action();
             };
 
-            return b;
+            return button;
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Wellemex.Cad.Wpf.Controls
 
             menu = (Popup) GetTemplateChild("PART_Popup");
             commandsPanel = (ContextMenu) GetTemplateChild("PART_MenuContent");
-            tb = (TextBlock) GetTemplateChild("PART_DummyTextBox");
+            dummyTextBlock = (TextBlock) GetTemplateChild("PART_DummyTextBox");
 
             // Removing the handler before adding it keeps one subscription when the template is
             // applied more than once.
@@ -152,7 +152,7 @@ namespace Wellemex.Cad.Wpf.Controls
                     {
                         Icon = Icon(item),
                         Header = content,
-                        Foreground = tb.Foreground
+                        Foreground = dummyTextBlock.Foreground
                     };
 
                     if (parent == null)
@@ -185,7 +185,7 @@ namespace Wellemex.Cad.Wpf.Controls
 
         private Popup menu;
         private ContextMenu commandsPanel;
-        private TextBlock tb;
+        private TextBlock dummyTextBlock;
         public static readonly DependencyProperty OpenMenuProperty;
         public static readonly DependencyProperty CommandsProperty;
     }
