@@ -3,5 +3,5 @@ namespace Wellemex.Cad
     /// <summary>
     /// Signature for notifications that carry one CadTextStyle.
     /// </summary>
-    public delegate void CADTextStyleUpdatedEventHandler(CadTextStyle layer);
+    public delegate void CADTextStyleUpdatedEventHandler(CadTextStyle style);
 }
