@@ -201,9 +201,9 @@ namespace Wellemex.Cad {
                 // 255 layers the index wraps to 0.
                 if (create) {
                     // Probably do not need beginUpdate and endUpdate before and after layer creation.
-                    byte nr = (byte)(Canvas.Layers.Count + 1);
+                    byte colorIndex = (byte)(Canvas.Layers.Count + 1);
                     byte r, g, b;
-                    Canvas.CADControl.getColorIndice(nr, out r, out g, out b);
+                    Canvas.CADControl.getColorIndice(colorIndex, out r, out g, out b);
                     Canvas.CADControl.nuevaCapa(name, false);
                     Canvas.CADControl.colorCapa(name, r, g, b);
                 } else {

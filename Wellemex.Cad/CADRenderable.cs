@@ -63,11 +63,11 @@ namespace Wellemex.Cad
         /// </summary>
         public Int64 ResolveHandlerId(string handlerId)
         {
-            CADHandler e;
-            cadHandlers.TryGetValue(handlerId, out e);
-            if (e != null)
+            CADHandler handler;
+            cadHandlers.TryGetValue(handlerId, out handler);
+            if (handler != null)
             {
-                return e.Handler;
+                return handler.Handler;
             }
             return -1;
         }
