@@ -8,8 +8,8 @@ namespace Wellemex.Cad {
         /// Static counter shared by all instances. Each new CRS takes the next value, so the first
         /// gets 1.
         /// </summary>
-        private static int _ID = 0;
-        private int ID = ++_ID;
+        private static int _lastID = 0;
+        private int ID = ++_lastID;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
