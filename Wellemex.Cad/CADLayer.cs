@@ -249,7 +249,7 @@ namespace Wellemex.Cad {
         /// Raw value from the control. Unrecognised values map to Continuous.
         /// </summary>
         private static LINE_PATTERN TranslateModoLinea(ushort mode) {
-            switch (((WrapDibujoCAD.modo_linea)mode)) {
+            switch ((WrapDibujoCAD.modo_linea)mode) {
                 case WrapDibujoCAD.modo_linea.LINEA_CONTINUA:
                     return LINE_PATTERN.Continuous;
                 case WrapDibujoCAD.modo_linea.LINEA_DISCONTINUA:
