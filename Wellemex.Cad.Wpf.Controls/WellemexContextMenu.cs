@@ -34,7 +34,7 @@ namespace Wellemex.Cad.Wpf.Controls
 
             menu = (Popup) GetTemplateChild("PART_Popup");
             commandsPanel = (ContextMenu) GetTemplateChild("PART_MenuContent");
-            tb = (TextBlock) GetTemplateChild("PART_DummyTextBox");
+            dummyTextBlock = (TextBlock) GetTemplateChild("PART_DummyTextBox");
 
             // Removing the handler before adding it keeps one subscription when the template is
             // applied more than once.
@@ -56,7 +56,7 @@ namespace Wellemex.Cad.Wpf.Controls
         static WellemexContextMenu()
         {
             OpenMenuProperty = DependencyProperty.Register("OpenMenu", typeof(Boolean), typeof(WellemexContextMenu),
-                new PropertyMetadata(false, PropertyChangedCallback));
+                new PropertyMetadata(false, OpenMenuChanged));
             CommandsProperty = DependencyProperty.Register("Commands", typeof(IEnumerable), typeof(WellemexContextMenu),
                 new PropertyMetadata(null, CommandsChanged));
 
@@ -68,7 +68,7 @@ namespace Wellemex.Cad.Wpf.Controls
         /// Before the template is applied, menu is null and the new value is only stored. After
         /// that, the popup and the context menu are always opened and closed together.
         /// </summary>
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OpenMenuChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             WellemexContextMenu control = (WellemexContextMenu) d;
 
@@ -152,7 +152,7 @@ namespace Wellemex.Cad.Wpf.Controls
                     {
                         Icon = Icon(item),
                         Header = content,
-                        Foreground = tb.Foreground
+                        Foreground = dummyTextBlock.Foreground
                     };
 
                     if (parent == null)
@@ -172,7 +172,7 @@ namespace Wellemex.Cad.Wpf.Controls
                         continue;
                     }
 
-                    (mitem as MenuItem).Click += (s, e) =>
+                    mitem.Click += (s, e) =>
                     {
                         item.Action.Invoke();
                         menu.IsOpen = false;
@@ -185,7 +185,7 @@ namespace Wellemex.Cad.Wpf.Controls
 
         private Popup menu;
         private ContextMenu commandsPanel;
-        private TextBlock tb;
+        private TextBlock dummyTextBlock;
         public static readonly DependencyProperty OpenMenuProperty;
         public static readonly DependencyProperty CommandsProperty;
     }

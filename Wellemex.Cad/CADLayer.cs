@@ -201,9 +201,9 @@ namespace Wellemex.Cad {
                 // 255 layers the index wraps to 0.
                 if (create) {
                     // Probably do not need beginUpdate and endUpdate before and after layer creation.
-                    byte nr = (byte)(Canvas.Layers.Count + 1);
+                    byte colorIndex = (byte)(Canvas.Layers.Count + 1);
                     byte r, g, b;
-                    Canvas.CADControl.getColorIndice(nr, out r, out g, out b);
+                    Canvas.CADControl.getColorIndice(colorIndex, out r, out g, out b);
                     Canvas.CADControl.nuevaCapa(name, false);
                     Canvas.CADControl.colorCapa(name, r, g, b);
                 } else {
@@ -249,7 +249,7 @@ namespace Wellemex.Cad {
         /// Raw value from the control. Unrecognised values map to Continuous.
         /// </summary>
         private static LINE_PATTERN TranslateModoLinea(ushort mode) {
-            switch (((WrapDibujoCAD.modo_linea)mode)) {
+            switch ((WrapDibujoCAD.modo_linea)mode) {
                 case WrapDibujoCAD.modo_linea.LINEA_CONTINUA:
                     return LINE_PATTERN.Continuous;
                 case WrapDibujoCAD.modo_linea.LINEA_DISCONTINUA:
