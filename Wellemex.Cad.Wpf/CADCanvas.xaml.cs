@@ -506,14 +506,14 @@ namespace Wellemex.Cad.Wpf {
         /// (width,height); MinY and MaxY are the Y values at those two pixels, not a sorted range.
         /// </summary>
         public VisorCoordinates GetVisorCoordinates() {
-            double xmax = 0, xmin = 0, y = 0, z = 0, AboveX = 0; //Initialized to hush
+            double xmax = 0, xmin = 0, ymin = 0, z = 0, ymax = 0; //Initialized to hush
             int xPixel = 0, yPixel = 0;
 
-            this.CAD.mVisor.coordenadas(0, 0, ref xmin, ref y, ref z);
+            this.CAD.mVisor.coordenadas(0, 0, ref xmin, ref ymin, ref z);
             this.CAD.mVisor.dimensionesViewPort(ref xPixel, ref yPixel);
-            this.CAD.mVisor.coordenadas(xPixel, yPixel, ref xmax, ref AboveX, ref z);
+            this.CAD.mVisor.coordenadas(xPixel, yPixel, ref xmax, ref ymax, ref z);
 
-            return new VisorCoordinates() { MinX = xmin, MaxX = xmax, MinY = y, MaxY = AboveX, Z = z, ViewportWidth = xPixel, ViewportHeight = yPixel };
+            return new VisorCoordinates() { MinX = xmin, MaxX = xmax, MinY = ymin, MaxY = ymax, Z = z, ViewportWidth = xPixel, ViewportHeight = yPixel };
         }
 
         private void CADCanvas_Loaded(object sender, RoutedEventArgs e) {
@@ -562,20 +562,20 @@ namespace Wellemex.Cad.Wpf {
                     this.CAD.LockRendering();
                     _disabledLayers.Add(layer);
 
-                    foreach (var e2 in this.Entities.Where(x => x.Layer?.Resolve(this) == layer)) {
-                        CADHandlerCollection h;
+                    foreach (var entity in this.Entities.Where(x => x.Layer?.Resolve(this) == layer)) {
+                        CADHandlerCollection handlers;
                         // An entity may not have a handler yet, so the lookup can fail.
-                        if (this._Handlers.TryGetValue(e2, out h)) //After all layer might have just been created
-                            h.Clean(this.CADControl);
+                        if (this._Handlers.TryGetValue(entity, out handlers)) //After all layer might have just been created
+                            handlers.Clean(this.CADControl);
                     }
 
                     this.CAD.UnlockRendering();
                 } else if (this._disabledLayers.Contains(layer)) {
                     _disabledLayers.Remove(layer);
                     // Re-rendered without zoom so showing a layer does not move the view.
-                    var purge = this.Entities.Where(x => x.Layer?.Resolve(this) == layer);
-                    if (purge.Any())
-                        this.Render(purge, false);
+                    var toRender = this.Entities.Where(x => x.Layer?.Resolve(this) == layer);
+                    if (toRender.Any())
+                        this.Render(toRender, false);
                 }
 
                 this.ForceRedisplay();
@@ -811,7 +811,7 @@ namespace Wellemex.Cad.Wpf {
         /// owns that handle. Empty arrays are returned, never null.
         /// </summary>
         public long[] GetEntitiesOnCursor(out ICADRenderable[] entities) {
-            long[] ents = null;
+            long[] handles = null;
             entities = null;
 
             this.mtx.WaitOne();
@@ -819,17 +819,17 @@ namespace Wellemex.Cad.Wpf {
             int px = 0, py = 0;
             this.CAD.GetCursorPixel(ref px, ref py);
 
-            ents = this.CADControl.getEntidadesBajoPixel(px, py);
-            if (ents != null) {
-                entities = new ICADRenderable[ents.Length];
+            handles = this.CADControl.getEntidadesBajoPixel(px, py);
+            if (handles != null) {
+                entities = new ICADRenderable[handles.Length];
                 for (int i = 0; i < entities.Length; i++)
-                    entities[i] = this.Entities.FirstOrDefault(e => e.CheckHandlers(ents[i]));
+                    entities[i] = this.Entities.FirstOrDefault(e => e.CheckHandlers(handles[i]));
             } else
                 entities = new ICADRenderable[0];
 
             this.mtx.ReleaseMutex();
 
-            return ents ?? new long[0];
+            return handles ?? new long[0];
         }
 
         private long GetEntityOnPixel(int x, int y) {
@@ -1012,23 +1012,23 @@ namespace Wellemex.Cad.Wpf {
                         while (q.Any()) {
                             var entity = q.Dequeue();
 
-                            var ee = entity as ICADEditable;
+                            var editable = entity as ICADEditable;
                             // An entity being edited is left alone; the edition process fires its own
                             // redraw when it finishes. One removed since the request is skipped too: its
                             // removal cleans only the handlers it already had.
-                            if ((ee == null || !ee.InEdition) && this.Entities.Contains(entity)) {
+                            if ((editable == null || !editable.InEdition) && this.Entities.Contains(entity)) {
                                 // Each entity starts from layer "0" so an entity without a layer never
                                 // inherits the layer applied for the entity before it.
                                 this.cadControl.capaActual("0");
-                                var l = entity.Layer?.Resolve(this);
-                                if (l != null) {
+                                var layer = entity.Layer?.Resolve(this);
+                                if (layer != null) {
                                     // Entities on hidden layers are skipped without touching their
                                     // handlers; Layer_PropertyChanged has already cleaned them and
                                     // re-renders them when the layer becomes visible again.
-                                    if (!l.Visible)
+                                    if (!layer.Visible)
                                         continue;
 
-                                    l.Apply();
+                                    layer.Apply();
                                 }
 
                                 CADHandlerCollection handler = entity.Render(this);
