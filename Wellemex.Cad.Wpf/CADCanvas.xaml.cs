@@ -993,8 +993,6 @@ namespace Wellemex.Cad.Wpf {
                 // The task is created unstarted so the continuation can be attached before Start;
                 // otherwise a fast task could finish before RunPendingRenders is chained.
                 this._RenderTask = new Task(() => {
-                    bool doZoom = zoomFit;
-
                     // Both locks are taken, this canvas mutex first and the control's render lock
                     // second, so the entity loop never interleaves with picking, DXF export, layer
                     // renames or a frame being drawn.
@@ -1052,7 +1050,7 @@ namespace Wellemex.Cad.Wpf {
 
                     // Zoom and the completed event are posted to the UI context because the native
                     // control commands run off the render task otherwise.
-                    if (doZoom) {
+                    if (zoomFit) {
                         this.RunOnUI(delegate {
                             this.LockRendering();
 
