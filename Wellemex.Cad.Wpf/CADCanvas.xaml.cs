@@ -866,7 +866,7 @@ namespace Wellemex.Cad.Wpf {
                         return false;
                 } else {
                     try {
-                        Clipboard.SetImage(Wellemex.Cad.Wpf.BitmapExtensions.ConvertToBitmapSource(img));
+                        Clipboard.SetImage(img.ConvertToBitmapSource());
                         ret = true;
                     } catch { ret = false; }
                 }
