@@ -1589,17 +1589,17 @@ namespace WraperCAD
         unsafe private void dibuja(cad.PantallaCAD* pantalla)
         {
             mDibujo->preparaEspecificaSchemas(pantalla);
-            bool st = false;
+            bool tecnica = false;
             if (mDibujo != null)
             {
-                // st is true only when propagaTecnica returns true. It stays false when the
+                // tecnica is true only when propagaTecnica returns true. It stays false when the
                 // drawing is null.
-                st = (mDibujo->propagaTecnica(pantalla) == true);
+                tecnica = (mDibujo->propagaTecnica(pantalla) == true);
                 mDibujo->propagaEstilos(pantalla);
             }
             if (mEditor != null)
             {
-                mEditor->compruebaSistemasLocales(pantalla, st);
+                mEditor->compruebaSistemasLocales(pantalla, tecnica);
             }
             mDibujo->dibuja(pantalla);
         }
@@ -1636,8 +1636,8 @@ namespace WraperCAD
         {
             if (mEditor != null)
             {
-                sbyte* sbyte_ptr = mEditor->nombreCategoria(handle, categoria);
-                nombre = new string(sbyte_ptr);
+                sbyte* nombreNativo = mEditor->nombreCategoria(handle, categoria);
+                nombre = new string(nombreNativo);
                 return true;
             }
             else
@@ -1677,8 +1677,8 @@ namespace WraperCAD
         {
             if (mEditor != null)
             {
-                sbyte* sbyte_ptr = mEditor->valorEnumerado(handle, categoria, propiedad, indice);
-                valor = new string(sbyte_ptr);
+                sbyte* valorNativo = mEditor->valorEnumerado(handle, categoria, propiedad, indice);
+                valor = new string(valorNativo);
                 return true;
             }
             else
