@@ -18,7 +18,7 @@ namespace WraperCAD
         private ActualizaDelegate mActualiza;
         private ActualizaDelegate_Wrapper mActualizaDelegateWrapper;
         private ProcesoEventosDelegate mProcesoEventos;
-        private ProcesoEventosDelegate_Wrapper mProcesosEventosDelegateWrapper;
+        private ProcesoEventosDelegate_Wrapper mProcesoEventosDelegateWrapper;
         private SalidaTextoDelegate mSalidaTexto;
         private SalidaTextoDelegate_Wrapper mSalidaTextoDelegateWrapper;
         private EdicionEntidadesDelegate mReactorEdicion;
@@ -26,7 +26,7 @@ namespace WraperCAD
         private InsercionEntidadesDelegate mReactorInsercion;
         private InsercionEntidadesDelegate_Wrapper mReactorInsercionDelegateWrapper;
         private ComandoInteractivoDelegate mReactorComandoInteractivo;
-        private ComandoInteractivoDelegate_Wrapper mReactorComandoInteractivoDelagateWrapper;
+        private ComandoInteractivoDelegate_Wrapper mReactorComandoInteractivoDelegateWrapper;
         private InicioProcesoReferenciaEntidadesDelegate mReactorInicioProcesoReferenciaEntidades;
         private InicioProcesoReferenciaEntidadesDelegate_Wrapper mInicioProcesoReferenciaEntidadesDelegateWrapper;
         private FinalizaProcesoReferenciaEntidadesDelegate mReactorFinalizaProcesoReferenciaEntidades;

@@ -301,8 +301,8 @@ namespace WraperCAD
 
         unsafe private void creaWrapperReactorComandoInteractivo()
         {
-            mReactorComandoInteractivoDelagateWrapper = new ComandoInteractivoDelegate_Wrapper(ejecutaReactorComandoInteractivo);
-            mEditor->fijaReactorComandoInteractivo(mReactorComandoInteractivoDelagateWrapper.llama);
+            mReactorComandoInteractivoDelegateWrapper = new ComandoInteractivoDelegate_Wrapper(ejecutaReactorComandoInteractivo);
+            mEditor->fijaReactorComandoInteractivo(mReactorComandoInteractivoDelegateWrapper.llama);
         }
 
         unsafe private void creaWrapperReactorInicioProcesoReferenciaEntidades()
