@@ -337,7 +337,7 @@ namespace WraperCAD
                 // Code 27 is the Escape key. The editor handles the key first; if it then reports
                 // no interactive command in progress, interrumpeComandoInteractivo is still
                 // called.
-                if (codigo == 27 && mEditor->dentroComandoInteractivo() == false)
+                if (codigo == (int)Keys.Escape && mEditor->dentroComandoInteractivo() == false)
                 {
                     mEditor->interrumpeComandoInteractivo();
                 }
