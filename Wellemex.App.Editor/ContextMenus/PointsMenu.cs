@@ -27,7 +27,7 @@ namespace Wellemex.App.Editor.ContextMenus
         {
             var command = new CommandItem
             {
-                Action = () => canvas.GetLayer("PNT").Visible = false,
+                Action = () => canvas.GetLayer(Constants.PointsLayerName).Visible = false,
                 Description = Translations.TranslationSource.Instance["HidePoints"],
                 Image = new Icons.Hide { IconSize = 16 }
             };
@@ -40,7 +40,7 @@ namespace Wellemex.App.Editor.ContextMenus
             {
                 Action = () =>
                 {
-                    var layer = canvas.GetLayer("PNT");
+                    var layer = canvas.GetLayer(Constants.PointsLayerName);
 
                     // Point size is held in 1..10; at 10 the command does nothing, so repeated
                     // clicks stay at the cap.
@@ -61,7 +61,7 @@ namespace Wellemex.App.Editor.ContextMenus
             {
                 Action = () =>
                 {
-                    var layer = canvas.GetLayer("PNT");
+                    var layer = canvas.GetLayer(Constants.PointsLayerName);
 
                     // Lower bound is 1, so points never shrink to zero width; at 1 the command
                     // does nothing.
