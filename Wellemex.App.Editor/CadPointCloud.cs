@@ -277,10 +277,10 @@ namespace Wellemex.App.Editor
 
                         if (transformFunc != null)
                         {
-                            var points_transformed = transformFunc(new Tuple<double, double, double>(x, y, z));
-                            x = points_transformed.Item1;
-                            y = points_transformed.Item2;
-                            z = points_transformed.Item3;
+                            var transformed = transformFunc(new Tuple<double, double, double>(x, y, z));
+                            x = transformed.Item1;
+                            y = transformed.Item2;
+                            z = transformed.Item3;
                         }
 
 

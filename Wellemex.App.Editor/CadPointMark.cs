@@ -139,13 +139,13 @@ namespace Wellemex.App.Editor
             double sx = r * (canvas.CADCRS?.Scale.X ?? 1);
             double sy = r * (canvas.CADCRS?.Scale.Y ?? 1);
 
-            long hline = canvas.CADControl.nuevaLinea(fCenterX, fCenterY - sy, fCenterZ, fCenterX, fCenterY + sy, fCenterZ);
-            long vline = canvas.CADControl.nuevaLinea(fCenterX - sx, fCenterY, fCenterZ, fCenterX + sx, fCenterY, fCenterZ);
+            long verticalLine = canvas.CADControl.nuevaLinea(fCenterX, fCenterY - sy, fCenterZ, fCenterX, fCenterY + sy, fCenterZ);
+            long horizontalLine = canvas.CADControl.nuevaLinea(fCenterX - sx, fCenterY, fCenterZ, fCenterX + sx, fCenterY, fCenterZ);
 
-            // The handler names are swapped relative to the lines: hline is the vertical stroke
-            // and vline the horizontal one.
-            this.cadHandlers.Add(new CADHandler("HORIZONTAL", hline));
-            this.cadHandlers.Add(new CADHandler("VERTICAL", vline));
+            // The handler names are swapped relative to the lines: "HORIZONTAL" holds the vertical
+            // stroke and "VERTICAL" the horizontal one.
+            this.cadHandlers.Add(new CADHandler("HORIZONTAL", verticalLine));
+            this.cadHandlers.Add(new CADHandler("VERTICAL", horizontalLine));
         }
     }
 }

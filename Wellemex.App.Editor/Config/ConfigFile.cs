@@ -56,13 +56,13 @@ namespace Wellemex.App.Editor.Config
                     {
                         while (!reader.EndOfStream)
                         {
-                            var tokens = reader.ReadLine();
+                            var line = reader.ReadLine();
 
-                            if (!string.IsNullOrEmpty(tokens))
+                            if (!string.IsNullOrEmpty(line))
                             {
                                 // Only the text between the first and second "=" is kept, so a
                                 // value containing "=" is cut there.
-                                var splitted = tokens.Split('=');
+                                var splitted = line.Split('=');
 
                                 // Lines without "=" are skipped; unknown keys are ignored and
                                 // fields not present keep their earlier values.

@@ -129,8 +129,8 @@ namespace Wellemex.App.Editor.ContextMenus
                 {
                     // The cast throws if the selected entity is not interactable, so this item
                     // must only be offered for such entities.
-                    var offsetContour = ((CadInteractableEntity)args.SelectedEntity);
-                    offsetContour.RemoveByIndex(args.SelectedVertex);
+                    var entity = (CadInteractableEntity)args.SelectedEntity;
+                    entity.RemoveByIndex(args.SelectedVertex);
                 },
                 Description = TranslationSource.Instance[nameof(TranslationResources.Remove)],
                 Image = forRadialMenu
