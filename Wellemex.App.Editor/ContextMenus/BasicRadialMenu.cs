@@ -18,7 +18,7 @@ namespace Wellemex.App.Editor.ContextMenus
         {
             var items = new List<CommandItem>();
             items.Add(EditionMenuItems.EditIndex(args, forRadialMenu: true));
-            if ((args.SelectedEntity as CadInteractableEntity) is var ae && ae != null && ae.UsesHorizontalInsertion)
+            if (args.SelectedEntity is CadInteractableEntity entity && entity.UsesHorizontalInsertion)
             {
                 items.Add(EditionMenuItems.EditProfileIndex(args, forRadialMenu: true));
             }

@@ -77,9 +77,9 @@ namespace Wellemex.App.Editor.ContextMenus
                     var isHorizontal = false;
                     // A null or non-interactable selection leaves isHorizontal false, so the plain
                     // polyline insertion is used.
-                    if ((args.SelectedEntity as CadInteractableEntity) is var ae && ae != null)
+                    if (args.SelectedEntity is CadInteractableEntity entity)
                     {
-                        isHorizontal = ae.UsesHorizontalInsertion;
+                        isHorizontal = entity.UsesHorizontalInsertion;
                     }
 
                     // With no selected entity or a zero handler the command starts without a
