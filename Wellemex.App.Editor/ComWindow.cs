@@ -158,8 +158,7 @@ namespace Wellemex.App.Editor
         private IntPtr GetHWND(Window window)
         {
             var winHelper = new WindowInteropHelper(window);
-            var ptr = winHelper.EnsureHandle();
-            return ptr;
+            return winHelper.EnsureHandle();
         }
 
         private Boolean HookToWndProc(Window window)

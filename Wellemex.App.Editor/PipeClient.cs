@@ -119,14 +119,12 @@ namespace Wellemex.App.Editor
         }
 
         public bool SendMessage(WellemexPipeMessage message) {
-            bool ret = IsValid && WellemexPipeMessage.SendMessage(_serverStream, message, ClientLog.Logger);
-            return ret;
+            return IsValid && WellemexPipeMessage.SendMessage(_serverStream, message, ClientLog.Logger);
         }
 
         public bool ReceiveMessage(out WellemexPipeMessage message) {
             message = null;
-            bool ret = IsValid && WellemexPipeMessage.ReceiveMessage(_serverStream, out message, ClientLog.Logger);
-            return ret;
+            return IsValid && WellemexPipeMessage.ReceiveMessage(_serverStream, out message, ClientLog.Logger);
         }
 
         private bool StartServer(string pipename) {

@@ -22,7 +22,7 @@ namespace Wellemex.App.Editor.ContextMenus
 
         public static CommandItem DrawPolyline(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = true,
                 Action = () =>
@@ -41,35 +41,32 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.DrawPolyline)],
                 Image = new Polyline() { IconSize = 16d }
             };
-            return item;
         }
 
         public static CommandItem EditIndex(CanvasInteractionArgs args, bool forRadialMenu = false)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 Action = () => args.SelectedEntity.EnterEditMode(args.Canvas, args.SelectedHandlerId, args.SelectedVertex, true, false),
                 Description = TranslationSource.Instance[nameof(TranslationResources.Edit)],
                 Image = new Edit() { IconSize = forRadialMenu ? 18 : 16 }
             };
-            return item;
         }
 
         public static CommandItem EditProfileIndex(CanvasInteractionArgs args, bool forRadialMenu = false)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 Action = () => args.SelectedEntity.EnterEditMode(args.Canvas, args.SelectedHandlerId, args.SelectedVertex, false, true),
                 Description = TranslationSource.Instance[nameof(TranslationResources.QuickEdit)],
                 Image = new QuickEdit() { IconSize = forRadialMenu ? 18 : 16 }
             };
-            return item;
         }
 
 
         public static CommandItem InsertVertex(CanvasInteractionArgs args, bool forRadialMenu = false)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = args.SelectedEntity == null || args.SelectedHandler == 0L,
                 Action = () =>
@@ -118,12 +115,11 @@ namespace Wellemex.App.Editor.ContextMenus
                     ? (new Add() { IconSize = 18d } as IconBase)
                     : (new InsertVertex() { IconSize = 16d } as IconBase)
             };
-            return item;
         }
 
         public static CommandItem RemoveVertex(CanvasInteractionArgs args, bool forRadialMenu = false)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 Action = () =>
                 {
@@ -137,12 +133,11 @@ namespace Wellemex.App.Editor.ContextMenus
                     ? (new Eraser() { IconSize = 18d } as IconBase)
                     : (new RemoveVertex() { IconSize = 16d } as IconBase)
             };
-            return item;
         }
 
         public static CommandItem RemoveVertexCad(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = args.SelectedEntity == null || args.SelectedHandler == 0L,
                 Action = () =>
@@ -160,12 +155,11 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.Remove)],
                 Image = new RemoveVertex() { IconSize = 16d }
             };
-            return item;
         }
 
         public static CommandItem RemoveRangeVertex(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = args.SelectedEntity == null || args.SelectedHandler == 0L,
                 Action = () =>
@@ -183,12 +177,11 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.VertexRemoveRange)],
                 Image = new RemoveRangeVertex() { IconSize = 16d }
             };
-            return item;
         }
 
         public static CommandItem RemoveWindowVertex(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = args.SelectedEntity == null || args.SelectedHandler == 0L,
                 Action = () =>
@@ -206,12 +199,11 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.VertexRemoveWindow)],
                 Image = new RemoveWindowVertex() { IconSize = 16d }
             };
-            return item;
         }
 
         public static CommandItem MergePolylines(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = args.SelectedEntity == null || args.SelectedHandler == 0L,
                 Action = () =>
@@ -229,12 +221,11 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.MergePolylines)],
                 Image = new MergePolylines() { IconSize = 16d }
             };
-            return item;
         }
 
         public static CommandItem EraseEntities(CanvasInteractionArgs args)
         {
-            var item = new CommandItem()
+            return new CommandItem()
             {
                 IsRepeatable = true,
                 Action = () =>
@@ -244,7 +235,6 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = TranslationSource.Instance[nameof(TranslationResources.EraseEntity)],
                 Image = new Eraser() { IconSize = 16 }
             };
-            return item;
         }
     }
 }

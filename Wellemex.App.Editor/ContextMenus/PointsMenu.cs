@@ -25,18 +25,17 @@ namespace Wellemex.App.Editor.ContextMenus
 
         private CommandItem HidePoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
                 Action = () => canvas.GetLayer(Constants.PointsLayerName).Visible = false,
                 Description = Translations.TranslationSource.Instance["HidePoints"],
                 Image = new Icons.Hide { IconSize = 16 }
             };
-            return command;
         }
 
         private CommandItem IncrementPoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
                 Action = () =>
                 {
@@ -52,12 +51,11 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = Translations.TranslationSource.Instance["PointIncrementSize"],
                 Image = new Icons.Cad.IncrementPointSize { IconSize = 16 }
             };
-            return command;
         }
 
         private CommandItem DecrementPoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
                 Action = () =>
                 {
@@ -73,7 +71,6 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = Translations.TranslationSource.Instance["PointDecrementSize"],
                 Image = new Icons.Cad.DecrementPointSize { IconSize = 16 }
             };
-            return command;
         }
     }
 }
