@@ -98,8 +98,8 @@ namespace Wellemex.App.Editor
             if (input.Equals(NumericInput.Numbers))
                 return;
 
-            var k = (e as KeyEventArgs).Key;
-            switch (k)
+            var key = (e as KeyEventArgs).Key;
+            switch (key)
             {
                 case Key.Decimal:
                     break;
@@ -119,8 +119,8 @@ namespace Wellemex.App.Editor
                     if (newvalue.Length > 0)
                     {
                         // A second point is refused.
-                        char[] c = newvalue.ToCharArray();
-                        if (c.Count(c1 => c1 == '.') > 1)
+                        char[] chars = newvalue.ToCharArray();
+                        if (chars.Count(ch => ch == '.') > 1)
                             return;
                     }
 
@@ -133,13 +133,13 @@ namespace Wellemex.App.Editor
                     return;
             }
 
-            var txtboxx = (e.OriginalSource as TextBox);
+            var textBox = (e.OriginalSource as TextBox);
             // A field holding nothing before the point (empty, "-", "." or "-.") is rewritten
             // after the keystroke. For example, "-" becomes "-0." with the caret at 3.
-            if (String.IsNullOrEmpty(txtboxx.Text) || txtboxx.Text.Equals(".") || txtboxx.Text.Equals("-") || txtboxx.Text.Equals("-."))
+            if (String.IsNullOrEmpty(textBox.Text) || textBox.Text.Equals(".") || textBox.Text.Equals("-") || textBox.Text.Equals("-."))
             {
                 string newText = string.Empty;
-                if (txtboxx.Text.StartsWith("-"))
+                if (textBox.Text.StartsWith("-"))
                 {
                     newText = "-0.";
                 }
@@ -150,8 +150,8 @@ namespace Wellemex.App.Editor
                 // Queued so the rewrite runs after the key has been processed by the text box.
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    txtboxx.Text = newText;
-                    txtboxx.CaretIndex = txtboxx.Text.Count();
+                    textBox.Text = newText;
+                    textBox.CaretIndex = textBox.Text.Count();
                 }), DispatcherPriority.Render);
             }
         }
