@@ -79,10 +79,10 @@ namespace Wellemex.App.Editor.InteropsCore
         public bool HasSavedChanges { get; }
         public string[] UpdatedModels { get; }
         public bool ApplicationExited { get; }
-        public CheckMainWindowStatusResponse(bool isVisible, int diagResult, bool hasSavedChanges, string[] updatedModels, bool applicationExited)
+        public CheckMainWindowStatusResponse(bool isVisible, int dialogResult, bool hasSavedChanges, string[] updatedModels, bool applicationExited)
         {
             IsVisible = isVisible;
-            DialogResult = diagResult;
+            DialogResult = dialogResult;
             HasSavedChanges = hasSavedChanges;
             UpdatedModels = updatedModels;
             ApplicationExited = applicationExited;

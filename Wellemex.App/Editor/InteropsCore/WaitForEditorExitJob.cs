@@ -58,7 +58,7 @@ namespace Wellemex.App.Editor.InteropsCore
                         }
 
                         var reloadAck = await server.Request(new ReloadReadOnlyModelsMessage());
-                        if (reloadAck is WellemexPipeMessageWithStatus res && res.Status == STATUS.OK)
+                        if (reloadAck is WellemexPipeMessageWithStatus reloadStatus && reloadStatus.Status == STATUS.OK)
                         {
                             ServerLog.LogTrace("Modelos recargados");
                         }

@@ -141,7 +141,7 @@ namespace Wellemex.App.Editors.Interops.Server
 
             ServerLog.LogTrace("Cliente conectado, enviando handshake");
 
-            if (ReceiveMessage(out WellemexPipeMessage hs) && hs is HandshakeMessage)
+            if (ReceiveMessage(out WellemexPipeMessage handshake) && handshake is HandshakeMessage)
             {
                 res = SendMessage(new HandshakeMessage());
             }
