@@ -23,12 +23,11 @@ namespace Wellemex.App.Editors.Interops.Server
 
         public static Process StartEditor(string editorExePath, string[] args, string pipeName, bool showMainWindow)
         {
-            var editorExe = editorExePath;
-            ServerLog.LogTrace($"Iniciando cliente: {editorExe}");
+            ServerLog.LogTrace($"Iniciando cliente: {editorExePath}");
 
-            if (File.Exists(editorExe))
+            if (File.Exists(editorExePath))
             {
-                var psi = new ProcessStartInfo(editorExe, pipeName)
+                var psi = new ProcessStartInfo(editorExePath, pipeName)
                 {
                     CreateNoWindow = false,
                     UseShellExecute = false
