@@ -19,9 +19,9 @@ namespace Wellemex.App.Editor
                 return false;
             }
             
-            var model = _histories.FirstOrDefault(x => x.ID.Equals(id));
+            var history = _histories.FirstOrDefault(x => x.ID.Equals(id));
 
-            return model != null && model.CanGoBack;
+            return history != null && history.CanGoBack;
         }
 
 
@@ -32,9 +32,9 @@ namespace Wellemex.App.Editor
                 return false;
             }
 
-            var model = _histories.FirstOrDefault(x => x.ID.Equals(id));
+            var history = _histories.FirstOrDefault(x => x.ID.Equals(id));
 
-            return model != null && model.CanGoForward;
+            return history != null && history.CanGoForward;
         }
 
         public static bool IsRegistered(string id)
