@@ -25,22 +25,21 @@ namespace Wellemex.App.Editor.ContextMenus
 
         private CommandItem HidePoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
-                Action = () => canvas.GetLayer("PNT").Visible = false,
+                Action = () => canvas.GetLayer(Constants.PointsLayerName).Visible = false,
                 Description = Translations.TranslationSource.Instance["HidePoints"],
                 Image = new Icons.Hide { IconSize = 16 }
             };
-            return command;
         }
 
         private CommandItem IncrementPoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
                 Action = () =>
                 {
-                    var layer = canvas.GetLayer("PNT");
+                    var layer = canvas.GetLayer(Constants.PointsLayerName);
 
                     // Point size is held in 1..10; at 10 the command does nothing, so repeated
                     // clicks stay at the cap.
@@ -52,16 +51,15 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = Translations.TranslationSource.Instance["PointIncrementSize"],
                 Image = new Icons.Cad.IncrementPointSize { IconSize = 16 }
             };
-            return command;
         }
 
         private CommandItem DecrementPoints(ICadCanvas canvas)
         {
-            var command = new CommandItem
+            return new CommandItem
             {
                 Action = () =>
                 {
-                    var layer = canvas.GetLayer("PNT");
+                    var layer = canvas.GetLayer(Constants.PointsLayerName);
 
                     // Lower bound is 1, so points never shrink to zero width; at 1 the command
                     // does nothing.
@@ -73,7 +71,6 @@ namespace Wellemex.App.Editor.ContextMenus
                 Description = Translations.TranslationSource.Instance["PointDecrementSize"],
                 Image = new Icons.Cad.DecrementPointSize { IconSize = 16 }
             };
-            return command;
         }
     }
 }
