@@ -97,13 +97,13 @@ namespace Wellemex.App.Editor.LandXml
                     return new FileDescriptor
                     {
                         Description = TranslationSource.Instance["HorizontalAlignment"],
-                        Extensions = ".eje"
+                        Extensions = FileExtension.HorizontalAlignment
                     };
                 case LAND_XML_ENTITY.Profile:
                     return new FileDescriptor
                     {
                         Description = TranslationSource.Instance["VerticalAlignment"],
-                        Extensions = ".ras"
+                        Extensions = FileExtension.VerticalAlignment
                     };
                 default:
                     return null;
