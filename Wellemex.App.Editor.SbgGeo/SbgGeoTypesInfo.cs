@@ -20,9 +20,9 @@ namespace Wellemex.App.Editor.SbgGeo
             new Dictionary<SbgGeoTypes, FileDescriptor>
             {
                 [SbgGeoTypes.HorizontalAlignment] =
-                    new FileDescriptor { Description = TranslationSource.Instance["HorizontalAlignment"], Extensions = ".eje" },
+                    new FileDescriptor { Description = TranslationSource.Instance["HorizontalAlignment"], Extensions = FileExtension.HorizontalAlignment },
                 [SbgGeoTypes.VerticalAlignment] =
-                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = ".ras" }
+                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = FileExtension.VerticalAlignment }
                ,
            };
 
