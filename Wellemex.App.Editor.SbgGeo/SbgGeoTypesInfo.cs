@@ -16,7 +16,7 @@ namespace Wellemex.App.Editor.SbgGeo
         /// <summary>
         /// Only horizontal and vertical alignments have an entry here; TunnelTemplate has none.
         /// </summary>
-        private static readonly Dictionary<SbgGeoTypes, FileDescriptor> __targetExtensions =
+        private static readonly Dictionary<SbgGeoTypes, FileDescriptor> _targetExtensions =
             new Dictionary<SbgGeoTypes, FileDescriptor>
             {
                 [SbgGeoTypes.HorizontalAlignment] =
@@ -34,7 +34,7 @@ namespace Wellemex.App.Editor.SbgGeo
             FileDescriptor result;
             // TryGetValue leaves result null when the key is missing, so a TunnelTemplate lookup
             // returns null and callers must allow for that.
-            __targetExtensions.TryGetValue(type, out result);
+            _targetExtensions.TryGetValue(type, out result);
             return result;
         }
     }
