@@ -22,9 +22,8 @@ namespace Wellemex.App.Editor.SbgGeo
                 [SbgGeoTypes.HorizontalAlignment] =
                     new FileDescriptor { Description = TranslationSource.Instance["HorizontalAlignment"], Extensions = FileExtension.HorizontalAlignment },
                 [SbgGeoTypes.VerticalAlignment] =
-                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = FileExtension.VerticalAlignment }
-               ,
-           };
+                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = FileExtension.VerticalAlignment },
+            };
 
         /// <summary>
         /// Returns the target file description and extension for a kind of data.
