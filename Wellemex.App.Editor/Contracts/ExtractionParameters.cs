@@ -57,7 +57,7 @@ namespace Wellemex.App.Editor.Contracts
         {
             this.Dispose(true);
             // The cache is already released here, so the finalizer has nothing left to do.
-            System.GC.SuppressFinalize((object)this);
+            System.GC.SuppressFinalize(this);
         }
     }
 }
