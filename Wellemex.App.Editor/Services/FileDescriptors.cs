@@ -11,12 +11,12 @@ namespace Wellemex.App.Editor.Services
         /// </summary>
         public static FileDescriptor DxfDescriptor => new FileDescriptor {
             Description = TranslationSource.Instance["SaveAsDxf"],
-            Extensions = ".dxf"
+            Extensions = FileExtension.Dxf
         };
 
         public static FileDescriptor JpgDescriptor => new FileDescriptor {
             Description = TranslationSource.Instance["SaveAsJpg"],
-            Extensions = ".jpg"
+            Extensions = FileExtension.Jpg
         };
 
         /// <summary>
@@ -25,17 +25,17 @@ namespace Wellemex.App.Editor.Services
         /// </summary>
         public static FileDescriptor PdfDescriptor = new FileDescriptor {
             Description = TranslationSource.Instance["SaveAsPdf"],
-            Extensions = ".pdf"
+            Extensions = FileExtension.Pdf
         };
 
         public static FileDescriptor LnsDescriptor = new FileDescriptor {
             Description = TranslationSource.Instance["SaveAsLns"],
-            Extensions = ".lns"
+            Extensions = FileExtension.Lns
         };
 
         public static FileDescriptor TrsDescriptor = new FileDescriptor {
             Description = TranslationSource.Instance["SaveAsTrs"],
-            Extensions = ".trs"
+            Extensions = FileExtension.Trs
         };
     }
 }
