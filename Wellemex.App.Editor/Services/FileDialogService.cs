@@ -130,10 +130,10 @@ namespace Wellemex.App.Editor.Services
             FilesReadOnly.OnNext(paths);
         }
 
-        public void SetFixedOutputFolder(string outputFolder, bool forceOputputFolder)
+        public void SetFixedOutputFolder(string outputFolder, bool forceOutputFolder)
         {
             _fixedOutputFolder = outputFolder;
-            _forceOutputFolder = forceOputputFolder;
+            _forceOutputFolder = forceOutputFolder;
         }
 
         /// <summary>
