@@ -70,12 +70,12 @@ namespace Wellemex.App.Editor.Services
                 {
                     // Matches on the entity's layer name directly, and skips entities with no
                     // layer.
-                    var entitieOnLayer =
+                    var entitiesOnLayer =
                         _currentCanvas.Entities.Where(e => e.Layer != null && e.Layer.Name == name).ToArray();
 
-                    if (entitieOnLayer.Any())
-                        foreach (var item in entitieOnLayer)
-                            _currentCanvas.Entities.Remove(item);
+                    if (entitiesOnLayer.Any())
+                        foreach (var entity in entitiesOnLayer)
+                            _currentCanvas.Entities.Remove(entity);
                 }
             });
         }
