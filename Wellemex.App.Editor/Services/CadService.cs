@@ -481,8 +481,8 @@ namespace Wellemex.App.Editor.Services
             // was removed, the first layer is chosen even if it is private.
             if(_currentLayer == null || !layers.Any(l => l.Name == _currentLayer.Name))
             {
-                var layer2 = layers.FirstOrDefault();
-                SetCurrentLayer(layer2?.Name).Subscribe();
+                var firstLayer = layers.FirstOrDefault();
+                SetCurrentLayer(firstLayer?.Name).Subscribe();
             }
         }
 
