@@ -408,11 +408,11 @@ namespace Wellemex.Apps.Editor.Services
 
                         // The match is case-insensitive against the translated "Close" option, so
                         // the key works in whichever language the command's options use.
-                        var p = Canvas.CADControl.listaOpciones().FirstOrDefault(opt => opt.ToLower() == TranslationSource.Instance["Close"].ToLower());
+                        var closeOption = Canvas.CADControl.listaOpciones().FirstOrDefault(opt => opt.ToLower() == TranslationSource.Instance["Close"].ToLower());
 
-                        if (p != null)
+                        if (closeOption != null)
                         {
-                            Canvas.CADControl.introPulsado(p);
+                            Canvas.CADControl.introPulsado(closeOption);
                         }
 
                         break;
@@ -424,10 +424,10 @@ namespace Wellemex.Apps.Editor.Services
             if (Canvas.InInteractiveCommand)
             {
                 // Both the English and the Spanish option names are accepted as the remove option.
-                var p = Canvas.CADControl.listaOpciones().FirstOrDefault(opt => opt.ToLower() == "remove" || opt.ToLower() == "borrar");
-                if (p != null)
+                var removeOption = Canvas.CADControl.listaOpciones().FirstOrDefault(opt => opt.ToLower() == "remove" || opt.ToLower() == "borrar");
+                if (removeOption != null)
                 {
-                    Canvas.CADControl.introPulsado(p);
+                    Canvas.CADControl.introPulsado(removeOption);
                 }
             }
         }
@@ -564,12 +564,12 @@ namespace Wellemex.Apps.Editor.Services
                 {
                     var now = DateTime.Now;
                     TimeSpan diff = now.Subtract(TimeOfLastCommand); 
-                    var miliseconds = diff.TotalMilliseconds;
+                    var milliseconds = diff.TotalMilliseconds;
 
                     // 300 ms after a command ends, as set in ListenInCommand, vertex edits are
                     // ignored. Without this, the click that finished a command could also start a
                     // vertex edit.
-                    if (!Canvas.InInteractiveCommand && miliseconds > 300) // Hacky way of making sure that no manipulations are done right after exiting editing
+                    if (!Canvas.InInteractiveCommand && milliseconds > 300) // Hacky way of making sure that no manipulations are done right after exiting editing
                     {
                         CurrentEntity.Clean();
                         CurrentEntity.EnterEditMode(Canvas, x.Item4, x.Item2);
