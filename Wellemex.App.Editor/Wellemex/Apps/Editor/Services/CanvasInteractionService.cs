@@ -518,7 +518,7 @@ namespace Wellemex.Apps.Editor.Services
                     var entity = x.Item3 as CadInteractableEntity;
                     if (entity != null && entity.IsEditable)
                     {
-                        SetCurrentEntity((CadInteractableEntity)x.Item3);
+                        SetCurrentEntity(entity);
                         CurrentEntity.EnterSelection(x.Item2);
                         // The vertex index is reset after a new selection, so a stale index can't
                         // start an edit.
