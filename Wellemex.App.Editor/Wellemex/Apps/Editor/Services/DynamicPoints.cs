@@ -97,21 +97,21 @@ namespace Wellemex.Apps.Editor.Services
         /// all but the points nearest evenly spaced chainages. The work runs at call time; the
         /// returned observable only emits one Unit.
         /// </summary>
-        public IObservable<Unit> ChangeUiList<T>(IEnumerable<T> _points, Predicate<T> IsOutOfRange, Predicate<T> IsDeleted, Predicate<T> IsHidden, Func<T, double> GetPk, Action<T, bool> SetOutOfRange, Action<T, bool> SetHidden) where T : class
+        public IObservable<Unit> ChangeUiList<T>(IEnumerable<T> points, Predicate<T> IsOutOfRange, Predicate<T> IsDeleted, Predicate<T> IsHidden, Func<T, double> GetPk, Action<T, bool> SetOutOfRange, Action<T, bool> SetHidden) where T : class
         {
             // Remove out of range values from view.
-            foreach (var item in _points.Where(x => !IsDeleted(x)))
+            foreach (var item in points.Where(x => !IsDeleted(x)))
             {
-                var p = GetPk(item);
-                var newValue = p > CurrentMaxX || p < CurrentMinX;
+                var pk = GetPk(item);
+                var newValue = pk > CurrentMaxX || pk < CurrentMinX;
 
                 if (IsOutOfRange(item) != newValue)
                     SetOutOfRange(item, newValue);
             }
 
-            var pointsToView = _points.Count(x => !IsDeleted(x) && GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
-            var viewFromPoint = _points.OrderBy(x => GetPk(x)).FirstOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
-            var viewLastPoint = _points.OrderBy(x => GetPk(x)).LastOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
+            var pointsToView = points.Count(x => !IsDeleted(x) && GetPk(x) > CurrentMinX && GetPk(x) < CurrentMaxX);
+            var viewFromPoint = points.OrderBy(x => GetPk(x)).FirstOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
+            var viewLastPoint = points.OrderBy(x => GetPk(x)).LastOrDefault(x => !IsOutOfRange(x) && !IsDeleted(x));
 
             // With no visible point there is nothing to thin, and the existing hidden flags are
             // left as they are.
@@ -136,8 +136,8 @@ namespace Wellemex.Apps.Editor.Services
                 var noHide = new List<T>();
                 // Aggregate cannot throw here because the early return guarantees at least one
                 // shown point. On a tie in distance, the later point wins.
-                pkList.ForEach(p => noHide.Add(_points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)).Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
-                foreach (var item in _points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)))
+                pkList.ForEach(p => noHide.Add(points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)).Aggregate((x, y) => Math.Abs(GetPk(x) - p) < Math.Abs(GetPk(y) - p) ? x : y)));
+                foreach (var item in points.Where(x => !IsOutOfRange(x) && !IsDeleted(x)))
                 {
                     // With the class constraint, == compares references, so only the exact points
                     // picked above stay visible.
@@ -149,7 +149,7 @@ namespace Wellemex.Apps.Editor.Services
             }
             else
             {
-                foreach (var item in _points)
+                foreach (var item in points)
                 {
                     if (IsHidden(item))
                         SetHidden(item, false);
