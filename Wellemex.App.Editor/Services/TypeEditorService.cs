@@ -207,8 +207,7 @@ namespace Wellemex.App.Editor.Services
             {
                 return null;
             }
-            var path =  $"https://docs.example/Products/TcpEditor/Help/{GetLangHelpFolder(lang)}/{folder}/{rootPage}";
-            return path;
+            return $"https://docs.example/Products/TcpEditor/Help/{GetLangHelpFolder(lang)}/{folder}/{rootPage}";
         }
 
         /// <summary>
