@@ -77,17 +77,17 @@ namespace Wellemex.App.Editor.Services
 
                 // Only the vertical scale comes from the user setting; X and Z keep the canvas's
                 // own values.
-                var currentScale = Settings.Default.UserVerticalFactor;
-                canvas.CADCRS.Scale = new Vector3D(canvas.CADCRS.Scale.X, currentScale, canvas.CADCRS.Scale.Z);
+                var verticalFactor = Settings.Default.UserVerticalFactor;
+                canvas.CADCRS.Scale = new Vector3D(canvas.CADCRS.Scale.X, verticalFactor, canvas.CADCRS.Scale.Z);
 
                 // The pick tolerance is widened relative to the canvas's current value, by 10 in
                 // tablet mode and by 2 otherwise. Registering the same canvas twice widens it
                 // twice.
-                var currentValue = canvas.CADControl.getValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK);
+                var currentPickSize = canvas.CADControl.getValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK);
                 if (DeviceInfo.ShouldEnableTabletMode())
-                    canvas.CADControl.setValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK, currentValue + 10);
+                    canvas.CADControl.setValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK, currentPickSize + 10);
                 else
-                    canvas.CADControl.setValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK, currentValue + 2);
+                    canvas.CADControl.setValorConfiguracion(WraperCAD.WrapDibujoCAD.valorElemento.TAMANO_PICK, currentPickSize + 2);
 
                 // Duplicates are not checked, so the same canvas can appear twice; lookups by ID
                 // return the first match.
@@ -297,9 +297,9 @@ namespace Wellemex.App.Editor.Services
             if (_canvasCollection == null) return;
 
             // Cancels the running command on every registered canvas, not only the current one.
-            foreach (var item in _canvasCollection)
+            foreach (var canvas in _canvasCollection)
             {
-                item.CADControl?.cancelaComando();
+                canvas.CADControl?.cancelaComando();
             }
         }
     }
@@ -340,12 +340,12 @@ namespace Wellemex.App.Editor.Services
             }
         }
 
-        private void SetValue(MouseButtonState e)
+        private void SetValue(MouseButtonState state)
         {
             switch (OldValue)
             {
                 case ButtonState.Released:
-                    switch (e)
+                    switch (state)
                     {
                         case MouseButtonState.Released:
                             NewValue = ButtonState.Released;
@@ -356,7 +356,7 @@ namespace Wellemex.App.Editor.Services
                     }
                     break;
                 case ButtonState.JustPressed:
-                    switch (e)
+                    switch (state)
                     {
                         case MouseButtonState.Released:
                             NewValue = ButtonState.JustReleased;
@@ -367,7 +367,7 @@ namespace Wellemex.App.Editor.Services
                     }
                     break;
                 case ButtonState.JustReleased:
-                    switch (e)
+                    switch (state)
                     {
                         case MouseButtonState.Released:
                             NewValue = ButtonState.Released;
@@ -378,7 +378,7 @@ namespace Wellemex.App.Editor.Services
                     }
                     break;
                 case ButtonState.StillPressed:
-                    switch (e)
+                    switch (state)
                     {
                         case MouseButtonState.Released:
                             NewValue = ButtonState.JustReleased;
