@@ -37,9 +37,9 @@ namespace Wellemex.App.Editor.Services.Services.Log
                     // see entries right away and no handle is kept between writes.
                     using (var stream = File.Open(Path.Combine(LogPath, LogFile), FileMode.Append))
                     {
-                        using (StreamWriter w = new StreamWriter(stream))
+                        using (StreamWriter writer = new StreamWriter(stream))
                         {
-                            w.WriteLine(message.ToString());
+                            writer.WriteLine(message.ToString());
                         }
                     }
                 }
