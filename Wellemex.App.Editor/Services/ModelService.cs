@@ -100,9 +100,9 @@ namespace Wellemex.App.Editor.Services
 
             if (File.Exists(modelFilePath))
             {
-                var fileService = ServicesHandler.GetService<IFileDialogService>();
-                fileService.File.OnNext(modelFilePath);
-                fileService.Files.OnNext(new[] {modelFilePath});
+                var fileDialogService = ServicesHandler.GetService<IFileDialogService>();
+                fileDialogService.File.OnNext(modelFilePath);
+                fileDialogService.Files.OnNext(new[] {modelFilePath});
 
                 this.NotifyModelSaved(sourceFilePath, modelFilePath);
 
