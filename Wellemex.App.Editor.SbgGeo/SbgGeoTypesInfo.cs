@@ -16,15 +16,14 @@ namespace Wellemex.App.Editor.SbgGeo
         /// <summary>
         /// Only horizontal and vertical alignments have an entry here; TunnelTemplate has none.
         /// </summary>
-        private static readonly Dictionary<SbgGeoTypes, FileDescriptor> __targetExtensions =
+        private static readonly Dictionary<SbgGeoTypes, FileDescriptor> _targetExtensions =
             new Dictionary<SbgGeoTypes, FileDescriptor>
             {
                 [SbgGeoTypes.HorizontalAlignment] =
-                    new FileDescriptor { Description = TranslationSource.Instance["HorizontalAlignment"], Extensions = ".eje" },
+                    new FileDescriptor { Description = TranslationSource.Instance["HorizontalAlignment"], Extensions = FileExtension.HorizontalAlignment },
                 [SbgGeoTypes.VerticalAlignment] =
-                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = ".ras" }
-               ,
-           };
+                    new FileDescriptor { Description = TranslationSource.Instance["VerticalAlignment"], Extensions = FileExtension.VerticalAlignment },
+            };
 
         /// <summary>
         /// Returns the target file description and extension for a kind of data.
@@ -34,7 +33,7 @@ namespace Wellemex.App.Editor.SbgGeo
             FileDescriptor result;
             // TryGetValue leaves result null when the key is missing, so a TunnelTemplate lookup
             // returns null and callers must allow for that.
-            __targetExtensions.TryGetValue(type, out result);
+            _targetExtensions.TryGetValue(type, out result);
             return result;
         }
     }
