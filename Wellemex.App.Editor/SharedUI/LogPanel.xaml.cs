@@ -49,13 +49,13 @@ namespace Wellemex.App.Editor.SharedUI
 
         public static readonly DependencyProperty AutoClearProperty =
             DependencyProperty.Register("AutoClear", typeof(bool), typeof(LogPanel),
-                new PropertyMetadata(false, AutoClearPropertyPropertyChanged));
+                new PropertyMetadata(false, AutoClearPropertyChanged));
 
         /// <summary>
         /// Forwarded unchanged, so turning auto-clear on or off takes effect in the view model at
         /// once.
         /// </summary>
-        private static void AutoClearPropertyPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
+        private static void AutoClearPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) =>
             ((LogPanel)d).ViewModel.AutoClear = (bool)e.NewValue;
 
         public bool AutoClear
@@ -69,9 +69,9 @@ namespace Wellemex.App.Editor.SharedUI
         /// </summary>
         public static readonly DependencyProperty ClearIntervalProperty =
             DependencyProperty.Register("ClearInterval", typeof(double), typeof(LogPanel),
-                new PropertyMetadata(3000.0, ClearIntervalPropertyPropertyChanged));
+                new PropertyMetadata(3000.0, ClearIntervalPropertyChanged));
 
-        private static void ClearIntervalPropertyPropertyChanged(DependencyObject d,
+        private static void ClearIntervalPropertyChanged(DependencyObject d,
             DependencyPropertyChangedEventArgs e) => ((LogPanel)d).ViewModel.ClearInterval = (double)e.NewValue;
 
         public double ClearInterval

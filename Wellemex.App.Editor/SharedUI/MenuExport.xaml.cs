@@ -17,7 +17,7 @@ namespace Wellemex.App.Editor.SharedUI
         /// </summary>
         public static readonly DependencyProperty ExportFilenameProperty =
             DependencyProperty.Register("ExportFilename", typeof(string), typeof(MenuExport),
-                new PropertyMetadata("Drawing", PropertyChangedCallback));
+                new PropertyMetadata("Drawing", ExportFilenamePropertyChanged));
 
         public string ExportFilename
         {
@@ -25,7 +25,7 @@ namespace Wellemex.App.Editor.SharedUI
             set => SetValue(ExportFilenameProperty, value);
         }
 
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void ExportFilenamePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var menuExport = (MenuExport)d;
             // The callback can fire before the constructor assigns ViewModel; the value is then

@@ -9,7 +9,7 @@ namespace Wellemex.Apps.Editor.SharedUI
         /// Defaults to true, so dynamic points stay hidden unless a host sets this to false.
         /// </summary>
         public static readonly DependencyProperty HideDynamicPointsProperty = DependencyProperty.Register(
-            "HideDynamicPoints", typeof(bool), typeof(ConfigurationWindow), new PropertyMetadata(true, PropertyChangedCallback));
+            "HideDynamicPoints", typeof(bool), typeof(ConfigurationWindow), new PropertyMetadata(true, HideDynamicPointsPropertyChanged));
 
         public ConfigurationWindow()
         {
@@ -40,7 +40,7 @@ namespace Wellemex.Apps.Editor.SharedUI
             ConfigurationControl.ViewModel = viewModel;
         }
 
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void HideDynamicPointsPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Registered only on ConfigurationWindow, so the cast always finds a window.
             var config = d as ConfigurationWindow;

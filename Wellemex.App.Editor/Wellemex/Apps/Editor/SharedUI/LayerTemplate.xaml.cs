@@ -23,7 +23,7 @@ namespace Wellemex.Apps.Editor.SharedUI
                 "IsPropertyPanel",
                 typeof(bool),
                 typeof(LayerTemplate),
-                new PropertyMetadata(false, PropertyChangedCallback));
+                new PropertyMetadata(false, IsPropertyPanelPropertyChanged));
 
         public LayerTemplate()
         {
@@ -127,7 +127,7 @@ namespace Wellemex.Apps.Editor.SharedUI
         /// Copies the flag to the view model first, then switches the row's layout. ViewModel must
         /// already be set when the flag changes.
         /// </summary>
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void IsPropertyPanelPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((LayerTemplate)d).ViewModel.IsPropertyPanel = (bool)e.NewValue;
             if ((bool)e.NewValue)
