@@ -33,7 +33,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuOpenFileViewModel, Visibility>(this, ref this.buttonVisibility, value, "ButtonVisibility");
+                this.RaiseAndSetIfChanged(ref this.buttonVisibility, value);
             }
         }
 
@@ -46,7 +46,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuOpenFileViewModel, bool>(this, ref this.singleFile, value, "SingleFile");
+                this.RaiseAndSetIfChanged(ref this.singleFile, value);
             }
         }
 
@@ -65,9 +65,9 @@ namespace Wellemex.Apps.Editor.ViewModels
             // CanOpenFiles is checked again on every run. If it is false, the command completes
             // without showing a dialog. It stays disabled while the CAD canvas is inside a
             // command.
-            this.LoadFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>((Unit x) => (!Services.Menu.CanOpenFiles) ? Observable.Return(Unit.Default) : ((!SingleFile) ? fileDialogService.OpenFilesDialog(Services.TypeEditor.FileDescriptors) : fileDialogService.OpenFileDialog(Services.TypeEditor.FileDescriptors)), this.WhenAny((MenuOpenFileViewModel x) => x.InCommand, (IObservedChange<MenuOpenFileViewModel, bool> c) => !c.Value), null);
+            this.LoadFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>(x => (!Services.Menu.CanOpenFiles) ? Observable.Return(Unit.Default) : ((!SingleFile) ? fileDialogService.OpenFilesDialog(Services.TypeEditor.FileDescriptors) : fileDialogService.OpenFileDialog(Services.TypeEditor.FileDescriptors)), this.WhenAny(x => x.InCommand, c => !c.Value));
             // Starts as false, so the command is enabled until the canvas reports its first value.
-            inCommandHelper = Services.Cad.CurrentInCommand.ToPropertyEx(this, (MenuOpenFileViewModel x) => x.InCommand, false, false, null);
+            inCommandHelper = Services.Cad.CurrentInCommand.ToPropertyEx(this, x => x.InCommand);
         }
     }
 }

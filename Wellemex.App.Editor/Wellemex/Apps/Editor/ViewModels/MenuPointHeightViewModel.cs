@@ -44,7 +44,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuPointHeightViewModel, bool>(this, ref this.canRemove, value, "CanRemove");
+                this.RaiseAndSetIfChanged(ref this.canRemove, value);
             }
         }
 
@@ -57,7 +57,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             private set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuPointHeightViewModel, ObservableCollection<string>>(this, ref this.pointsLayers, value, "PointsLayers");
+                this.RaiseAndSetIfChanged(ref this.pointsLayers, value);
             }
         }
 
@@ -70,7 +70,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             private set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuPointHeightViewModel, bool>(this, ref this.isVisible, value, "IsVisible");
+                this.RaiseAndSetIfChanged(ref this.isVisible, value);
             }
         }
 
@@ -83,7 +83,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuPointHeightViewModel, double>(this, ref this.pointSize, value, "PointSize");
+                this.RaiseAndSetIfChanged(ref this.pointSize, value);
             }
         }
 
@@ -106,7 +106,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.PointSize = Settings.Default.PointSize;
             // WhenAnyValue emits the current value on subscribe. Construction therefore reapplies
             // the stored size and saves the settings once.
-            this.WhenAnyValue((MenuPointHeightViewModel x) => x.PointSize).Subscribe(delegate (double size)
+            this.WhenAnyValue(x => x.PointSize).Subscribe(delegate (double size)
             {
                 if (Services.Cad.Layer != null)
                 {
@@ -119,7 +119,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 Settings.Default.PointSize = size;
                 Settings.Default.Save();
             });
-            this.RemovePoints = ReactiveCommand.CreateFromTask(RemovePointsHandler, this.WhenAnyValue((MenuPointHeightViewModel x) => x.CanRemove), null);
+            this.RemovePoints = ReactiveCommand.CreateFromTask(RemovePointsHandler, this.WhenAnyValue(x => x.CanRemove));
         }
 
         private async Task RemovePointsHandler()

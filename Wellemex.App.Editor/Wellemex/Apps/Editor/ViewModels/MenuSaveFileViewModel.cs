@@ -54,7 +54,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuSaveFileViewModel, IFrameProvider>(this, ref this.frameProvider, value, "FrameProvider");
+                this.RaiseAndSetIfChanged(ref this.frameProvider, value);
             }
         }
 
@@ -67,7 +67,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuSaveFileViewModel, IEnumerable<IEditorPrinter>>(this, ref this.printers, value, "Printers");
+                this.RaiseAndSetIfChanged(ref this.printers, value);
             }
         }
 
@@ -80,15 +80,15 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.Printers = Array.Empty<IEditorPrinter>();
             IFileDialogService fileDialogService = ServicesHandler.GetService<IFileDialogService>();
             // Tied to Disposables so this subscription ends with the view model.
-            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.ActiveModel, (NativeModel)null, false, null).DisposeWith(base.Disposables);
-            canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.Canvas, (ICadCanvas)null, false, null);
-            this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>((Unit x) =>
+            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, x => x.ActiveModel).DisposeWith(base.Disposables);
+            canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, x => x.Canvas);
+            this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>(x =>
             {
                 // Used only when no model is active. With a model that has no file path, the
                 // suggested name becomes empty instead.
                 string fileName = "Drawing";
                 List<FileDescriptor> list = new List<FileDescriptor>();
-                if ((object)this.ActiveModel != null)
+                if (this.ActiveModel != null)
                 {
                     FileDescriptor[] fileSaveDescriptors = Services.TypeEditor.FileSaveDescriptors;
                     list.AddRange(fileSaveDescriptors);
@@ -111,7 +111,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // Printers that need a model are left out when none is active. Their descriptors
                 // are flattened into the one filter list.
                 IEnumerable<FileDescriptor> collection = from p in this.Printers
-                                                         where !p.ModelRequired || (object)this.ActiveModel != null
+                                                         where !p.ModelRequired || this.ActiveModel != null
                                                          select p.FileDescriptors into p
                                                          from f in p
                                                          select f;
@@ -154,7 +154,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                                 // The first printer in Printers order whose extension text
                                 // contains this extension wins, so the order of printers matters.
                                 IEditorPrinter editorPrinter = (from p in this.Printers
-                                                                where p.FileDescriptors.Any((FileDescriptor fd) => fd.Extensions.ToLower().Contains(ext))
+                                                                where p.FileDescriptors.Any(fd => fd.Extensions.ToLower().Contains(ext))
                                                                 select p).FirstOrDefault();
                                 if (editorPrinter != null)
                                 {
@@ -173,7 +173,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // The dialog and the save run synchronously inside the command, so the observable
                 // completes at once.
                 return Observable.Return(Unit.Default);
-            }, null, null);
+            });
         }
     }
 }
