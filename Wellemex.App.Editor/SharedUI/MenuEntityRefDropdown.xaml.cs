@@ -41,12 +41,12 @@ namespace Wellemex.App.Editor.SharedUI
 
             // Mode items stay fully opaque when on and fade to 0.65 when off, which is the only
             // on/off cue shown.
-            this.OneWayBind(ViewModel, vm => vm.Ref.FinalPoint, v => v.FinalButton.Opacity, v => ((bool)v) ? 1.0 : 0.65).DisposeWith(d);
-            this.OneWayBind(ViewModel, vm => vm.Ref.MiddlePoint, v => v.MiddleButton.Opacity, v => ((bool)v) ? 1.0 : 0.65).DisposeWith(d);
-            this.OneWayBind(ViewModel, vm => vm.Ref.NearestPoint, v => v.NearestButton.Opacity, v => ((bool)v) ? 1.0 : 0.65).DisposeWith(d);
-            this.OneWayBind(ViewModel, vm => vm.Ref.PointMask, v => v.PointMaskButton.Opacity, v => ((bool)v) ? 1.0 : 0.65).DisposeWith(d);
+            this.OneWayBind(ViewModel, vm => vm.Ref.FinalPoint, v => v.FinalButton.Opacity, v => v ? 1.0 : 0.65).DisposeWith(d);
+            this.OneWayBind(ViewModel, vm => vm.Ref.MiddlePoint, v => v.MiddleButton.Opacity, v => v ? 1.0 : 0.65).DisposeWith(d);
+            this.OneWayBind(ViewModel, vm => vm.Ref.NearestPoint, v => v.NearestButton.Opacity, v => v ? 1.0 : 0.65).DisposeWith(d);
+            this.OneWayBind(ViewModel, vm => vm.Ref.PointMask, v => v.PointMaskButton.Opacity, v => v ? 1.0 : 0.65).DisposeWith(d);
             // The master switch fades less (0.8) than the mode items when off.
-            this.OneWayBind(ViewModel, vm => vm.Ref.Enabled, v => v.EnableRef.Opacity, v => ((bool)v) ? 1.0 : 0.8).DisposeWith(d);
+            this.OneWayBind(ViewModel, vm => vm.Ref.Enabled, v => v.EnableRef.Opacity, v => v ? 1.0 : 0.8).DisposeWith(d);
 
             // Mode items are clickable only while snapping is enabled; their own on/off state is
             // kept and shown through opacity.

@@ -2,6 +2,7 @@ using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Translations;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using System;
 using System.Globalization;
 using System.Reactive;
@@ -27,7 +28,7 @@ namespace Wellemex.App.Editor.ViewModels
         {
             // Resolved once per type from the Splat locator, so every instance shares the same
             // service.
-            cadService = Splat.DependencyResolverMixins.GetService<ICadService>(Splat.Locator.Current, null);
+            cadService = Locator.Current.GetService<ICadService>();
         }
         private readonly bool RequiresTwoPoints;
 
