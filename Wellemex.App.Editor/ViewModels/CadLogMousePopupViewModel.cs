@@ -110,7 +110,7 @@ namespace Wellemex.App.Editor.ViewModels
         /// </summary>
         private static string FormatInputDouble(double d)
         {
-            return d.ToString("F" + 3, CultureInfo.InvariantCulture);
+            return d.ToString("F3", CultureInfo.InvariantCulture);
         }
         /// <summary>
         /// Text is checked only in coordinate mode. Plain value input always counts as valid.
@@ -149,8 +149,7 @@ namespace Wellemex.App.Editor.ViewModels
                 new_values[i]=Double.Parse(splitted_coordinates[i], CultureInfo.InvariantCulture);
             }
             crs.FromWorldToLocal(ref new_values[0], ref new_values[1], ref new_values[2]);
-            var ret = FormatInputDouble(new_values[0]) + "," + FormatInputDouble(new_values[1]);
-            return ret;
+            return FormatInputDouble(new_values[0]) + "," + FormatInputDouble(new_values[1]);
         } 
 
         private bool IsInMainWindowBoundAndActive(int x, int y)

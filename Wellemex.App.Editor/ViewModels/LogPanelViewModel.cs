@@ -71,8 +71,7 @@ namespace Wellemex.App.Editor.ViewModels
             // A null filter accepts every sender. Otherwise == on object compares references.
             if (SenderFilter is null || msg.Sender == SenderFilter)
             {
-                var msgVM = new LogMessageTemplateViewModel() { MessageObject= msg };
-                LastLogMessage = msgVM;
+                LastLogMessage = new LogMessageTemplateViewModel() { MessageObject= msg };
             }
         }
     }

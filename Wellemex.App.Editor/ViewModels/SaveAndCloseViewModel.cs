@@ -92,8 +92,7 @@ namespace Wellemex.App.Editor.ViewModels
         IDisposable ModelsUpdater => Services.Model.GetModels().Subscribe(models => 
         {
 
-            List<NativeModel> updatedModels = models.Where(x => x.NeedSave()).ToList();
-            _models = updatedModels;
+            _models = models.Where(x => x.NeedSave()).ToList();
             List <ClosingProfile> profiles = _models.Select(p => new ClosingProfile(p)).ToList();
             ClosingProfiles = new ObservableCollection<ClosingProfile>(profiles);
         });

@@ -36,8 +36,7 @@ namespace Wellemex.Apps.Editor.SharedUI
         /// </summary>
         private void ConfigurationWindow_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var viewModel = e.NewValue as ViewModels.ConfigurationViewModel;
-            ConfigurationControl.ViewModel = viewModel;
+            ConfigurationControl.ViewModel = e.NewValue as ViewModels.ConfigurationViewModel;
         }
 
         private static void HideDynamicPointsPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -90,8 +90,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 List<FileDescriptor> list = new List<FileDescriptor>();
                 if (this.ActiveModel != null)
                 {
-                    FileDescriptor[] fileSaveDescriptors = Services.TypeEditor.FileSaveDescriptors;
-                    list.AddRange(fileSaveDescriptors);
+                    list.AddRange(Services.TypeEditor.FileSaveDescriptors);
                     fileName = ((!string.IsNullOrEmpty(this.ActiveModel.FilePath)) ? Path.GetFileNameWithoutExtension(this.ActiveModel.FilePath) : string.Empty);
                 }
                 ITrsService trsService = ServicesHandler.GetService<ITrsService>();
@@ -100,13 +99,11 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // one wins and LNS is not listed.
                 if (trsService != null && trsService.HasDocument)
                 {
-                    FileDescriptor trsDescriptor = FileDescriptors.TrsDescriptor;
-                    list.Add(trsDescriptor);
+                    list.Add(FileDescriptors.TrsDescriptor);
                 }
                 else if (lnsService != null && lnsService.HasDocument)
                 {
-                    FileDescriptor lnsDescriptor = FileDescriptors.LnsDescriptor;
-                    list.Add(lnsDescriptor);
+                    list.Add(FileDescriptors.LnsDescriptor);
                 }
                 // Printers that need a model are left out when none is active. Their descriptors
                 // are flattened into the one filter list.
