@@ -147,7 +147,7 @@ namespace Wellemex.App.Editor.ViewModels
             else
                 Application.Current.Dispatcher.InvokeAsync(delegate
                 {
-                    logSvc.LogError(this, TranslationSource.Instance["CouldntWriteFile"], true);
+                    logSvc.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile], true);
                 });
         }
 

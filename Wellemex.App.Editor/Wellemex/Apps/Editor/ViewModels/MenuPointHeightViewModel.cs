@@ -102,7 +102,7 @@ namespace Wellemex.Apps.Editor.ViewModels
         {
             this.CanRemove = true;
             // Only the "PNT" layer has its size changed.
-            this.PointsLayers = new ObservableCollection<string> { "PNT" };
+            this.PointsLayers = new ObservableCollection<string> { Constants.PointsLayerName };
             this.PointSize = Settings.Default.PointSize;
             // WhenAnyValue emits the current value on subscribe. Construction therefore reapplies
             // the stored size and saves the settings once.

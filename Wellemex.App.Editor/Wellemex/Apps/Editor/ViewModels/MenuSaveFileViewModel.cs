@@ -127,7 +127,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                         case ".dxf":
                             if (!Canvas.SaveAsDXF(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".jpg":
@@ -137,13 +137,13 @@ namespace Wellemex.Apps.Editor.ViewModels
                             // A missing service and a failed save are logged the same way.
                             if (lnsService == null || !lnsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".trs":
                             if (trsService == null || !trsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         default:
