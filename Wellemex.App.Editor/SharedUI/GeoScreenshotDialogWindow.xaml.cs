@@ -47,19 +47,19 @@ namespace Wellemex.App.Editor.SharedUI
 
 		public static bool ShowGeoScreenshotDialog(Window parent = null, string path = null, IFrameProvider frameProvider = null)
 		{
-			GeoScreenshotDialogWindow d = new GeoScreenshotDialogWindow()
+			GeoScreenshotDialogWindow dialog = new GeoScreenshotDialogWindow()
 			{
 				Owner = parent,
 				WindowStartupLocation = (parent != null) ? WindowStartupLocation.CenterOwner : WindowStartupLocation.CenterScreen,
 			};
-			d.ViewModel.ImgPath = path;
+			dialog.ViewModel.ImgPath = path;
 			if (frameProvider != null)
 			{
-				d.ViewModel.FrameProvider = frameProvider;
+				dialog.ViewModel.FrameProvider = frameProvider;
 			}
 			// .Value throws if the dialog closes without a DialogResult, such as through the title
 			// bar.
-			return d.ShowDialog().Value;
+			return dialog.ShowDialog().Value;
 		}
 	}
 }

@@ -86,10 +86,10 @@ namespace Wellemex.App.Editor.SharedUI
 					// Yes/No reuses the Accept and Cancel buttons, only relabelled through
 					// localization, so Yes still returns true and No false.
 					dialog.Cancel.Visibility = Visibility.Visible;
-					LocExtension binding1 = new LocExtension("BtnYes");
-					BindingOperations.SetBinding(dialog.Accept, ContentControl.ContentProperty, binding1);
-					LocExtension binding2 = new LocExtension("BtnNo");
-					BindingOperations.SetBinding(dialog.Cancel, ContentControl.ContentProperty, binding2);
+					LocExtension yesBinding = new LocExtension("BtnYes");
+					BindingOperations.SetBinding(dialog.Accept, ContentControl.ContentProperty, yesBinding);
+					LocExtension noBinding = new LocExtension("BtnNo");
+					BindingOperations.SetBinding(dialog.Cancel, ContentControl.ContentProperty, noBinding);
 					break;
 				case UserInteractionDialogRequest.REQUEST_TYPE.OkCancel:
 					dialog.Cancel.Visibility = Visibility.Visible;

@@ -32,11 +32,11 @@ namespace Wellemex.Apps.Editor.ViewModels
                     logEntries.Clear();
                     // OrderByDescending then Reverse leaves the oldest entry first; entries with
                     // empty messages are dropped.
-                    var col = from e
+                    var lines = from e
                         in Services.Cad.CommandLine.GetLog().Where(e => !string.IsNullOrEmpty(e.Message)).OrderByDescending(e => e.TimeStamp).Reverse()
                               select e.TimeStamp + " - " + e.Message;
 
-                    logEntries.AddRange(col);
+                    logEntries.AddRange(lines);
                 }).DisposeWith(this.Disposables);
             }).DisposeWith(this.Disposables);
 

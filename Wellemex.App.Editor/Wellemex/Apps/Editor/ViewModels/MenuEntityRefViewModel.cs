@@ -110,10 +110,10 @@ namespace Wellemex.Apps.Editor.ViewModels
         /// </summary>
         private void SwitchEnabled()
         {
-            var x = Ref;
+            var entityRef = Ref;
             Ref = null;
-            x.Switch();
-            Ref = x;
+            entityRef.Switch();
+            Ref = entityRef;
         }
     }
 }

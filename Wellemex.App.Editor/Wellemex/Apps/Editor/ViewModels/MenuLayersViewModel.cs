@@ -218,7 +218,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
         }
 
-        private void OnLayerChange(IChangeSet<LayerViewModel> b)
+        private void OnLayerChange(IChangeSet<LayerViewModel> changes)
         {
             UpdateCurrentLayer();
         }

@@ -87,10 +87,10 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // Used only when no model is active. With a model that has no file path, the
                 // suggested name becomes empty instead.
                 string fileName = "Drawing";
-                List<FileDescriptor> list = new List<FileDescriptor>();
+                List<FileDescriptor> descriptors = new List<FileDescriptor>();
                 if (this.ActiveModel != null)
                 {
-                    list.AddRange(Services.TypeEditor.FileSaveDescriptors);
+                    descriptors.AddRange(Services.TypeEditor.FileSaveDescriptors);
                     fileName = ((!string.IsNullOrEmpty(this.ActiveModel.FilePath)) ? Path.GetFileNameWithoutExtension(this.ActiveModel.FilePath) : string.Empty);
                 }
                 ITrsService trsService = ServicesHandler.GetService<ITrsService>();
@@ -99,25 +99,25 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // one wins and LNS is not listed.
                 if (trsService != null && trsService.HasDocument)
                 {
-                    list.Add(FileDescriptors.TrsDescriptor);
+                    descriptors.Add(FileDescriptors.TrsDescriptor);
                 }
                 else if (lnsService != null && lnsService.HasDocument)
                 {
-                    list.Add(FileDescriptors.LnsDescriptor);
+                    descriptors.Add(FileDescriptors.LnsDescriptor);
                 }
                 // Printers that need a model are left out when none is active. Their descriptors
                 // are flattened into the one filter list.
-                IEnumerable<FileDescriptor> collection = from p in this.Printers
+                IEnumerable<FileDescriptor> printerDescriptors = from p in this.Printers
                                                          where !p.ModelRequired || this.ActiveModel != null
                                                          select p.FileDescriptors into p
                                                          from f in p
                                                          select f;
-                list.AddRange(collection);
+                descriptors.AddRange(printerDescriptors);
                 // DXF export and the georeferenced screenshot are always offered, even with no
                 // model or survey document.
-                list.Add(FileDescriptors.DxfDescriptor);
-                list.Add(FileDescriptors.JpgDescriptor);
-                string filePath = fileDialogService.SaveFileDialogSync(fileName, list.ToArray());
+                descriptors.Add(FileDescriptors.DxfDescriptor);
+                descriptors.Add(FileDescriptors.JpgDescriptor);
+                string filePath = fileDialogService.SaveFileDialogSync(fileName, descriptors.ToArray());
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     // Lowercased so that ".DXF" and ".dxf" take the same branch.

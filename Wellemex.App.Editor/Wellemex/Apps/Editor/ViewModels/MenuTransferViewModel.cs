@@ -30,7 +30,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             Services.Cad.CurrentHasEntities.ToPropertyEx(this, x=>x.HasEntities);
             // The command is enabled only while the current canvas has entities; the check below
             // still stops it when none of them are transferable.
-            var CanTransfer = this.WhenAny(x => x.HasEntities, c => c.Value);
+            var canTransfer = this.WhenAny(x => x.HasEntities, c => c.Value);
 
             TransferEntitiesCommand = ReactiveCommand.CreateFromTask(async () =>
             {
@@ -38,18 +38,18 @@ namespace Wellemex.Apps.Editor.ViewModels
                 if (Canvas == null) return;
 				// Copied into an array so the removal loop below does not change Entities while it
 				// is still being enumerated.
-				var pols = Canvas.Entities.OfType<App.Editor.Cad.ICadTransferable>().ToArray();
-                if (!pols.Any())
+				var transferables = Canvas.Entities.OfType<App.Editor.Cad.ICadTransferable>().ToArray();
+                if (!transferables.Any())
                 {
                     Services.Log.LogError(this, TranslationSource.Instance["TransferErrorNoEntities"], true);
                     return;
                 }
                 var interaction = App.Editor.Services.ServicesHandler.GetService<IUserInteractionService>();
-                UserInteractionDialogRequest d = new UserInteractionDialogRequest(UserInteractionDialogRequest.REQUEST_TYPE.YesNo, TranslationSource.Instance["Transfer"],TranslationSource.Instance["TransferAskRemoveEntitiesAfter"]);
+                UserInteractionDialogRequest request = new UserInteractionDialogRequest(UserInteractionDialogRequest.REQUEST_TYPE.YesNo, TranslationSource.Instance["Transfer"],TranslationSource.Instance["TransferAskRemoveEntitiesAfter"]);
                 bool remove;
                 // The question is asked before the transfer, but its answer only matters if the
                 // transfer succeeds.
-                if (await interaction.ShowUserDialog(d))
+                if (await interaction.ShowUserDialog(request))
                 {
                     remove = true;
                 }
@@ -58,7 +58,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                     remove = false;
                 }
                 // StationProvider may be null, in which case a null station is passed on.
-                if (!App.Editor.Interops.TransferEntities(Canvas, StationProvider?.CurrentStation, pols))
+                if (!App.Editor.Interops.TransferEntities(Canvas, StationProvider?.CurrentStation, transferables))
                 {
                     Services.Log.LogError(this, TranslationSource.Instance["TransferFailed"], true);
                 }
@@ -66,7 +66,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 {
                     if (remove)
                     {
-                        foreach (var element in pols)
+                        foreach (var element in transferables)
                         {
                             // Only polylines are removed; other transferable entities stay on the
                             // canvas even when removal was chosen.
@@ -77,7 +77,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                         }
                     }
                 }
-            }, CanTransfer);
+            }, canTransfer);
         }
     }
 }

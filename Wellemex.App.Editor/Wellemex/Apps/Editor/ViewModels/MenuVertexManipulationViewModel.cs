@@ -55,7 +55,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             {
                 Services.CanvasInteraction.RunRepeatableCommand(TranslationSource.Instance["DrawPolyline"], () =>
                 {
-                    CadPolyline p = null;
+                    CadPolyline polyline = null;
                     // Keeps starting new polylines until DrawNewInCanvas returns null. The layer
                     // is read again on each pass, so a layer change between two polylines takes
                     // effect.
@@ -66,8 +66,8 @@ namespace Wellemex.Apps.Editor.ViewModels
                         // be renamed.
                         var layerName = currentLayer != null && currentLayer.CanBeRenamed ? currentLayer.Name : Constants.UserLayerName;
 
-                        p = CadPolyline.DrawNewInCanvas(Canvas, layerName, true);
-                    } while (p != null);
+                        polyline = CadPolyline.DrawNewInCanvas(Canvas, layerName, true);
+                    } while (polyline != null);
                 });
 
                 return Observable.Return(Unit.Default);
