@@ -37,7 +37,7 @@ namespace Wellemex.Apps.Editor.ViewModels
         public ReactiveCommand<Unit, Unit> RemoveCommand { get; }
         public ReactiveCommand<Unit, Unit> RemoveRangeCommand { get; }
         public ReactiveCommand<Unit, Unit> RemoveWindowCommand { get; }
-        public ReactiveCommand<Unit, Unit> MergePolylilinesCommand { get; }
+        public ReactiveCommand<Unit, Unit> MergePolylinesCommand { get; }
         public ReactiveCommand<Unit, Unit> EraseCommand { get; private set; }
 
         public MenuVertexManipulationViewModel()
@@ -142,7 +142,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 return Observable.Return(Unit.Default);
             }, forwardMethodsCanExecute);
 
-            MergePolylilinesCommand = ReactiveCommand.CreateFromObservable(() =>
+            MergePolylinesCommand = ReactiveCommand.CreateFromObservable(() =>
             {
                 Services.CanvasInteraction.RunRepeatableCommand(TranslationSource.Instance["MergePolylines"], async () =>
                     await ExecuteCommand(new MergePolylinesCommand(), new CADCommandEntityHandlerParameter(CurrentEntity, CurrentEntityHandler))
