@@ -74,7 +74,7 @@ namespace Wellemex.Apps.Editor.ViewModels
 
             // Monitorizar cambios de la colección de sourcelist a Bind2ReadOnlyObservableCollection
             _layersData.Connect()
-                .Transform((CADLayer p) => new LayerViewModel(p)).Bind(out _layers)
+                .Transform(p => new LayerViewModel(p)).Bind(out _layers)
                 .DisposeMany().Do(changes =>
                 {
                     foreach (var change in changes)

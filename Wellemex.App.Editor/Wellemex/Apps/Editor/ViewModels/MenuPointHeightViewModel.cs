@@ -106,7 +106,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.PointSize = Settings.Default.PointSize;
             // WhenAnyValue emits the current value on subscribe. Construction therefore reapplies
             // the stored size and saves the settings once.
-            this.WhenAnyValue(x => x.PointSize).Subscribe(delegate (double size)
+            this.WhenAnyValue(x => x.PointSize).Subscribe(size =>
             {
                 if (Services.Cad.Layer != null)
                 {
@@ -126,7 +126,7 @@ namespace Wellemex.Apps.Editor.ViewModels
         {
             // The clears run off the UI thread. LNS is cleared first; if it throws, TRS is not
             // cleared and the error goes to the command's ThrownExceptions.
-            await Task.Run(delegate
+            await Task.Run(() =>
             {
                 lnsService.Clear();
                 trsService.Clear();
