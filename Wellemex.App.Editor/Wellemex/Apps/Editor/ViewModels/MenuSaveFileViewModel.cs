@@ -80,7 +80,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.Printers = Array.Empty<IEditorPrinter>();
             IFileDialogService fileDialogService = ServicesHandler.GetService<IFileDialogService>();
             // Tied to Disposables so this subscription ends with the view model.
-            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, x => x.ActiveModel).DisposeWith(base.Disposables);
+            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, x => x.ActiveModel).DisposeWith(Disposables);
             canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, x => x.Canvas);
             this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>(x =>
             {
@@ -127,7 +127,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                         case ".dxf":
                             if (!Canvas.SaveAsDXF(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".jpg":
@@ -137,13 +137,13 @@ namespace Wellemex.Apps.Editor.ViewModels
                             // A missing service and a failed save are logged the same way.
                             if (lnsService == null || !lnsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".trs":
                             if (trsService == null || !trsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         default:
@@ -161,7 +161,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                                 {
                                     // Any extension not claimed above or by a printer goes to the
                                     // model's own save.
-                                    base.Services.Model.Save(this.ActiveModel, filePath);
+                                    Services.Model.Save(this.ActiveModel, filePath);
                                 }
                                 break;
                             }
