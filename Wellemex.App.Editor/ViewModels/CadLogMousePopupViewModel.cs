@@ -2,6 +2,7 @@ using Wellemex.App.Editor.Contracts;
 using Wellemex.App.Translations;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
+using Splat;
 using System;
 using System.Globalization;
 using System.Reactive;
@@ -27,7 +28,7 @@ namespace Wellemex.App.Editor.ViewModels
         {
             // Resolved once per type from the Splat locator, so every instance shares the same
             // service.
-            cadService = Splat.DependencyResolverMixins.GetService<ICadService>(Splat.Locator.Current, null);
+            cadService = Locator.Current.GetService<ICadService>();
         }
         private readonly bool RequiresTwoPoints;
 
@@ -109,7 +110,7 @@ namespace Wellemex.App.Editor.ViewModels
         /// </summary>
         private static string FormatInputDouble(double d)
         {
-            return d.ToString("F" + 3, CultureInfo.InvariantCulture);
+            return d.ToString("F3", CultureInfo.InvariantCulture);
         }
         /// <summary>
         /// Text is checked only in coordinate mode. Plain value input always counts as valid.
@@ -148,8 +149,7 @@ namespace Wellemex.App.Editor.ViewModels
                 new_values[i]=Double.Parse(splitted_coordinates[i], CultureInfo.InvariantCulture);
             }
             crs.FromWorldToLocal(ref new_values[0], ref new_values[1], ref new_values[2]);
-            var ret = FormatInputDouble(new_values[0]) + "," + FormatInputDouble(new_values[1]);
-            return ret;
+            return FormatInputDouble(new_values[0]) + "," + FormatInputDouble(new_values[1]);
         } 
 
         private bool IsInMainWindowBoundAndActive(int x, int y)

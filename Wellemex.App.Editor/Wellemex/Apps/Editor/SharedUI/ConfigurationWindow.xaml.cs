@@ -9,7 +9,7 @@ namespace Wellemex.Apps.Editor.SharedUI
         /// Defaults to true, so dynamic points stay hidden unless a host sets this to false.
         /// </summary>
         public static readonly DependencyProperty HideDynamicPointsProperty = DependencyProperty.Register(
-            "HideDynamicPoints", typeof(bool), typeof(ConfigurationWindow), new PropertyMetadata(true, PropertyChangedCallback));
+            "HideDynamicPoints", typeof(bool), typeof(ConfigurationWindow), new PropertyMetadata(true, HideDynamicPointsPropertyChanged));
 
         public ConfigurationWindow()
         {
@@ -36,11 +36,10 @@ namespace Wellemex.Apps.Editor.SharedUI
         /// </summary>
         private void ConfigurationWindow_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            var viewModel = e.NewValue as ViewModels.ConfigurationViewModel;
-            ConfigurationControl.ViewModel = viewModel;
+            ConfigurationControl.ViewModel = e.NewValue as ViewModels.ConfigurationViewModel;
         }
 
-        private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void HideDynamicPointsPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // Registered only on ConfigurationWindow, so the cast always finds a window.
             var config = d as ConfigurationWindow;

@@ -54,7 +54,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuSaveFileViewModel, IFrameProvider>(this, ref this.frameProvider, value, "FrameProvider");
+                this.RaiseAndSetIfChanged(ref this.frameProvider, value);
             }
         }
 
@@ -67,7 +67,7 @@ namespace Wellemex.Apps.Editor.ViewModels
             }
             set
             {
-                IReactiveObjectExtensions.RaiseAndSetIfChanged<MenuSaveFileViewModel, IEnumerable<IEditorPrinter>>(this, ref this.printers, value, "Printers");
+                this.RaiseAndSetIfChanged(ref this.printers, value);
             }
         }
 
@@ -80,18 +80,17 @@ namespace Wellemex.Apps.Editor.ViewModels
             this.Printers = Array.Empty<IEditorPrinter>();
             IFileDialogService fileDialogService = ServicesHandler.GetService<IFileDialogService>();
             // Tied to Disposables so this subscription ends with the view model.
-            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.ActiveModel, (NativeModel)null, false, null).DisposeWith(base.Disposables);
-            canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, (MenuSaveFileViewModel x) => x.Canvas, (ICadCanvas)null, false, null);
-            this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>((Unit x) =>
+            activeModelHelper = Services.Menu.ActiveModel.ToPropertyEx(this, x => x.ActiveModel).DisposeWith(Disposables);
+            canvasHelper = Services.Cad.Canvas.Current.ToPropertyEx(this, x => x.Canvas);
+            this.SaveFileCommand = ReactiveCommand.CreateFromObservable<Unit, Unit>(x =>
             {
                 // Used only when no model is active. With a model that has no file path, the
                 // suggested name becomes empty instead.
                 string fileName = "Drawing";
-                List<FileDescriptor> list = new List<FileDescriptor>();
-                if ((object)this.ActiveModel != null)
+                List<FileDescriptor> descriptors = new List<FileDescriptor>();
+                if (this.ActiveModel != null)
                 {
-                    FileDescriptor[] fileSaveDescriptors = Services.TypeEditor.FileSaveDescriptors;
-                    list.AddRange(fileSaveDescriptors);
+                    descriptors.AddRange(Services.TypeEditor.FileSaveDescriptors);
                     fileName = ((!string.IsNullOrEmpty(this.ActiveModel.FilePath)) ? Path.GetFileNameWithoutExtension(this.ActiveModel.FilePath) : string.Empty);
                 }
                 ITrsService trsService = ServicesHandler.GetService<ITrsService>();
@@ -100,27 +99,25 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // one wins and LNS is not listed.
                 if (trsService != null && trsService.HasDocument)
                 {
-                    FileDescriptor trsDescriptor = FileDescriptors.TrsDescriptor;
-                    list.Add(trsDescriptor);
+                    descriptors.Add(FileDescriptors.TrsDescriptor);
                 }
                 else if (lnsService != null && lnsService.HasDocument)
                 {
-                    FileDescriptor lnsDescriptor = FileDescriptors.LnsDescriptor;
-                    list.Add(lnsDescriptor);
+                    descriptors.Add(FileDescriptors.LnsDescriptor);
                 }
                 // Printers that need a model are left out when none is active. Their descriptors
                 // are flattened into the one filter list.
-                IEnumerable<FileDescriptor> collection = from p in this.Printers
-                                                         where !p.ModelRequired || (object)this.ActiveModel != null
+                IEnumerable<FileDescriptor> printerDescriptors = from p in this.Printers
+                                                         where !p.ModelRequired || this.ActiveModel != null
                                                          select p.FileDescriptors into p
                                                          from f in p
                                                          select f;
-                list.AddRange(collection);
+                descriptors.AddRange(printerDescriptors);
                 // DXF export and the georeferenced screenshot are always offered, even with no
                 // model or survey document.
-                list.Add(FileDescriptors.DxfDescriptor);
-                list.Add(FileDescriptors.JpgDescriptor);
-                string filePath = fileDialogService.SaveFileDialogSync(fileName, list.ToArray());
+                descriptors.Add(FileDescriptors.DxfDescriptor);
+                descriptors.Add(FileDescriptors.JpgDescriptor);
+                string filePath = fileDialogService.SaveFileDialogSync(fileName, descriptors.ToArray());
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     // Lowercased so that ".DXF" and ".dxf" take the same branch.
@@ -130,7 +127,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                         case ".dxf":
                             if (!Canvas.SaveAsDXF(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".jpg":
@@ -140,13 +137,13 @@ namespace Wellemex.Apps.Editor.ViewModels
                             // A missing service and a failed save are logged the same way.
                             if (lnsService == null || !lnsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         case ".trs":
                             if (trsService == null || !trsService.SaveCurrent(filePath))
                             {
-                                base.Services.Log.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filePath, true);
+                                Services.Log.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filePath, true);
                             }
                             break;
                         default:
@@ -154,7 +151,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                                 // The first printer in Printers order whose extension text
                                 // contains this extension wins, so the order of printers matters.
                                 IEditorPrinter editorPrinter = (from p in this.Printers
-                                                                where p.FileDescriptors.Any((FileDescriptor fd) => fd.Extensions.ToLower().Contains(ext))
+                                                                where p.FileDescriptors.Any(fd => fd.Extensions.ToLower().Contains(ext))
                                                                 select p).FirstOrDefault();
                                 if (editorPrinter != null)
                                 {
@@ -164,7 +161,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                                 {
                                     // Any extension not claimed above or by a printer goes to the
                                     // model's own save.
-                                    base.Services.Model.Save(this.ActiveModel, filePath);
+                                    Services.Model.Save(this.ActiveModel, filePath);
                                 }
                                 break;
                             }
@@ -173,7 +170,7 @@ namespace Wellemex.Apps.Editor.ViewModels
                 // The dialog and the save run synchronously inside the command, so the observable
                 // completes at once.
                 return Observable.Return(Unit.Default);
-            }, null, null);
+            });
         }
     }
 }
