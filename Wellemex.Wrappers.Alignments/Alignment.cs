@@ -27,35 +27,34 @@ namespace Wellemex.Wrappers.Alignments
         /// <param name="other"></param>
         public unsafe Alignment(Alignment other)
         {
-            IntPtr rValue0 = other._NativePtr;
-            Wellemex.Alignments.Alignment* pOther0 = ((Wellemex.Alignments.Alignment*)(rValue0.ToPointer()));
-            Wellemex.Alignments.Alignment* t;
+            IntPtr otherPtr = other._NativePtr;
+            Wellemex.Alignments.Alignment* pOther = ((Wellemex.Alignments.Alignment*)(otherPtr.ToPointer()));
+            Wellemex.Alignments.Alignment* native;
 
-            Wellemex.Alignments.Alignment* vptr = (Wellemex.Alignments.Alignment*)Module1.@new(36u);
-            bool callHandler = false;
+            Wellemex.Alignments.Alignment* memory = (Wellemex.Alignments.Alignment*)Module1.@new(36u);
+            bool constructed = false;
             try
             {
-                if ((vptr != null))
+                if ((memory != null))
                 {
-                    t = Module1.__ctor(vptr, pOther0);
-                    callHandler = true;
+                    native = Module1.__ctor(memory, pOther);
+                    constructed = true;
                 }
                 else
                 {
-                    t = null;
-                    callHandler = true;
+                    native = null;
+                    constructed = true;
                 }
             }
             finally
             {
                 // The block is freed only if the native constructor threw.
-                if ((callHandler == false))
+                if ((constructed == false))
                 {
-                    Module1.@delete(((void*)(vptr)), 36u);
+                    Module1.@delete(memory, 36u);
                 }
             }
-            IntPtr NativePtr = new IntPtr(t);
-            _NativePtr = NativePtr;
+            _NativePtr = new IntPtr(native);
         }
 
         /// <summary>
@@ -64,31 +63,30 @@ namespace Wellemex.Wrappers.Alignments
         public unsafe Alignment()
         {
 
-            Wellemex.Alignments.Alignment* vptr = (Wellemex.Alignments.Alignment*)Module1.@new(36u);
-            bool callHandler = false;
-            Wellemex.Alignments.Alignment* t;
+            Wellemex.Alignments.Alignment* memory = (Wellemex.Alignments.Alignment*)Module1.@new(36u);
+            bool constructed = false;
+            Wellemex.Alignments.Alignment* native;
             try
             {
-                if ((vptr != null))
+                if ((memory != null))
                 {
-                    t = Module1.__ctor(vptr);
-                    callHandler = true;
+                    native = Module1.__ctor(memory);
+                    constructed = true;
                 }
                 else
                 {
-                    t = null;
-                    callHandler = true;
+                    native = null;
+                    constructed = true;
                 }
             }
             finally
             {
-                if ((callHandler == false))
+                if ((constructed == false))
                 {
-                    Module1.@delete(((void*)(vptr)), 36u);
+                    Module1.@delete(memory, 36u);
                 }
             }
-            IntPtr NativePtr = new IntPtr(t);
-            _NativePtr = NativePtr;
+            _NativePtr = new IntPtr(native);
         }
 
 
@@ -330,8 +328,8 @@ namespace Wellemex.Wrappers.Alignments
             // it becomes invalid after any insert, erase, sort or reverse.
             Wellemex.Alignments.Alignment* pAlignment = (Wellemex.Alignments.Alignment*)this._NativePtr.ToPointer();
 
-            IntPtr rValue0 = new IntPtr(Module1.at((Wellemex.Collections.AlignmentVertexVector*)pAlignment, (uint)(i)));
-            return new AlignmentVertex(rValue0);
+            IntPtr vertexPtr = new IntPtr(Module1.at((Wellemex.Collections.AlignmentVertexVector*)pAlignment, (uint)(i)));
+            return new AlignmentVertex(vertexPtr);
         }
 
         /// <summary>
@@ -401,14 +399,14 @@ namespace Wellemex.Wrappers.Alignments
             set
             {
                 // Obtener primera la dirección.
-                Wellemex.Alignments.AlignmentVertex* pArg_1 = Module1.at((Wellemex.Collections.AlignmentVertexVector*)(_NativePtr.ToPointer()), ((uint)(i)));
+                Wellemex.Alignments.AlignmentVertex* pTarget = Module1.at((Wellemex.Collections.AlignmentVertexVector*)(_NativePtr.ToPointer()), ((uint)(i)));
 
                 // Obtener el vertice a asignar.
-                IntPtr arg_vertex = value.GetNativePtr();
-                Wellemex.Alignments.AlignmentVertex* pArg_vertex = (Wellemex.Alignments.AlignmentVertex*)arg_vertex.ToPointer();
+                IntPtr valuePtr = value.GetNativePtr();
+                Wellemex.Alignments.AlignmentVertex* pValue = (Wellemex.Alignments.AlignmentVertex*)valuePtr.ToPointer();
 
                 // Asignar.
-                Module1.assign(pArg_1, pArg_vertex);
+                Module1.assign(pTarget, pValue);
             }
         }
 

@@ -27,34 +27,33 @@ namespace Wellemex.Wrappers.Alignments
         {
             // Makes a native copy of the given dimension, so this wrapper owns an independent
             // 88-byte object and the source is never retained.
-            Wellemex.Alignments.AlignmentDimension* ptr = ((Wellemex.Alignments.AlignmentDimension*)(native.ToPointer()));
-            Wellemex.Alignments.AlignmentDimension* t;
+            Wellemex.Alignments.AlignmentDimension* source = ((Wellemex.Alignments.AlignmentDimension*)(native.ToPointer()));
+            Wellemex.Alignments.AlignmentDimension* copy;
 
-            Wellemex.Alignments.AlignmentDimension* vptr = (Wellemex.Alignments.AlignmentDimension*)Module1.@new(88u);
-            bool callHandler = false;
+            Wellemex.Alignments.AlignmentDimension* memory = (Wellemex.Alignments.AlignmentDimension*)Module1.@new(88u);
+            bool constructed = false;
             try
             {
-                if ((vptr != null))
+                if ((memory != null))
                 {
-                    t = Module1.__ctor(vptr, ptr);
-                    callHandler = true;
+                    copy = Module1.__ctor(memory, source);
+                    constructed = true;
                 }
                 else
                 {
-                    t = null;
-                    callHandler = true;
+                    copy = null;
+                    constructed = true;
                 }
             }
             finally
             {
                 // The block is freed only if the native copy constructor threw.
-                if ((callHandler == false))
+                if ((constructed == false))
                 {
-                    Module1.@delete(((void*)(vptr)), 88u);
+                    Module1.@delete(memory, 88u);
                 }
             }
-            IntPtr NativePtr = new IntPtr(t);
-            _NativePtr = NativePtr;
+            _NativePtr = new IntPtr(copy);
         }
 
         /// <summary>
@@ -158,22 +157,22 @@ namespace Wellemex.Wrappers.Alignments
             // vector; they stay valid only while this dimension is alive and unchanged.
             get
             {
-                List<AlignmentDimensionText> pVector = new List<AlignmentDimensionText>();
-                uint Mycount = 0;
+                List<AlignmentDimensionText> texts = new List<AlignmentDimensionText>();
+                uint i = 0;
                 // The native text vector is embedded at offset 60, and its element count is read
                 // as the int at offset 4 within it.
                 Wellemex.Collections.AlignmentDimensionTextVector* pTexts = (Wellemex.Collections.AlignmentDimensionTextVector*)(((byte*)this._NativePtr.ToPointer()) + 60);
 
 
-                for (Mycount = 0; Mycount < (uint)(*(int*)(((byte*)pTexts) + 4)); Mycount++)
+                for (i = 0; i < (uint)(*(int*)(((byte*)pTexts) + 4)); i++)
                 {
                     // Recomputes the same address on every pass; the result does not change
                     // between iterations.
                     pTexts = (Wellemex.Collections.AlignmentDimensionTextVector*)(((byte*)this._NativePtr.ToPointer()) + 60);
-                    pVector.Add(new AlignmentDimensionText(new IntPtr(Module1.at(pTexts, Mycount))));
+                    texts.Add(new AlignmentDimensionText(new IntPtr(Module1.at(pTexts, i))));
                 }
 
-                return pVector;
+                return texts;
             }   
         }
 

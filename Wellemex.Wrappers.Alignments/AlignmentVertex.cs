@@ -124,34 +124,34 @@ namespace Wellemex.Wrappers.Alignments
         public unsafe AlignmentVertex()
         {
 
-            Wellemex.Alignments.AlignmentVertex* vptr = (Wellemex.Alignments.AlignmentVertex*)Module1.@new(72u);
-            bool callHandler = false;
-            Wellemex.Alignments.AlignmentVertex* t;
+            Wellemex.Alignments.AlignmentVertex* memory = (Wellemex.Alignments.AlignmentVertex*)Module1.@new(72u);
+            bool constructed = false;
+            Wellemex.Alignments.AlignmentVertex* native;
             try
             {
-                if ((vptr != null))
+                if ((memory != null))
                 {
-                    t = Module1.__ctor(vptr);
-                    callHandler = true;
+                    native = Module1.__ctor(memory);
+                    constructed = true;
                 }
                 else
                 {
                     // If allocation returned null, nativePtr stays zero and any property access
                     // dereferences null.
-                    t = null;
-                    callHandler = true;
+                    native = null;
+                    constructed = true;
                 }
             }
             finally
             {
                 // The raw block is freed only if the native constructor threw; on success the
                 // pointer passes to this wrapper.
-                if ((callHandler == false))
+                if ((constructed == false))
                 {
-                    Module1.@delete(((void*)(vptr)), 72u);
+                    Module1.@delete(memory, 72u);
                 }
             }
-            nativePtr = new IntPtr(t);
+            nativePtr = new IntPtr(native);
             isPtrOwner = true;
         }
 

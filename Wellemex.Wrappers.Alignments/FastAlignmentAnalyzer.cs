@@ -25,35 +25,34 @@ namespace Wellemex.Wrappers.Alignments
         /// <param name="alignment"></param>
         public unsafe FastAlignmentAnalyzer(Alignment alignment)
         {
-            Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer* vptr = (Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer*)Module1.@new(16u);
-            bool callHandler = false;
-            Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer* t;
+            Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer* memory = (Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer*)Module1.@new(16u);
+            bool constructed = false;
+            Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer* native;
             try
             {
-                if ((vptr != null))
+                if ((memory != null))
                 {
                     // The alignment pointer is read only after allocation succeeds, so a null
                     // alignment throws inside the try, and the finally block then frees the block.
-                    IntPtr rValue0 = alignment.GetNativePtr();
-                    t = Module1.__ctor(vptr, (Wellemex.Alignments.Alignment*)rValue0.ToPointer());
-                    callHandler = true;
+                    IntPtr alignmentPtr = alignment.GetNativePtr();
+                    native = Module1.__ctor(memory, (Wellemex.Alignments.Alignment*)alignmentPtr.ToPointer());
+                    constructed = true;
                 }
                 else
                 {
-                    t = null;
-                    callHandler = true;
+                    native = null;
+                    constructed = true;
                 }
             }
             finally
             {
                 // The 16-byte block is freed only when construction did not complete.
-                if ((callHandler == false))
+                if ((constructed == false))
                 {
-                    Module1.@delete(((void*)(vptr)), 16u);
+                    Module1.@delete(memory, 16u);
                 }
             }
-            IntPtr NativePtr = new IntPtr(t);
-            _nativePtr = NativePtr;
+            _nativePtr = new IntPtr(native);
         }
 
         /// <summary>
@@ -63,12 +62,12 @@ namespace Wellemex.Wrappers.Alignments
         /// <returns></returns>
         public unsafe bool SetFromAlignment(Alignment alignment)
         {
-            IntPtr rValue0 = alignment.GetNativePtr();
+            IntPtr alignmentPtr = alignment.GetNativePtr();
             Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer* pAnalyzer = (Wellemex.Alignments.AlignmentAnalysis.FastAlignmentAnalyzer*)this._nativePtr.ToPointer();
 
             // Returns the engine's success flag, so a false result means the analyzer may not
             // reflect the alignment.
-            return Module1.SetFromAlignment(pAnalyzer, (Wellemex.Alignments.Alignment*)rValue0.ToPointer());
+            return Module1.SetFromAlignment(pAnalyzer, (Wellemex.Alignments.Alignment*)alignmentPtr.ToPointer());
         }
 
         /// <summary>
