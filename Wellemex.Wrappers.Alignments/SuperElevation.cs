@@ -31,20 +31,20 @@ namespace Wellemex.Wrappers.Alignments
 		{
 			unsafe
 			{
-				Wellemex.Alignments.SuperElevation* sn;
+				Wellemex.Alignments.SuperElevation* native;
 				// This is a raw 56-byte block, and the native constructor runs on it below.
-				Wellemex.Alignments.SuperElevation* native_ptr = (Wellemex.Alignments.SuperElevation*)Module1.@new(56);
+				Wellemex.Alignments.SuperElevation* memory = (Wellemex.Alignments.SuperElevation*)Module1.@new(56);
 				bool native_constructed = false;
 				try
 				{
-					if (native_ptr == null)
+					if (memory == null)
 					{
-						sn = null;
+						native = null;
 						native_constructed = true;
 					}
 					else
 					{
-						sn = Module1.SuperElevation_SuperElevation(native_ptr);
+						native = Module1.SuperElevation_SuperElevation(memory);
 						native_constructed = true;
 					}
 				}
@@ -55,12 +55,11 @@ namespace Wellemex.Wrappers.Alignments
 					// exception leaves.
 					if (!native_constructed)
 					{
-						Module1.delete(native_ptr, 56);
+						Module1.delete(memory, 56);
 					}
 				}
 				// A null allocation leaves _nativePtr as IntPtr.Zero.
-				IntPtr ptr = new IntPtr(sn);
-				this._nativePtr = ptr;
+				this._nativePtr = new IntPtr(native);
 			}
 		}
 
@@ -98,11 +97,11 @@ namespace Wellemex.Wrappers.Alignments
             {
                 unsafe
                 {
-					Wellemex.Alignments.SuperElevationNode* sn;
+					Wellemex.Alignments.SuperElevationNode* node;
 					// The (uint) cast turns a negative i into a large index, e.g. -1 into
 					// 4294967295.
-					sn = Module1.Alignments_SuperElevation_opArray((Collection*)_nativePtr, (uint)i);
-                    IntPtr ptr = new IntPtr(sn);
+					node = Module1.Alignments_SuperElevation_opArray((Collection*)_nativePtr, (uint)i);
+                    IntPtr ptr = new IntPtr(node);
                     // The returned node does not own its pointer, so disposing it neither removes
                     // nor frees the element.
                     return new SuperElevationNode(ptr);
@@ -120,9 +119,9 @@ namespace Wellemex.Wrappers.Alignments
             p_node = node.GetNativePtr();
             unsafe
             {
-                Collection* n = (Collection*)_nativePtr;
+                Collection* collection = (Collection*)_nativePtr;
                 // The node's native pointer, not the managed wrapper, is handed to the table.
-                Module1.Alignments_SuperElevation_push_back(n, (Wellemex.Alignments.SuperElevationNode*)p_node.ToPointer());
+                Module1.Alignments_SuperElevation_push_back(collection, (Wellemex.Alignments.SuperElevationNode*)p_node.ToPointer());
 			}
 
         }
@@ -137,8 +136,8 @@ namespace Wellemex.Wrappers.Alignments
             p_node = node.GetNativePtr();
             unsafe
             {
-                Collection* n = (Collection*)_nativePtr;
-				Module1.SuperElevation_insert(n, (uint)i, (Wellemex.Alignments.SuperElevationNode*)p_node.ToPointer());
+                Collection* collection = (Collection*)_nativePtr;
+				Module1.SuperElevation_insert(collection, (uint)i, (Wellemex.Alignments.SuperElevationNode*)p_node.ToPointer());
             }
         }
 
@@ -150,8 +149,8 @@ namespace Wellemex.Wrappers.Alignments
         {
             unsafe
             {
-                Collection* n = (Collection*)_nativePtr;
-                Module1.SuperElevation_erase(n, (uint)i, (uint)count);
+                Collection* collection = (Collection*)_nativePtr;
+                Module1.SuperElevation_erase(collection, (uint)i, (uint)count);
             }
         }
 
@@ -163,9 +162,9 @@ namespace Wellemex.Wrappers.Alignments
         {
             unsafe
             {
-                Collection* n = (Collection*)_nativePtr;
+                Collection* collection = (Collection*)_nativePtr;
                 // Same as Remove(i, 1).
-                Module1.SuperElevation_erase(n, (uint)i,  1);
+                Module1.SuperElevation_erase(collection, (uint)i,  1);
             }
         }
 
