@@ -34,12 +34,12 @@ namespace Wellemex.Wrappers.Alignments
 			return Module1.ToPolyline((NativeVerticalAlignment*)nativePtr.ToPointer(), step);
 		}
 
-		private unsafe void abc()
+		private unsafe void DisposeVerticalAlignment()
 		{
 			NativeVerticalAlignment* ptr = (NativeVerticalAlignment*)nativePtr.ToPointer();
 			if (ptr != null)
 			{
-				Module1.abc(ptr);
+				Module1.__dtor(ptr);
 				Module1.delete(ptr, 40uL);
 			}
 			nativePtr = IntPtr.Zero;

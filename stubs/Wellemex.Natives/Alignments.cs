@@ -29,7 +29,7 @@ namespace Wellemex.Collections
     public struct AlignmentDimensionVector { }
     public struct AlignmentDimensionTextVector { }
     /// <summary>The vertical alignment's node vector.</summary>
-    public struct el { }
+    public struct VerticalAlignNodeVector { }
 }
 
 namespace Wellemex.Wrappers.Alignments

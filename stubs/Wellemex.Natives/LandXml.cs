@@ -310,7 +310,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
                     Heap.PushBack(valign, n, AModule.NodeSize);
                 }
                 Heap.Delete(n);
-                AModule.aaf(valign);
+                AModule.RecalculateByTangent(valign);
             });
         }
 
