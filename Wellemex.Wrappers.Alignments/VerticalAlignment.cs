@@ -31,16 +31,16 @@ namespace Wellemex.Wrappers.Alignments
 			// Allocates 40 bytes, then runs the native constructor on them. If that throws,
 			// constructed stays false and the finally block frees the raw block so it does not
 			// leak.
-			NativeVerticalAlignment* intPtr = (NativeVerticalAlignment*)Module1.@new(40uL);
-			NativeVerticalAlignment* num = null;
+			NativeVerticalAlignment* memory = (NativeVerticalAlignment*)Module1.@new(40uL);
+			NativeVerticalAlignment* native = null;
 			bool constructed = false;
 			try
 			{
-				// When allocation returns null the constructor is skipped, num stays null and
+				// When allocation returns null the constructor is skipped, native stays null and
 				// nativePtr ends up as IntPtr.Zero.
-				if (intPtr != null)
+				if (memory != null)
 				{
-					num = Module1.__ctor(intPtr);
+					native = Module1.__ctor(memory);
 				}
 				// Reached only if the native constructor did not throw.
 				constructed = true;
@@ -49,10 +49,10 @@ namespace Wellemex.Wrappers.Alignments
 			{
 				if (!constructed)
 				{
-					Module1.delete(intPtr, 40uL);
+					Module1.delete(memory, 40uL);
 				}
 			}
-			nativePtr = new IntPtr(num);
+			nativePtr = new IntPtr(native);
 		}
 
 		public unsafe VerticalAlignNode this[int i]
@@ -72,8 +72,8 @@ namespace Wellemex.Wrappers.Alignments
 			void* ptr = nativePtr.ToPointer();
 			// The native node is handed over by pointer, so the node object must still be alive
 			// and undisposed here.
-			NativeVerticalAlignNode* ptr2 = (NativeVerticalAlignNode*)node.GetNativePtr().ToPointer();
-			Module1.push_back((VerticalAlignNodeVector*)ptr, ptr2);
+			NativeVerticalAlignNode* pNode = (NativeVerticalAlignNode*)node.GetNativePtr().ToPointer();
+			Module1.push_back((VerticalAlignNodeVector*)ptr, pNode);
 		}
 
 		public unsafe void Remove(int i, int count)
@@ -274,10 +274,10 @@ namespace Wellemex.Wrappers.Alignments
 		public unsafe void AddVerticalAlignment(VerticalAlignment other)
 		{
 			void* ptr = nativePtr.ToPointer();
-			NativeVerticalAlignment* targetValue = (NativeVerticalAlignment*)other.nativePtr.ToPointer();
+			NativeVerticalAlignment* pOther = (NativeVerticalAlignment*)other.nativePtr.ToPointer();
 			// other is only read through its pointer. It is not disposed here and stays owned by
 			// its caller.
-			Module1.AddVerticalAlignment((NativeVerticalAlignment*)ptr, targetValue);
+			Module1.AddVerticalAlignment((NativeVerticalAlignment*)ptr, pOther);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
