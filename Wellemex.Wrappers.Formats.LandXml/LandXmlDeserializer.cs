@@ -74,7 +74,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			// A zero pointer skips release, so disposing with no native object attached does
 			// nothing.
 			if (nativeDeserializer != null) {
-				Wellemex.Wrappers.Formats.LandXml.Module1.yk(nativeDeserializer);
+				Wellemex.Wrappers.Formats.LandXml.Module1.LandXmlDeserializer_Destroy(nativeDeserializer);
 				Wellemex.Wrappers.Formats.LandXml.Module1.delete(nativeDeserializer, 8ul);
 			}
 		}
@@ -95,7 +95,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			nativeLocator = (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer());
 			// The native int is cast as is; a code outside the listed members comes through as an
 			// unnamed enum value.
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yn((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, nativeLocator, nativeSurface);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeSurface((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, nativeLocator, nativeSurface);
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, Alignment align) {
@@ -106,7 +106,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			IntPtr alignPtr = align.GetNativePtr();
 			nativeAlign = (Wellemex.Alignments.Alignment*)(alignPtr.ToPointer());
 			locatorPtr = alignLocator.GetNativePtr();
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yp((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeAlign);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeAlignment((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeAlign);
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeVerticalAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, VerticalAlignment valign) {
@@ -117,7 +117,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			IntPtr valignPtr = valign.GetNativePtr();
 			nativeValign = (Wellemex.Alignments.VerticalAlignment*)(valignPtr.ToPointer());
 			locatorPtr = alignLocator.GetNativePtr();
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yr((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeValign);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeVerticalAlignment((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeValign);
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing) {

@@ -208,7 +208,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             return (NDeserializer*)p;
         }
 
-        public static void yk(NDeserializer* p) { sources.Remove((IntPtr)p); }
+        public static void LandXmlDeserializer_Destroy(NDeserializer* p) { sources.Remove((IntPtr)p); }
 
         static LandXmlDocument Open(NDeserializer* p) { return new LandXmlDocument(sources[(IntPtr)p]); }
 
@@ -272,7 +272,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             return With(p, loc, LandXmlDocument.Profile, (doc, e) => PlainText.WriteProfile(path, Readable(doc.ProfileRows(e))));
         }
 
-        public static int yn(NDeserializer* p, NLocator* loc, Surface* surface)
+        public static int DeserializeSurface(NDeserializer* p, NLocator* loc, Surface* surface)
         {
             return With(p, loc, LandXmlDocument.Surface, (doc, e) =>
             {
@@ -282,7 +282,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             });
         }
 
-        public static int yp(NDeserializer* p, NLocator* loc, NAlignment* alignment)
+        public static int DeserializeAlignment(NDeserializer* p, NLocator* loc, NAlignment* alignment)
         {
             return With(p, loc, LandXmlDocument.Alignment, (doc, e) =>
             {
@@ -298,7 +298,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             });
         }
 
-        public static int yr(NDeserializer* p, NLocator* loc, NVerticalAlignment* valign)
+        public static int DeserializeVerticalAlignment(NDeserializer* p, NLocator* loc, NVerticalAlignment* valign)
         {
             return With(p, loc, LandXmlDocument.Profile, (doc, e) =>
             {
