@@ -16,7 +16,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			get {
 				// Reads the first 32-bit int stored at the native locator as its entity type, so
 				// the pointer must be non-zero and still live.
-				return (LAND_XML_ENTITY)(*(int*)(((IntPtr)_NativePtr).ToPointer()));
+				return (LAND_XML_ENTITY)(*(int*)(_NativePtr.ToPointer()));
 			}
 		}
 
@@ -25,19 +25,18 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		public XmlItemLocator(IntPtr nativeLocator) {
-			IntPtr locator = nativeLocator;
-			_NativePtr = locator;
+			_NativePtr = nativeLocator;
 		}
 
 		private unsafe void DeleteNative() {
-			Wellemex.Wrappers.Formats.LandXml.Module1.delete(((IntPtr)_NativePtr).ToPointer(), 2056ul);
+			Wellemex.Wrappers.Formats.LandXml.Module1.delete(_NativePtr.ToPointer(), 2056ul);
 		}
 
 		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing) {
 			// Native memory is freed only through Dispose(); with no finalizer declared, an
 			// undisposed wrapper keeps it.
 			if ((disposing)) {
-				Wellemex.Wrappers.Formats.LandXml.Module1.delete(((IntPtr)_NativePtr).ToPointer(), 2056ul);
+				Wellemex.Wrappers.Formats.LandXml.Module1.delete(_NativePtr.ToPointer(), 2056ul);
 			}
 		}
 
@@ -70,7 +69,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		private unsafe void ReleaseNative() {
-			Wellemex.Formats.LandXml.LandXmlDeserializer* nativeDeserializer = (Wellemex.Formats.LandXml.LandXmlDeserializer*)(((IntPtr)_NativePtr).ToPointer());
+			Wellemex.Formats.LandXml.LandXmlDeserializer* nativeDeserializer = (Wellemex.Formats.LandXml.LandXmlDeserializer*)(_NativePtr.ToPointer());
 			// A zero pointer skips release, so disposing with no native object attached does
 			// nothing.
 			if (nativeDeserializer != null) {
@@ -84,7 +83,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			if (object.ReferenceEquals(surface, null)) {
 				return ERROR_CODE.FAILED;
 			}
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Formats.LandXml.XmlItemLocator* nativeLocator;
 			Wellemex.Surfaces.Surface* nativeSurface;
 			IntPtr locatorPtr;
@@ -99,7 +98,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, Alignment align) {
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Alignments.Alignment* nativeAlign;
 			IntPtr locatorPtr;
 
@@ -110,7 +109,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeVerticalAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, VerticalAlignment valign) {
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Alignments.VerticalAlignment* nativeValign;
 			IntPtr locatorPtr;
 
