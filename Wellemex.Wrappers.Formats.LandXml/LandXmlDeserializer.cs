@@ -78,7 +78,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			}
 		}
 
-		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeSurface(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator sufaceLocator, ref Surface surface) {
+		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeSurface(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator surfaceLocator, ref Surface surface) {
 			// A null surface returns FAILED before any native pointer is read.
 			if (object.ReferenceEquals(surface, null)) {
 				return ERROR_CODE.FAILED;
@@ -90,7 +90,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 
 			IntPtr surfacePtr = surface.GetNativePtr();
 			nativeSurface = (Wellemex.Surfaces.Surface*)(surfacePtr.ToPointer());
-			locatorPtr = sufaceLocator.GetNativePtr();
+			locatorPtr = surfaceLocator.GetNativePtr();
 			nativeLocator = (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer());
 			// The native int is cast as is; a code outside the listed members comes through as an
 			// unnamed enum value.
