@@ -19,7 +19,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             // A zero pointer means no native object is held, so nothing is released.
             if (ptr != null)
             {
-                Module1.yw(ptr);
+                Module1.LandXmlSerializer_Destroy(ptr);
                 Module1.delete((void*) ptr, 88ul);
             }
         }
@@ -30,7 +30,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool Save()
         {
-            return Module1.yx((Wellemex.Formats.LandXml.LandXmlSerializer*) _NativePtr);
+            return Module1.LandXmlSerializer_Save((Wellemex.Formats.LandXml.LandXmlSerializer*) _NativePtr);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -326,9 +326,9 @@ namespace Wellemex.Wrappers.Formats.LandXml
             return (NSerializer*)p;
         }
 
-        public static void yw(NSerializer* p) { targets.Remove((IntPtr)p); }
+        public static void LandXmlSerializer_Destroy(NSerializer* p) { targets.Remove((IntPtr)p); }
 
-        public static bool yx(NSerializer* p)
+        public static bool LandXmlSerializer_Save(NSerializer* p)
         {
             try { targets[(IntPtr)p].Item2.Save(targets[(IntPtr)p].Item1); return true; }
             catch (Exception) { return false; }
