@@ -20,7 +20,7 @@ namespace Wellemex.Wrappers.Formats.LandXml
             if (ptr != null)
             {
                 Module1.LandXmlSerializer_Destroy(ptr);
-                Module1.delete((void*) ptr, 88ul);
+                Module1.delete(ptr, 88ul);
             }
         }
 
