@@ -33,8 +33,7 @@ namespace Wellemex.Wrappers.Formats
 		
 		public LnsDocument()
 		{
-			IntPtr native = CreateNewLnsDocumentInstance();
-			_NativePtr = native;
+			_NativePtr = CreateNewLnsDocumentInstance();
 			isPtrOwner = true;
 		}
 		
@@ -150,7 +149,7 @@ namespace Wellemex.Wrappers.Formats
 			IntPtr longitudinalPtr = longitudinal.GetNativePtr();
 			if (!this.GenerateLongitudinalLnsDocument(criteria, minDist, maxDist, longitudinalPtr))
 			{
-				((IDisposable)longitudinal).Dispose();
+				longitudinal.Dispose();
 				return null;
 			}
 			return longitudinal;
@@ -170,7 +169,7 @@ namespace Wellemex.Wrappers.Formats
 			// radially around the centre.
 			if (!this.GenerateLongitudinalRadialLnsDocument(centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist_rads, close, longitudinalPtr))
 			{
-				((IDisposable)longitudinal).Dispose();
+				longitudinal.Dispose();
 				return null;
 			}
 			return longitudinal;
@@ -193,7 +192,7 @@ namespace Wellemex.Wrappers.Formats
 			IntPtr longitudinalPtr = longitudinal.GetNativePtr();
 			if (!this.GenerateLongitudinalRadialLnsDocument(centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist_rads, minLength, maxLength, close, longitudinalPtr))
 			{
-				((IDisposable)longitudinal).Dispose();
+				longitudinal.Dispose();
 				return null;
 			}
 			return longitudinal;
