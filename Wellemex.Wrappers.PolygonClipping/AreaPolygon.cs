@@ -60,13 +60,13 @@ namespace Wellemex.Wrappers.PolygonClipping
                 return;
             }
             Wellemex.PolygonClipping.AreaPolygon* memory = (Wellemex.PolygonClipping.AreaPolygon*)NativeMethods.New(32UL);
-            Wellemex.PolygonClipping.AreaPolygon* __ret = null;
+            Wellemex.PolygonClipping.AreaPolygon* copy = null;
             bool constructed = false;
             try
             {
                 if (memory != null)
                 {
-                    __ret = NativeMethods.AreaPolygon_NativeCopyConstructor(memory, (Wellemex.PolygonClipping.AreaPolygon*)nativeAreaPolygonPtr);
+                    copy = NativeMethods.AreaPolygon_NativeCopyConstructor(memory, (Wellemex.PolygonClipping.AreaPolygon*)nativeAreaPolygonPtr);
                 }
                 constructed = true;
             }
@@ -77,7 +77,7 @@ namespace Wellemex.Wrappers.PolygonClipping
                     NativeMethods.Delete(memory);
                 }
             }
-            this._nativePtr = new IntPtr(__ret);
+            this._nativePtr = new IntPtr(copy);
         }
         
         /// <summary>

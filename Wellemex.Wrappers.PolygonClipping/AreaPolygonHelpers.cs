@@ -5,16 +5,16 @@ internal class AreaPolygonHelpers
     /// </summary>
     internal static bool IsValidCoordinateArray(double[] polXY)
     {
-        int i;
-        int t = polXY.Length;
-        if ((t >= 2) && t % 2 == 0)
+        int valid;
+        int length = polXY.Length;
+        if ((length >= 2) && length % 2 == 0)
         {
-            i = 1;
+            valid = 1;
         }
         else
         {
-            i = 0;
+            valid = 0;
         }
-        return i != 0;
+        return valid != 0;
     }
 }
