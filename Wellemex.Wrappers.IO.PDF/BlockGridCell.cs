@@ -21,7 +21,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGridCell* p = (Wellemex.IO.PDF.BlockGridCell*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGridCell* p = (Wellemex.IO.PDF.BlockGridCell*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // The destructor runs first, then the 192 byte sized delete matching the
@@ -36,7 +36,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGridCell* p = (Wellemex.IO.PDF.BlockGridCell*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGridCell* p = (Wellemex.IO.PDF.BlockGridCell*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.BlockGridCell_Dtor2(p);
@@ -51,11 +51,11 @@ namespace Wellemex.Wrappers.IO.PDF
             {
                 // Width is the float at the start of the native cell, so reading or writing it
                 // after disposal dereferences a zero pointer.
-                return *(float*)((IntPtr)(_nativePtr)).ToPointer();
+                return *(float*)_nativePtr.ToPointer();
             }
             set
             {
-                *(float*)((IntPtr)(_nativePtr)).ToPointer() = value;
+                *(float*)_nativePtr.ToPointer() = value;
             }
         }
         ~BlockGridCell()

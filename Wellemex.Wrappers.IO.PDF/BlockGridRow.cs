@@ -21,7 +21,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGridRow* p = (Wellemex.IO.PDF.BlockGridRow*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGridRow* p = (Wellemex.IO.PDF.BlockGridRow*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.BlockGridRow_Dtor1(p, 1u);
@@ -33,7 +33,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGridRow* p = (Wellemex.IO.PDF.BlockGridRow*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGridRow* p = (Wellemex.IO.PDF.BlockGridRow*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.BlockGridRow_Dtor1(p, 1u);
@@ -49,8 +49,8 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             Wellemex.IO.PDF.BlockGridCell* ptr_cell;
             IntPtr nativePtr_cell = cell.GetNativePtr();
-            ptr_cell = (Wellemex.IO.PDF.BlockGridCell*)((IntPtr)(nativePtr_cell)).ToPointer();
-            NativePInvoke.BlockGridRow___addRvalue((std.vector*)((IntPtr)(_nativePtr)).ToPointer(), ptr_cell);
+            ptr_cell = (Wellemex.IO.PDF.BlockGridCell*)nativePtr_cell.ToPointer();
+            NativePInvoke.BlockGridRow___addRvalue((std.vector*)_nativePtr.ToPointer(), ptr_cell);
         }
         ~BlockGridRow()
         {

@@ -21,7 +21,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                NativePInvoke.delete(((IntPtr)(_nativePtr)).ToPointer(), 40u);
+                NativePInvoke.delete(_nativePtr.ToPointer(), 40u);
                 _nativePtr = System.IntPtr.Zero;
             }
         }
@@ -29,7 +29,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                NativePInvoke.delete(((IntPtr)(_nativePtr)).ToPointer(), 40u);
+                NativePInvoke.delete(_nativePtr.ToPointer(), 40u);
                 _nativePtr = System.IntPtr.Zero;
             }
         }
@@ -39,11 +39,11 @@ namespace Wellemex.Wrappers.IO.PDF
             {
                 // LineOrientation is the int at offset zero of the native object, and the cast
                 // does not check that it is a defined Orientation.
-                return (Orientation)(*(int*)((IntPtr)(_nativePtr)).ToPointer());
+                return (Orientation)(*(int*)_nativePtr.ToPointer());
             }
             set
             {
-                *(int*)((IntPtr)(_nativePtr)).ToPointer() = ((int)(value));
+                *(int*)_nativePtr.ToPointer() = ((int)(value));
             }
         }
         ~CanvasHighlightedCoord()

@@ -21,7 +21,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.CanvasLayer* p = (Wellemex.IO.PDF.CanvasLayer*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.CanvasLayer* p = (Wellemex.IO.PDF.CanvasLayer*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.CanvasLayer_Dtor(p);
@@ -36,7 +36,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.CanvasLayer* p = (Wellemex.IO.PDF.CanvasLayer*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.CanvasLayer* p = (Wellemex.IO.PDF.CanvasLayer*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.CanvasLayer_Dtor(p);

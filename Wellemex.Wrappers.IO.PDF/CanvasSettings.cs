@@ -39,11 +39,11 @@ namespace Wellemex.Wrappers.IO.PDF
             get
             {
                 // Casting an int outside 0 to 3 gives an unnamed enum value rather than an error.
-                return (TransformationMode)(*(int*)((IntPtr)(_nativePtr)).ToPointer());
+                return (TransformationMode)(*(int*)_nativePtr.ToPointer());
             }
             set
             {
-                *(int*)((IntPtr)(_nativePtr)).ToPointer() = ((int)(value));
+                *(int*)_nativePtr.ToPointer() = ((int)(value));
             }
         }
         ~CanvasSettings()

@@ -19,7 +19,7 @@ namespace Wellemex.Wrappers.IO.PDF
         /// </summary>
         internal unsafe Wellemex.IO.PDF.PdfBlock* ToNativePtr()
         {
-            return ((Wellemex.IO.PDF.PdfBlock*)((IntPtr)(_nativePtr)).ToPointer());
+            return ((Wellemex.IO.PDF.PdfBlock*)_nativePtr.ToPointer());
         }
         ~NativePdfBlockPtr()
         {

@@ -79,7 +79,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.CanvasBlock* p = (Wellemex.IO.PDF.CanvasBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.CanvasBlock* p = (Wellemex.IO.PDF.CanvasBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // CanvasBlock is released in two steps: the destructor call, then a sized
@@ -95,7 +95,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             // The returned wrapper holds this same address rather than a copy of the block, so it
             // is usable only while the native block lives.
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.CanvasBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.CanvasBlock*)_nativePtr.ToPointer());
         }
         ~PdfBlock()
         {
@@ -140,7 +140,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGrid* p = (Wellemex.IO.PDF.BlockGrid*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGrid* p = (Wellemex.IO.PDF.BlockGrid*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // For grids a single DtorO call with 1 does the whole release, and no separate
@@ -152,7 +152,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateBlockGridPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockGrid*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockGrid*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.ImageBlock* nativeBlock, bool takeOwnership)
         {
@@ -173,7 +173,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.ImageBlock* p = (Wellemex.IO.PDF.ImageBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.ImageBlock* p = (Wellemex.IO.PDF.ImageBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.ImageBlock_Dtor(p);
@@ -186,7 +186,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateImageBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.ImageBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.ImageBlock*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.MultiBlock* nativeBlock, bool takeOwnership)
         {
@@ -207,7 +207,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.MultiBlock* p = (Wellemex.IO.PDF.MultiBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.MultiBlock* p = (Wellemex.IO.PDF.MultiBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // MultiBlock, BlockStack and TextBlock release like BlockGrid, with one DtorO
@@ -219,7 +219,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateMultiBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.MultiBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.MultiBlock*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.BlockStack* nativeBlock, bool takeOwnership)
         {
@@ -240,7 +240,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockStack* p = (Wellemex.IO.PDF.BlockStack*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockStack* p = (Wellemex.IO.PDF.BlockStack*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.BlockStack_DtorO(p, 1);
@@ -250,7 +250,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateBlockStackPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockStack*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockStack*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.TextBlock* nativeBlock, bool takeOwnership)
         {
@@ -271,7 +271,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.TextBlock* p = (Wellemex.IO.PDF.TextBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.TextBlock* p = (Wellemex.IO.PDF.TextBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.TextBlock_DtorO(p, 1);
@@ -281,7 +281,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateTextBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.TextBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.TextBlock*)_nativePtr.ToPointer());
         }
     }
 }

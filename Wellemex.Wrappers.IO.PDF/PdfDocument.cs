@@ -23,7 +23,7 @@ namespace Wellemex.Wrappers.IO.PDF
             {
                 // The native document is passed to the engine as NativeRecordTwo, the type its
                 // destructor and add call take, and delete then frees 24 bytes.
-                Wellemex.IO.PDF.PdfDocument* p = (Wellemex.IO.PDF.PdfDocument*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.PdfDocument* p = (Wellemex.IO.PDF.PdfDocument*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.PdfDocument_Dtor((NativeRecordTwo*)p);
@@ -36,7 +36,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.PdfDocument* p = (Wellemex.IO.PDF.PdfDocument*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.PdfDocument* p = (Wellemex.IO.PDF.PdfDocument*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.PdfDocument_Dtor((NativeRecordTwo*)p);
@@ -53,8 +53,8 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             Wellemex.IO.PDF.PdfPage* ptr_page;
             IntPtr nativePtr_page = page.GetNativePtr();
-            ptr_page = (Wellemex.IO.PDF.PdfPage*)((IntPtr)(nativePtr_page)).ToPointer();
-            NativePInvoke.PdfDocument___addRvalue((NativeRecordTwo*)((IntPtr)(_nativePtr)).ToPointer(), ptr_page);
+            ptr_page = (Wellemex.IO.PDF.PdfPage*)nativePtr_page.ToPointer();
+            NativePInvoke.PdfDocument___addRvalue((NativeRecordTwo*)_nativePtr.ToPointer(), ptr_page);
         }
         ~PdfDocument()
         {

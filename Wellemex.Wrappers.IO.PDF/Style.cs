@@ -22,11 +22,11 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             get
             {
-                return NativePInvoke.StyleGetPadding((Wellemex.IO.PDF.Thickness*)((IntPtr)(_nativePtr)).ToPointer());
+                return NativePInvoke.StyleGetPadding((Wellemex.IO.PDF.Thickness*)_nativePtr.ToPointer());
             }
             set
             {
-                NativePInvoke.StyleSetPadding(value, (Wellemex.IO.PDF.Thickness*)((IntPtr)(_nativePtr)).ToPointer());
+                NativePInvoke.StyleSetPadding(value, (Wellemex.IO.PDF.Thickness*)_nativePtr.ToPointer());
             }
         }
         ~Style()
