@@ -63,8 +63,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeCanvasBlock(Wellemex.IO.PDF.CanvasBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeCanvasBlock;
             _getStyle = GetCanvasBlockStyle;
             _setStyle = SetCanvasBlockStyle;
@@ -128,8 +127,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeBlockGrid(Wellemex.IO.PDF.BlockGrid* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeBlockGrid;
             _getStyle = GetBlockGridStyle;
             _setStyle = SetBlockGridStyle;
@@ -161,8 +159,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeImageBlock(Wellemex.IO.PDF.ImageBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeImageBlock;
             _getStyle = GetImageBlockStyle;
             _setStyle = SetImageBlockStyle;
@@ -195,8 +192,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeMultiBlock(Wellemex.IO.PDF.MultiBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeMultiBlock;
             _getStyle = GetMultiBlockStyle;
             _setStyle = SetMultiBlockStyle;
@@ -228,8 +224,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeBlockStack(Wellemex.IO.PDF.BlockStack* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeBlockStack;
             _getStyle = GetBlockStackStyle;
             _setStyle = SetBlockStackStyle;
@@ -259,8 +254,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeTextBlock(Wellemex.IO.PDF.TextBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeTextBlock;
             _getStyle = GetTextBlockStyle;
             _setStyle = SetTextBlockStyle;
