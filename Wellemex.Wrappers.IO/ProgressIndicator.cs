@@ -44,7 +44,7 @@ namespace Wellemex.Wrappers.IO
         public unsafe void SetResolution(double resolution)
         {
             // Dereferences _NativePtr without a check, so it must point to a live native tracker.
-            Wellemex.IO.ProgressIndicator.SetResolution(((Wellemex.IO.ProgressIndicator*)_NativePtr.ToPointer()), (double)(resolution));
+            Wellemex.IO.ProgressIndicator.SetResolution(((Wellemex.IO.ProgressIndicator*)_NativePtr.ToPointer()), resolution);
         }
 
         /// <summary>
