@@ -22,8 +22,7 @@ namespace Wellemex.Wrappers.LocalSystems
 
         protected void AllocateNativeObject()
         {
-            IntPtr tmp = this.InternalAllocNativeObject();
-            _NativePtr = tmp;
+            _NativePtr = this.InternalAllocNativeObject();
             // Ownership is claimed only for a non-null result, so a failed allocation is never
             // released.
             ownsMemory = (_NativePtr != IntPtr.Zero);
