@@ -51,9 +51,9 @@ namespace Wellemex.Wrappers.LocalSystems
             return _NativePtr;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool fDisposing_arg)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (fDisposing_arg)
+            if (disposing)
             {
                 this.CheckedReleaseNativeObject();
             }
