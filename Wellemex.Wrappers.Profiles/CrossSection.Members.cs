@@ -22,7 +22,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public CrossSectionNode Get(int i)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            return new CrossSectionNode(new IntPtr(Module1.ajj(native, (uint)(i))));
+            return new CrossSectionNode(new IntPtr(Module1.CrossSection_Get(native, (uint)(i))));
         }
 
         unsafe private void _ManagedDelete()

@@ -21,14 +21,14 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPrevPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.aix(native, pk);
+            int ret = Module1.CrossSection_FindPrevPk(native, pk);
             return ret;
         }
 
         unsafe public int FindNextPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.aiw(native, pk);
+            int ret = Module1.CrossSection_FindNextPk(native, pk);
             return ret;
         }
 
@@ -41,7 +41,7 @@ namespace Wellemex.Wrappers.Profiles
         {
             double r;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.aiw(native, pk);
+            int np = Module1.CrossSection_FindNextPk(native, pk);
             if (np == -1)
             {
                 r = -1d;
@@ -49,7 +49,7 @@ namespace Wellemex.Wrappers.Profiles
             else
             {
                 // Reads the node's first double, the same layout CrossSectionNode.Pk uses.
-                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
+                double* nodeval = (double*)Module1.CrossSection_Get(native, (uint)(np));
                 r = *nodeval;
             }
             return r;
@@ -62,14 +62,14 @@ namespace Wellemex.Wrappers.Profiles
         {
             double r;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.aix(native, pk);
+            int np = Module1.CrossSection_FindPrevPk(native, pk);
             if (np == -1)
             {
                 r = -1d;
             }
             else
             {
-                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
+                double* nodeval = (double*)Module1.CrossSection_Get(native, (uint)(np));
                 r = *nodeval;
             }
             return r;
@@ -81,7 +81,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtDistance(int pos, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.air(native, (uint)(pos), distance);
+            double ret = Module1.CrossSection_HeightAtDistance(native, (uint)(pos), distance);
             return ret;
         }
 
@@ -91,7 +91,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtPk(double pk, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.aiq(native, pk, distance);
+            double ret = Module1.CrossSection_HeightAtPk(native, pk, distance);
             return ret;
         }
 
@@ -101,13 +101,13 @@ namespace Wellemex.Wrappers.Profiles
             System.IntPtr _node = node.GetNativePtr();
             Wellemex.Profiles.CrossSectionNode* nativenode;
             nativenode = (Wellemex.Profiles.CrossSectionNode*)_node.ToPointer();
-            Module1.ajl(native, nativenode);
+            Module1.CrossSection_Add(native, nativenode);
         }
 
         unsafe public void Remove(int i, int count)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            Module1.ajm(native, (uint)(i), (uint)(count));
+            Module1.CrossSection_Remove(native, (uint)(i), (uint)(count));
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public void Remove(int i)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            Module1.ajm(native, (uint)(i), (uint)1);
+            Module1.CrossSection_Remove(native, (uint)(i), (uint)1);
         }
 
         public CrossSectionNode this[int i]

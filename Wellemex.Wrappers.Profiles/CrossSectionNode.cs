@@ -33,7 +33,7 @@ namespace Wellemex.Wrappers.Profiles
             if (this._IsOwner && (this._NativePtr != System.IntPtr.Zero)){
                 Wellemex.Profiles.CrossSectionNode* native = (Wellemex.Profiles.CrossSectionNode*)this._NativePtr.ToPointer();
                 if (native != null) {
-                    Module1.aka(native, 1);
+                    Module1.CrossSectionNode_Delete(native, 1);
                 }
             }
             this._NativePtr = System.IntPtr.Zero;
@@ -44,7 +44,7 @@ namespace Wellemex.Wrappers.Profiles
             if (this._IsOwner && (this._NativePtr != System.IntPtr.Zero)){
                 Wellemex.Profiles.CrossSectionNode* native = (Wellemex.Profiles.CrossSectionNode*)this._NativePtr.ToPointer();
                 if (native != null){
-                    Module1.aka(native, 1);
+                    Module1.CrossSectionNode_Delete(native, 1);
                 }
             }
             // Both delete paths always end with a zero pointer, so a repeated Dispose does

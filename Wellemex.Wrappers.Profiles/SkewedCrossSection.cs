@@ -23,7 +23,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPk(double pk)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.adc(native, pk);
+            int ret = Module1.SkewedCrossSection_FindPk(native, pk);
             return ret;
         }
 
@@ -34,7 +34,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public SkewedCrossSectionNode Get(int i)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            Wellemex.Profiles.SkewedCrossSectionNode* ret = Module1.afy(native, (uint)(i));
+            Wellemex.Profiles.SkewedCrossSectionNode* ret = Module1.SkewedCrossSection_Get(native, (uint)(i));
             IntPtr _ret = new IntPtr(ret);
             SkewedCrossSectionNode csret;
             csret = new SkewedCrossSectionNode(_ret);
@@ -51,20 +51,20 @@ namespace Wellemex.Wrappers.Profiles
             System.IntPtr _node = node.GetNativePtr();
             Wellemex.Profiles.SkewedCrossSectionNode* nativenode;
             nativenode = (Wellemex.Profiles.SkewedCrossSectionNode*)_node.ToPointer();
-            Module1.aga(native, nativenode);
+            Module1.SkewedCrossSection_Add(native, nativenode);
         }
 
         unsafe public void Remove(int i, int count)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            Module1.agb(native, (uint)(i), (uint)(count));
+            Module1.SkewedCrossSection_Remove(native, (uint)(i), (uint)(count));
         }
 
         unsafe public void Remove(int i)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
             // Same as Remove(i, 1).
-            Module1.agb(native, (uint)(i), (uint)1);
+            Module1.SkewedCrossSection_Remove(native, (uint)(i), (uint)1);
         }
 
         public SkewedCrossSectionNode this[int i]

@@ -33,7 +33,7 @@ namespace Wellemex.Wrappers.Profiles
             if (this._IsOwner && (this._NativePtr != System.IntPtr.Zero)){
                 Wellemex.Profiles.SkewedCrossSectionNode* native = (Wellemex.Profiles.SkewedCrossSectionNode*)this._NativePtr.ToPointer();
                 if (native != null) {
-                    Module1.akb(native, 1);
+                    Module1.SkewedCrossSectionNode_Delete(native, 1);
                 }
             }
             this._NativePtr = System.IntPtr.Zero;
@@ -44,7 +44,7 @@ namespace Wellemex.Wrappers.Profiles
             if (this._IsOwner && (this._NativePtr != System.IntPtr.Zero)){
                 Wellemex.Profiles.SkewedCrossSectionNode* native = (Wellemex.Profiles.SkewedCrossSectionNode*)this._NativePtr.ToPointer();
                 if (native != null){
-                    Module1.akb(native, 1);
+                    Module1.SkewedCrossSectionNode_Delete(native, 1);
                 }
             }
             // Both delete paths end with a zero pointer, so Dispose can be called more than once.

@@ -51,15 +51,15 @@ namespace Wellemex.Wrappers.Profiles
 
         static double Pk(IntPtr n) { return Heap.D((void*)n, 0); }
 
-        public static int aix(CrossSection* p, double pk) { var n = Heap.Items(p); int best = -1; for (int i = 0; i < n.Count; i++) if (Pk(n[i]) < pk && (best < 0 || Pk(n[i]) > Pk(n[best]))) best = i; return best; }
-        public static int aiw(CrossSection* p, double pk) { var n = Heap.Items(p); int best = -1; for (int i = 0; i < n.Count; i++) if (Pk(n[i]) > pk && (best < 0 || Pk(n[i]) < Pk(n[best]))) best = i; return best; }
-        public static CrossSectionNode* ajj(CrossSection* p, uint i) { return (CrossSectionNode*)Heap.At(p, i); }
-        public static void ajl(CrossSection* p, CrossSectionNode* node) { Heap.PushBack(p, node, NodeSize); }
-        public static void ajm(CrossSection* p, uint i, uint count) { Heap.Erase(p, i, count); }
-        public static void aka(CrossSectionNode* node, int flags) { if ((flags & 1) != 0) Heap.Delete(node); }
+        public static int CrossSection_FindPrevPk(CrossSection* p, double pk) { var n = Heap.Items(p); int best = -1; for (int i = 0; i < n.Count; i++) if (Pk(n[i]) < pk && (best < 0 || Pk(n[i]) > Pk(n[best]))) best = i; return best; }
+        public static int CrossSection_FindNextPk(CrossSection* p, double pk) { var n = Heap.Items(p); int best = -1; for (int i = 0; i < n.Count; i++) if (Pk(n[i]) > pk && (best < 0 || Pk(n[i]) < Pk(n[best]))) best = i; return best; }
+        public static CrossSectionNode* CrossSection_Get(CrossSection* p, uint i) { return (CrossSectionNode*)Heap.At(p, i); }
+        public static void CrossSection_Add(CrossSection* p, CrossSectionNode* node) { Heap.PushBack(p, node, NodeSize); }
+        public static void CrossSection_Remove(CrossSection* p, uint i, uint count) { Heap.Erase(p, i, count); }
+        public static void CrossSectionNode_Delete(CrossSectionNode* node, int flags) { if ((flags & 1) != 0) Heap.Delete(node); }
 
         /// <summary>Height of node pos at the lateral distance, interpolated between its points (NaN if outside).</summary>
-        public static double air(CrossSection* p, uint pos, double distance)
+        public static double CrossSection_HeightAtDistance(CrossSection* p, uint pos, double distance)
         {
             List<double[]> pts;
             if (!points.TryGetValue(Heap.I(Heap.At(p, pos), 8), out pts)) return double.NaN;
@@ -75,22 +75,22 @@ namespace Wellemex.Wrappers.Profiles
         }
 
         /// <summary>Height at pk and distance, interpolated between the nodes around pk.</summary>
-        public static double aiq(CrossSection* p, double pk, double distance)
+        public static double CrossSection_HeightAtPk(CrossSection* p, double pk, double distance)
         {
             var n = Heap.Items(p);
             int at = n.FindIndex(x => Pk(x) == pk);
-            if (at >= 0) return air(p, (uint)at, distance);
-            int prev = aix(p, pk), next = aiw(p, pk);
+            if (at >= 0) return CrossSection_HeightAtDistance(p, (uint)at, distance);
+            int prev = CrossSection_FindPrevPk(p, pk), next = CrossSection_FindNextPk(p, pk);
             if (prev < 0 || next < 0) return double.NaN;
-            double h0 = air(p, (uint)prev, distance), h1 = air(p, (uint)next, distance);
+            double h0 = CrossSection_HeightAtDistance(p, (uint)prev, distance), h1 = CrossSection_HeightAtDistance(p, (uint)next, distance);
             return h0 + (h1 - h0) * (pk - Pk(n[prev])) / (Pk(n[next]) - Pk(n[prev]));
         }
 
-        public static int adc(SkewedCrossSection* p, double pk) { return Heap.Items(p).FindIndex(x => Pk(x) == pk); }
-        public static SkewedCrossSectionNode* afy(SkewedCrossSection* p, uint i) { return (SkewedCrossSectionNode*)Heap.At(p, i); }
-        public static void aga(SkewedCrossSection* p, SkewedCrossSectionNode* node) { Heap.PushBack(p, node, NodeSize); }
-        public static void agb(SkewedCrossSection* p, uint i, uint count) { Heap.Erase(p, i, count); }
-        public static void akb(SkewedCrossSectionNode* node, int flags) { if ((flags & 1) != 0) Heap.Delete(node); }
+        public static int SkewedCrossSection_FindPk(SkewedCrossSection* p, double pk) { return Heap.Items(p).FindIndex(x => Pk(x) == pk); }
+        public static SkewedCrossSectionNode* SkewedCrossSection_Get(SkewedCrossSection* p, uint i) { return (SkewedCrossSectionNode*)Heap.At(p, i); }
+        public static void SkewedCrossSection_Add(SkewedCrossSection* p, SkewedCrossSectionNode* node) { Heap.PushBack(p, node, NodeSize); }
+        public static void SkewedCrossSection_Remove(SkewedCrossSection* p, uint i, uint count) { Heap.Erase(p, i, count); }
+        public static void SkewedCrossSectionNode_Delete(SkewedCrossSectionNode* node, int flags) { if ((flags & 1) != 0) Heap.Delete(node); }
     }
 
     public static unsafe class NativeModule
