@@ -21,15 +21,13 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPrevPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.CrossSection_FindPrevPk(native, pk);
-            return ret;
+            return Module1.CrossSection_FindPrevPk(native, pk);
         }
 
         unsafe public int FindNextPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.CrossSection_FindNextPk(native, pk);
-            return ret;
+            return Module1.CrossSection_FindNextPk(native, pk);
         }
 
         /// <summary>
@@ -81,8 +79,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtDistance(int pos, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.CrossSection_HeightAtDistance(native, (uint)(pos), distance);
-            return ret;
+            return Module1.CrossSection_HeightAtDistance(native, (uint)(pos), distance);
         }
 
         /// <summary>
@@ -91,8 +88,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtPk(double pk, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.CrossSection_HeightAtPk(native, pk, distance);
-            return ret;
+            return Module1.CrossSection_HeightAtPk(native, pk, distance);
         }
 
         unsafe public void Add(CrossSectionNode node)

@@ -23,8 +23,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPk(double pk)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.SkewedCrossSection_FindPk(native, pk);
-            return ret;
+            return Module1.SkewedCrossSection_FindPk(native, pk);
         }
 
         /// <summary>
@@ -34,11 +33,9 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public SkewedCrossSectionNode Get(int i)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            Wellemex.Profiles.SkewedCrossSectionNode* ret = Module1.SkewedCrossSection_Get(native, (uint)(i));
-            IntPtr _ret = new IntPtr(ret);
-            SkewedCrossSectionNode csret;
-            csret = new SkewedCrossSectionNode(_ret);
-            return csret;
+            Wellemex.Profiles.SkewedCrossSectionNode* node = Module1.SkewedCrossSection_Get(native, (uint)(i));
+            IntPtr nodePtr = new IntPtr(node);
+            return new SkewedCrossSectionNode(nodePtr);
         }
 
         /// <summary>
