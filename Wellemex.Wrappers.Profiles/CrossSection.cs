@@ -37,20 +37,20 @@ namespace Wellemex.Wrappers.Profiles
         /// </summary>
         unsafe public double NextPk(double pk)
         {
-            double r;
+            double result;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.CrossSection_FindNextPk(native, pk);
-            if (np == -1)
+            int index = Module1.CrossSection_FindNextPk(native, pk);
+            if (index == -1)
             {
-                r = -1d;
+                result = -1d;
             }
             else
             {
                 // Reads the node's first double, the same layout CrossSectionNode.Pk uses.
-                double* nodeval = (double*)Module1.CrossSection_Get(native, (uint)(np));
-                r = *nodeval;
+                double* nodePk = (double*)Module1.CrossSection_Get(native, (uint)(index));
+                result = *nodePk;
             }
-            return r;
+            return result;
         }
 
         /// <summary>
@@ -58,19 +58,19 @@ namespace Wellemex.Wrappers.Profiles
         /// </summary>
         unsafe public double PrevPk(double pk)
         {
-            double r;
+            double result;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.CrossSection_FindPrevPk(native, pk);
-            if (np == -1)
+            int index = Module1.CrossSection_FindPrevPk(native, pk);
+            if (index == -1)
             {
-                r = -1d;
+                result = -1d;
             }
             else
             {
-                double* nodeval = (double*)Module1.CrossSection_Get(native, (uint)(np));
-                r = *nodeval;
+                double* nodePk = (double*)Module1.CrossSection_Get(native, (uint)(index));
+                result = *nodePk;
             }
-            return r;
+            return result;
         }
 
         /// <summary>
@@ -94,10 +94,10 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public void Add(CrossSectionNode node)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            System.IntPtr _node = node.GetNativePtr();
-            Wellemex.Profiles.CrossSectionNode* nativenode;
-            nativenode = (Wellemex.Profiles.CrossSectionNode*)_node.ToPointer();
-            Module1.CrossSection_Add(native, nativenode);
+            System.IntPtr nodePtr = node.GetNativePtr();
+            Wellemex.Profiles.CrossSectionNode* nativeNode;
+            nativeNode = (Wellemex.Profiles.CrossSectionNode*)nodePtr.ToPointer();
+            Module1.CrossSection_Add(native, nativeNode);
         }
 
         unsafe public void Remove(int i, int count)

@@ -45,10 +45,10 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public void Add(SkewedCrossSectionNode node)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            System.IntPtr _node = node.GetNativePtr();
-            Wellemex.Profiles.SkewedCrossSectionNode* nativenode;
-            nativenode = (Wellemex.Profiles.SkewedCrossSectionNode*)_node.ToPointer();
-            Module1.SkewedCrossSection_Add(native, nativenode);
+            System.IntPtr nodePtr = node.GetNativePtr();
+            Wellemex.Profiles.SkewedCrossSectionNode* nativeNode;
+            nativeNode = (Wellemex.Profiles.SkewedCrossSectionNode*)nodePtr.ToPointer();
+            Module1.SkewedCrossSection_Add(native, nativeNode);
         }
 
         unsafe public void Remove(int i, int count)
