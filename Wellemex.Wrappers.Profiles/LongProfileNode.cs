@@ -25,7 +25,7 @@ namespace Wellemex.Wrappers.Profiles
             // deletes the native node.
             this._IsOwner = false;
             var node = (Wellemex.Profiles.LongProfileNode*)native.ToPointer();
-            IntPtr nativePtr = new IntPtr((void*)node);
+            IntPtr nativePtr = new IntPtr(node);
             this._NativePtr = nativePtr;
         }
 
@@ -33,8 +33,8 @@ namespace Wellemex.Wrappers.Profiles
         {
             if (this._IsOwner && this._NativePtr != IntPtr.Zero)
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
-                NativeModule.delete(pointer, (ulong)272);
+                void* pointer = this._NativePtr.ToPointer();
+                NativeModule.delete(pointer, 272ul);
                 // Zeroing the pointer turns a second Dispose, or a later finalizer pass, into a
                 // no-op instead of a double delete.
                 this._NativePtr = IntPtr.Zero;
@@ -45,8 +45,8 @@ namespace Wellemex.Wrappers.Profiles
         {
             if (this._IsOwner && this._NativePtr != IntPtr.Zero)
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
-                NativeModule.delete(pointer, (ulong)272);
+                void* pointer = this._NativePtr.ToPointer();
+                NativeModule.delete(pointer, 272ul);
                 this._NativePtr = IntPtr.Zero;
             }
         }
@@ -55,13 +55,13 @@ namespace Wellemex.Wrappers.Profiles
         {
             get
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
+                void* pointer = this._NativePtr.ToPointer();
                 // The value sits in the first double at the start of the native node.
                 return *(double*)pointer;
             }
             set
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
+                void* pointer = this._NativePtr.ToPointer();
                 *(double*)pointer = value;
             }
         }

@@ -12,13 +12,13 @@ namespace Wellemex.Wrappers.Profiles
         /// </summary>
         public unsafe LongProfileNode Get(int i)
         {
-            var node = NativeModule.LongProfileNode_ptr_Longitudinal_Get_uint_Longitudinal_ptr((Wellemex.Collections.NodeList*)((IntPtr)this._NativePtr).ToPointer(), unchecked((uint)i));
-            return new LongProfileNode(new IntPtr((void*)node));
+            var node = NativeModule.LongProfileNode_ptr_Longitudinal_Get_uint_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), unchecked((uint)i));
+            return new LongProfileNode(new IntPtr(node));
         }
 
         public unsafe void Remove(int i, int count)
         {
-            NativeModule.void_Longitudinal_Remove_uint_uint_Longitudinal_ptr((Wellemex.Collections.NodeList*)((IntPtr)this._NativePtr).ToPointer(), unchecked((uint)i), unchecked((uint)count));
+            NativeModule.void_Longitudinal_Remove_uint_uint_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), unchecked((uint)i), unchecked((uint)count));
         }
 
         /// <summary>
@@ -28,9 +28,9 @@ namespace Wellemex.Wrappers.Profiles
         {
             if (this._IsOwner && this._NativePtr != IntPtr.Zero)
             {
-                var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+                var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
                 NativeModule.void_Longitudinal_dtor_Longitudinal_ptr(pointer);
-                NativeModule.delete((void*)pointer, (ulong)56);
+                NativeModule.delete(pointer, 56ul);
             }
             this._NativePtr = IntPtr.Zero;
         }

@@ -30,7 +30,7 @@ namespace Wellemex.Wrappers.Profiles
             {
                 if (other == null)
                 {
-                    Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new((ulong)56);
+                    Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                     try
                     {
                         Wellemex.Profiles.Longitudinal* constructed;
@@ -45,7 +45,7 @@ namespace Wellemex.Wrappers.Profiles
                         {
                             constructed = null;
                         }
-                        IntPtr nativePtr = new IntPtr((void*)constructed);
+                        IntPtr nativePtr = new IntPtr(constructed);
                         this._NativePtr = nativePtr;
                         return;
                     }
@@ -54,14 +54,14 @@ namespace Wellemex.Wrappers.Profiles
                         // If the native constructor throws, the raw block is freed with the same
                         // byte count given to @new, so it does not leak. The original exception is
                         // then rethrown.
-                        NativeModule.delete((void*)ptr, (ulong)56);
+                        NativeModule.delete(ptr, 56ul);
                         throw;
                     }
                 }
                 // The native copy reads through other's pointer, so other must still hold a live
                 // native profile at this point.
-                Wellemex.Profiles.Longitudinal* source = (Wellemex.Profiles.Longitudinal*)((System.IntPtr)other._NativePtr).ToPointer();
-                Wellemex.Profiles.Longitudinal* ptr2 = (Wellemex.Profiles.Longitudinal*)NativeModule.@new((ulong)56);
+                Wellemex.Profiles.Longitudinal* source = (Wellemex.Profiles.Longitudinal*)other._NativePtr.ToPointer();
+                Wellemex.Profiles.Longitudinal* ptr2 = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                 try
                 {
                     Wellemex.Profiles.Longitudinal* copied;
@@ -73,12 +73,12 @@ namespace Wellemex.Wrappers.Profiles
                     {
                         copied = null;
                     }
-                    IntPtr copiedPtr = new IntPtr((void*)copied);
+                    IntPtr copiedPtr = new IntPtr(copied);
                     this._NativePtr = copiedPtr;
                 }
                 catch
                 {
-                    NativeModule.delete((void*)ptr2, (ulong)56);
+                    NativeModule.delete(ptr2, 56ul);
                     throw;
                 }
             }
@@ -98,7 +98,7 @@ namespace Wellemex.Wrappers.Profiles
             this._IsOwner = true;
             checked
             {
-                Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new((ulong)56);
+                Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                 try
                 {
                     Wellemex.Profiles.Longitudinal* constructed;
@@ -112,12 +112,12 @@ namespace Wellemex.Wrappers.Profiles
                     {
                         constructed = null;
                     }
-                    IntPtr nativePtr = new IntPtr((void*)constructed);
+                    IntPtr nativePtr = new IntPtr(constructed);
                     this._NativePtr = nativePtr;
                 }
                 catch
                 {
-                    NativeModule.delete((void*)ptr, (ulong)56);
+                    NativeModule.delete(ptr, 56ul);
                     throw;
                 }
             }
@@ -125,73 +125,73 @@ namespace Wellemex.Wrappers.Profiles
 
         public unsafe void Sort()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             NativeModule.void_Longitudinal_Sort_Longitudinal_ptr(pointer);
         }
 
         public unsafe void OffsetPKs(double offset)
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             NativeModule.void_Longitudinal_OffsetPKs_dbl_Longitudinal_ptr(pointer, offset);
         }
 
         public unsafe void OffsetHeights(double offset)
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             NativeModule.void_Longitudinal_OffsetHeights_dbl_Longitudinal_ptr(pointer, offset);
         }
 
         public unsafe double MinHeight()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_MinHeight_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe double MaxHeight()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_MaxHeight_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe double Length()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_Length_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe double AvgSlope()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_AvgSlope_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe double MinSlope()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_MinSlope_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe double MaxSlope()
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_MaxSlope_void_Longitudinal_ptr(pointer);
         }
 
         public unsafe int ExistsNode(double pk, double height)
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.int_Longitudinal_ExistsNode_dbl_dbl_Longitudinal_ptr(pointer, pk, height);
         }
 
         public unsafe int ExistsPk(double pk)
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.int_Longitudinal_ExistsPk_dbl_Longitudinal_ptr(pointer, pk);
         }
 
         public unsafe double Height(double pk)
         {
-            var pointer = (Wellemex.Profiles.Longitudinal*)((IntPtr)this._NativePtr).ToPointer();
+            var pointer = (Wellemex.Profiles.Longitudinal*)this._NativePtr.ToPointer();
             return NativeModule.dbl_Longitudinal_Height_dbl_Longitudinal_ptr(pointer, pk);
         }
 
@@ -200,7 +200,7 @@ namespace Wellemex.Wrappers.Profiles
             IntPtr intPtr = node.GetNativePtr();
             // The unchecked cast wraps negative indexes, so -1 reaches native code as 4294967295.
             // Callers must pass i >= 0.
-            NativeModule.void_Longitudinal_Add_uint_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)((System.IntPtr)this._NativePtr).ToPointer(), unchecked((uint)i), (Wellemex.Profiles.LongProfileNode*)((System.IntPtr)intPtr).ToPointer());
+            NativeModule.void_Longitudinal_Add_uint_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), unchecked((uint)i), (Wellemex.Profiles.LongProfileNode*)intPtr.ToPointer());
         }
 
         public unsafe void Add(LongProfileNode node)
@@ -208,7 +208,7 @@ namespace Wellemex.Wrappers.Profiles
             IntPtr intPtr = node.GetNativePtr();
             // Only the node's native pointer is passed across. The node wrapper's _IsOwner is left
             // unchanged.
-            NativeModule.void_Longitudinal_Add_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)((System.IntPtr)this._NativePtr).ToPointer(), (Wellemex.Profiles.LongProfileNode*)((System.IntPtr)intPtr).ToPointer());
+            NativeModule.void_Longitudinal_Add_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), (Wellemex.Profiles.LongProfileNode*)intPtr.ToPointer());
         }
 
         public void Remove(int i)
