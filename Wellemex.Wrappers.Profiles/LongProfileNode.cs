@@ -25,8 +25,7 @@ namespace Wellemex.Wrappers.Profiles
             // deletes the native node.
             this._IsOwner = false;
             var node = (Wellemex.Profiles.LongProfileNode*)native.ToPointer();
-            IntPtr nativePtr = new IntPtr(node);
-            this._NativePtr = nativePtr;
+            this._NativePtr = new IntPtr(node);
         }
 
         private unsafe void ReleaseNative()
@@ -67,10 +66,9 @@ namespace Wellemex.Wrappers.Profiles
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            bool flag = A_0;
-            if (flag)
+            if (disposing)
             {
                 this.ReleaseNative();
             }

@@ -30,23 +30,22 @@ namespace Wellemex.Wrappers.Profiles
             {
                 if (other == null)
                 {
-                    Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
+                    Wellemex.Profiles.Longitudinal* memory = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                     try
                     {
                         Wellemex.Profiles.Longitudinal* constructed;
                         // If allocation returns null, the native constructor is skipped and
                         // _NativePtr ends up as IntPtr.Zero with no exception. Every member below
                         // dereferences it without a check.
-                        if (ptr != null)
+                        if (memory != null)
                         {
-                            constructed = NativeModule.void_Longitudinal_Longitudinal_ptrvoid_Longitudinal_ptr(ptr);
+                            constructed = NativeModule.void_Longitudinal_Longitudinal_ptrvoid_Longitudinal_ptr(memory);
                         }
                         else
                         {
                             constructed = null;
                         }
-                        IntPtr nativePtr = new IntPtr(constructed);
-                        this._NativePtr = nativePtr;
+                        this._NativePtr = new IntPtr(constructed);
                         return;
                     }
                     catch
@@ -54,31 +53,30 @@ namespace Wellemex.Wrappers.Profiles
                         // If the native constructor throws, the raw block is freed with the same
                         // byte count given to @new, so it does not leak. The original exception is
                         // then rethrown.
-                        NativeModule.delete(ptr, 56ul);
+                        NativeModule.delete(memory, 56ul);
                         throw;
                     }
                 }
                 // The native copy reads through other's pointer, so other must still hold a live
                 // native profile at this point.
                 Wellemex.Profiles.Longitudinal* source = (Wellemex.Profiles.Longitudinal*)other._NativePtr.ToPointer();
-                Wellemex.Profiles.Longitudinal* ptr2 = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
+                Wellemex.Profiles.Longitudinal* copyMemory = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                 try
                 {
                     Wellemex.Profiles.Longitudinal* copied;
-                    if (ptr2 != null)
+                    if (copyMemory != null)
                     {
-                        copied = NativeModule.void_Longitudinal_Longitudinal_ptr_Longitudinal_ptrvoid_Longitudinal_ptr(ptr2, source);
+                        copied = NativeModule.void_Longitudinal_Longitudinal_ptr_Longitudinal_ptrvoid_Longitudinal_ptr(copyMemory, source);
                     }
                     else
                     {
                         copied = null;
                     }
-                    IntPtr copiedPtr = new IntPtr(copied);
-                    this._NativePtr = copiedPtr;
+                    this._NativePtr = new IntPtr(copied);
                 }
                 catch
                 {
-                    NativeModule.delete(ptr2, 56ul);
+                    NativeModule.delete(copyMemory, 56ul);
                     throw;
                 }
             }
@@ -98,26 +96,25 @@ namespace Wellemex.Wrappers.Profiles
             this._IsOwner = true;
             checked
             {
-                Wellemex.Profiles.Longitudinal* ptr = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
+                Wellemex.Profiles.Longitudinal* memory = (Wellemex.Profiles.Longitudinal*)NativeModule.@new(56ul);
                 try
                 {
                     Wellemex.Profiles.Longitudinal* constructed;
                     // This follows the same allocation path as the null-source copy: a null block
                     // leaves _NativePtr at IntPtr.Zero.
-                    if (ptr != null)
+                    if (memory != null)
                     {
-                        constructed = NativeModule.void_Longitudinal_Longitudinal_ptrvoid_Longitudinal_ptr(ptr);
+                        constructed = NativeModule.void_Longitudinal_Longitudinal_ptrvoid_Longitudinal_ptr(memory);
                     }
                     else
                     {
                         constructed = null;
                     }
-                    IntPtr nativePtr = new IntPtr(constructed);
-                    this._NativePtr = nativePtr;
+                    this._NativePtr = new IntPtr(constructed);
                 }
                 catch
                 {
-                    NativeModule.delete(ptr, 56ul);
+                    NativeModule.delete(memory, 56ul);
                     throw;
                 }
             }
@@ -197,18 +194,18 @@ namespace Wellemex.Wrappers.Profiles
 
         public unsafe void Add(int i, LongProfileNode node)
         {
-            IntPtr intPtr = node.GetNativePtr();
+            IntPtr nodePtr = node.GetNativePtr();
             // The unchecked cast wraps negative indexes, so -1 reaches native code as 4294967295.
             // Callers must pass i >= 0.
-            NativeModule.void_Longitudinal_Add_uint_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), unchecked((uint)i), (Wellemex.Profiles.LongProfileNode*)intPtr.ToPointer());
+            NativeModule.void_Longitudinal_Add_uint_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), unchecked((uint)i), (Wellemex.Profiles.LongProfileNode*)nodePtr.ToPointer());
         }
 
         public unsafe void Add(LongProfileNode node)
         {
-            IntPtr intPtr = node.GetNativePtr();
+            IntPtr nodePtr = node.GetNativePtr();
             // Only the node's native pointer is passed across. The node wrapper's _IsOwner is left
             // unchanged.
-            NativeModule.void_Longitudinal_Add_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), (Wellemex.Profiles.LongProfileNode*)intPtr.ToPointer());
+            NativeModule.void_Longitudinal_Add_LongProfileNode_ptr_Longitudinal_ptr((Wellemex.Collections.NodeList*)this._NativePtr.ToPointer(), (Wellemex.Profiles.LongProfileNode*)nodePtr.ToPointer());
         }
 
         public void Remove(int i)
@@ -227,10 +224,9 @@ namespace Wellemex.Wrappers.Profiles
         /// <summary>
         /// Only the disposing path releases anything; a call with false frees nothing.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            bool flag = A_0;
-            if (flag)
+            if (disposing)
             {
                 this.ReleaseNative();
             }
