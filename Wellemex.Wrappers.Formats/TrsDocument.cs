@@ -23,8 +23,7 @@ namespace Wellemex.Wrappers.Formats
         /// </summary>
         public unsafe TrsDocument()
         {
-            Wellemex.Formats.Trs.TrsDocument* native = null;
-            native = Wellemex.Formats.Trs.TrsDocument.TrsDocument_construct_Formats_Trs_impl();
+            Wellemex.Formats.Trs.TrsDocument* native = Wellemex.Formats.Trs.TrsDocument.TrsDocument_construct_Formats_Trs_impl();
             _NativePtr = new IntPtr(native);
         }
 
@@ -55,16 +54,15 @@ namespace Wellemex.Wrappers.Formats
 
         public unsafe Wellemex.Wrappers.Formats.LnsDocument Profile(double pk)
         {
-            Wellemex.Formats.Lns.LnsDocument* ret = Wellemex.Formats.Trs.TrsDocument.TrsDocument_profile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
+            Wellemex.Formats.Lns.LnsDocument* nativeProfile = Wellemex.Formats.Trs.TrsDocument.TrsDocument_profile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
             // A null native result is passed on as null rather than wrapped in an LnsDocument.
-            if (ret == null)
+            if (nativeProfile == null)
             {
                 return null;
             }
             else
             {
-                var value = new IntPtr((void*)ret);
-                return new Wellemex.Wrappers.Formats.LnsDocument(value);
+                return new Wellemex.Wrappers.Formats.LnsDocument(new IntPtr(nativeProfile));
             }
         }
 
