@@ -68,12 +68,12 @@ namespace Wellemex.Wrappers.Formats
 
         public unsafe void AddProfile(double pk, Wellemex.Wrappers.Formats.LnsDocument profile)
         {
-            Wellemex.Formats.Lns.LnsDocument* profile_nativePtr;
+            Wellemex.Formats.Lns.LnsDocument* nativeProfile;
             // A null profile throws NullReferenceException here, before the native document is
             // touched.
-            var profile_nativePtr_tmp = profile.GetNativePtr();
-            profile_nativePtr = (Wellemex.Formats.Lns.LnsDocument*)profile_nativePtr_tmp.ToPointer();
-            Wellemex.Formats.Trs.TrsDocument.TrsDocument_addProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk, profile_nativePtr);
+            var profilePtr = profile.GetNativePtr();
+            nativeProfile = (Wellemex.Formats.Lns.LnsDocument*)profilePtr.ToPointer();
+            Wellemex.Formats.Trs.TrsDocument.TrsDocument_addProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk, nativeProfile);
         }
 
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSection(Wellemex.Wrappers.Formats.LnsDocument.POINT_CRITERIA criteria, double minDist, double maxDist)
@@ -81,26 +81,26 @@ namespace Wellemex.Wrappers.Formats
             // The cross section is allocated first so the native call can fill this wrapper's own
             // native object. When the call reports failure, null is returned instead of that
             // object.
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSection_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), (Wellemex.Formats.Lns.LnsDocument.POINT_CRITERIA)criteria, minDist, maxDist, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSection_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), (Wellemex.Formats.Lns.LnsDocument.POINT_CRITERIA)criteria, minDist, maxDist, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, [MarshalAs(UnmanagedType.U1)] bool close)
         {
-            // Same pattern as GenerateCrossSection: the native call fills csec, and a false result
+            // Same pattern as GenerateCrossSection: the native call fills section, and a false result
             // yields null.
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, close, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, close, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         /// <summary>
@@ -109,13 +109,13 @@ namespace Wellemex.Wrappers.Formats
         /// </summary>
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, double minLength, double maxLength, [MarshalAs(UnmanagedType.U1)] bool close)
         {
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, minLength, maxLength, close, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, minLength, maxLength, close, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         #region IDisposable Support
