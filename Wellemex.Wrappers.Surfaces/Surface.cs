@@ -61,10 +61,10 @@ public unsafe Surface()
         }
         public unsafe void CopyParameters(Surface surf)
         {
-            void* A_1 = nativePtr.ToPointer();
+            void* native = nativePtr.ToPointer();
             // surf must not be null. The native call receives this surface first and surf second.
-            Wellemex.Surfaces.Surface* A_2 = (Wellemex.Surfaces.Surface*)(surf.nativePtr.ToPointer());
-            NativeMethods.SurfaceCopyParameters((Wellemex.Surfaces.Surface*)A_1, A_2);
+            Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*)(surf.nativePtr.ToPointer());
+            NativeMethods.SurfaceCopyParameters((Wellemex.Surfaces.Surface*)native, nativeSurf);
         }
         public unsafe void DestroyTriangulation()
         {
@@ -96,12 +96,12 @@ public unsafe Surface()
         {
             // A null indicator becomes a null native pointer, so triangulation runs without
             // progress reporting.
-            Wellemex.IO.ProgressIndicator* A_1 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_1 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceTriangulatePoints((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), A_1);
+            return NativeMethods.SurfaceTriangulatePoints((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), nativeProgress);
         }
         public unsafe bool TriangulatePoints()
         {
@@ -125,12 +125,12 @@ public unsafe Surface()
         public unsafe uint SetMaxLength(double length, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_2 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_2 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceSetMaxLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), length, A_2);
+            return NativeMethods.SurfaceSetMaxLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), length, nativeProgress);
         }
         public unsafe uint SetMaxLength(double length)
         {
@@ -139,12 +139,12 @@ public unsafe Surface()
         public unsafe uint RemoveEdgesByLength(double minLength, double maxLength, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_3 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_3 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceRemoveEdgesByLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), minLength, maxLength, A_3);
+            return NativeMethods.SurfaceRemoveEdgesByLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), minLength, maxLength, nativeProgress);
         }
         public uint RemoveEdgesByLength(double minLength, double maxLength)
         {
@@ -158,12 +158,12 @@ public unsafe Surface()
         public unsafe bool OffsetHeights(double offset, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_2 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_2 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceOffsetHeights((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), offset, A_2);
+            return NativeMethods.SurfaceOffsetHeights((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), offset, nativeProgress);
         }
         public enum FILE_FORMAT
         {
@@ -257,7 +257,7 @@ public unsafe TEdgeIterator(Surface surf)
     // Only the surface's native pointer is passed on. This wrapper keeps no reference to surf, so
     // the caller controls how long surf lives. A null surf throws NullReferenceException before
     // any memory is allocated.
-    Wellemex.Surfaces.Surface* A_1 = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
+    Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
     // 24 bytes is the iterator's native size. DeleteNative frees it with the same size, so the two
     // numbers must stay equal.
     Wellemex.Surfaces.Iterators.TEdgeIterator* memory = (Wellemex.Surfaces.Iterators.TEdgeIterator*) (NativeMethods.OperatorNew(24ul));
@@ -267,7 +267,7 @@ public unsafe TEdgeIterator(Surface surf)
     {
         if (memory != null)
         {
-            num = NativeMethods.TEdgeIteratorConstruct(memory, A_1);
+            num = NativeMethods.TEdgeIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
@@ -302,8 +302,8 @@ public unsafe TEdgeIterator(Surface surf)
             void* iterator = nativePtr.ToPointer();
             // node must not be null. Only its native pointer is passed, so node keeps ownership
             // and must still be disposed separately.
-            Wellemex.Surfaces.Iterators.TEdgeNode* A_1 = (Wellemex.Surfaces.Iterators.TEdgeNode*)(node.GetNativePtr().ToPointer());
-            NativeMethods.TEdgeIteratorSetPosition((Wellemex.Surfaces.Iterators.TEdgeIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TEdgeNode* nativeNode = (Wellemex.Surfaces.Iterators.TEdgeNode*)(node.GetNativePtr().ToPointer());
+            NativeMethods.TEdgeIteratorSetPosition((Wellemex.Surfaces.Iterators.TEdgeIterator*)iterator, nativeNode);
         }
         protected virtual void Dispose(bool disposing)
         {
@@ -408,7 +408,7 @@ public unsafe TTriangleIterator(Surface surf)
 {
 {
     // No managed reference to surf is stored. A null surf throws before OperatorNew is called.
-    Wellemex.Surfaces.Surface* A_1 = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
+    Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
     // The 40 bytes must match both the OperatorDelete calls below and the one in DeleteNative.
     Wellemex.Surfaces.Iterators.TTriangleIterator* memory = (Wellemex.Surfaces.Iterators.TTriangleIterator*) (NativeMethods.OperatorNew(40ul));
     bool constructed = false;
@@ -417,7 +417,7 @@ public unsafe TTriangleIterator(Surface surf)
     {
         if (memory != null)
         {
-            num = NativeMethods.TTriangleIteratorConstruct(memory, A_1);
+            num = NativeMethods.TTriangleIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
@@ -457,20 +457,20 @@ NativeMethods.TTriangleIteratorDestruct(native);
             void* iterator = nativePtr.ToPointer();
             // node must not be null. The iterator reads only the node's pointer and does not take
             // ownership.
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorMarkAsIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorMarkAsIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe bool UnmarkIterated(TTriangleNode node)
         {
             void* iterator = nativePtr.ToPointer();
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorUnmarkIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorUnmarkIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe bool Iterated(TTriangleNode node)
         {
             void* iterator = nativePtr.ToPointer();
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe void Initialize()
         {
