@@ -25,17 +25,17 @@ public unsafe Surface()
     // passed to OperatorDelete must always match the size given to OperatorNew.
     Wellemex.Surfaces.Surface* memory = (Wellemex.Surfaces.Surface*) (NativeMethods.OperatorNew(272ul));
     bool constructed = false;
-    Wellemex.Surfaces.Surface* num;
+    Wellemex.Surfaces.Surface* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.SurfaceConstruct(memory);
+            native = NativeMethods.SurfaceConstruct(memory);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -47,11 +47,10 @@ public unsafe Surface()
         // exception.
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 272ul);
+            NativeMethods.OperatorDelete(memory, 272ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -262,17 +261,17 @@ public unsafe TEdgeIterator(Surface surf)
     // numbers must stay equal.
     Wellemex.Surfaces.Iterators.TEdgeIterator* memory = (Wellemex.Surfaces.Iterators.TEdgeIterator*) (NativeMethods.OperatorNew(24ul));
     bool constructed = false;
-    Wellemex.Surfaces.Iterators.TEdgeIterator* num;
+    Wellemex.Surfaces.Iterators.TEdgeIterator* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.TEdgeIteratorConstruct(memory, nativeSurf);
+            native = NativeMethods.TEdgeIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -280,11 +279,10 @@ public unsafe TEdgeIterator(Surface surf)
     {
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 24ul);
+            NativeMethods.OperatorDelete(memory, 24ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -412,17 +410,17 @@ public unsafe TTriangleIterator(Surface surf)
     // The 40 bytes must match both the OperatorDelete calls below and the one in DeleteNative.
     Wellemex.Surfaces.Iterators.TTriangleIterator* memory = (Wellemex.Surfaces.Iterators.TTriangleIterator*) (NativeMethods.OperatorNew(40ul));
     bool constructed = false;
-    Wellemex.Surfaces.Iterators.TTriangleIterator* num;
+    Wellemex.Surfaces.Iterators.TTriangleIterator* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.TTriangleIteratorConstruct(memory, nativeSurf);
+            native = NativeMethods.TTriangleIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -430,11 +428,10 @@ public unsafe TTriangleIterator(Surface surf)
     {
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 40ul);
+            NativeMethods.OperatorDelete(memory, 40ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -448,7 +445,7 @@ unsafe private void DeleteNative()
     if (native != null)
     {
 NativeMethods.TTriangleIteratorDestruct(native);
-        NativeMethods.OperatorDelete((void*)(native), 40ul);
+        NativeMethods.OperatorDelete(native, 40ul);
     }
 }
 }
