@@ -28,16 +28,16 @@ namespace Wellemex.Wrappers.Tunnel
             isOwner = true;
             // Allocates the 48-byte native vertex and constructs it in place. If the constructor
             // throws, constructed stays false and the finally block frees the raw block so it does
-            // not leak. If the allocation returns null, ret stays null and the wrapper holds a
+            // not leak. If the allocation returns null, native stays null and the wrapper holds a
             // zero pointer.
-            Wellemex.Tunnel.TunnelTemplateGeometryVertex* tmp = (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)NativeModule.@new(48);
+            Wellemex.Tunnel.TunnelTemplateGeometryVertex* memory = (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)NativeModule.@new(48);
             bool constructed = false;
-            Wellemex.Tunnel.TunnelTemplateGeometryVertex* ret = null;
+            Wellemex.Tunnel.TunnelTemplateGeometryVertex* native = null;
             try
             {
-                if ((tmp != null))
+                if ((memory != null))
                 {
-                    ret = NativeModule.TunnelTemplateGeometryVertex_Construct(tmp);
+                    native = NativeModule.TunnelTemplateGeometryVertex_Construct(memory);
                 }
                 constructed = true;
             }
@@ -45,10 +45,10 @@ namespace Wellemex.Wrappers.Tunnel
             {
                 if (!constructed)
                 {
-                    NativeModule.delete((void*)tmp, 48);
+                    NativeModule.delete(memory, 48);
                 }
             }
-            this._NativePtr = new System.IntPtr((void*)ret);
+            this._NativePtr = new System.IntPtr(native);
         }
 
         unsafe private void _Finalize()
@@ -57,7 +57,7 @@ namespace Wellemex.Wrappers.Tunnel
             // pointers handed in by the native side leave them alone.
             if (this.isOwner)
             {
-                NativeModule.delete(((System.IntPtr)this._NativePtr).ToPointer(), 48);
+                NativeModule.delete(this._NativePtr.ToPointer(), 48);
                 // Cleared, so a second Dispose frees nothing.
                 this._NativePtr = System.IntPtr.Zero;
                 this.isOwner = false;
@@ -71,11 +71,11 @@ namespace Wellemex.Wrappers.Tunnel
                 // Pk is read straight from offset 0 of the native vertex, with no native call. On
                 // a wrapper returned by the geometry indexer, the setter therefore edits that
                 // geometry's vertex in place.
-                return *(double*)((System.IntPtr)this._NativePtr).ToPointer();
+                return *(double*)this._NativePtr.ToPointer();
             }
             set
             {
-                *(double*)((System.IntPtr)this._NativePtr).ToPointer() = value;
+                *(double*)this._NativePtr.ToPointer() = value;
             }
         }
 
@@ -141,14 +141,14 @@ namespace Wellemex.Wrappers.Tunnel
             isOwner = true;
             // Same allocate, construct, free-on-throw sequence as the vertex, with a 256-byte
             // block.
-            Wellemex.Tunnel.TunnelTemplate* tmp = (Wellemex.Tunnel.TunnelTemplate*)NativeModule.@new(256);
+            Wellemex.Tunnel.TunnelTemplate* memory = (Wellemex.Tunnel.TunnelTemplate*)NativeModule.@new(256);
             bool constructed = false;
-            Wellemex.Tunnel.TunnelTemplate* ret = null;
+            Wellemex.Tunnel.TunnelTemplate* native = null;
             try
             {
-                if ((tmp != null))
+                if ((memory != null))
                 {
-                    ret = NativeModule.TunnelTemplate_Construct(tmp);
+                    native = NativeModule.TunnelTemplate_Construct(memory);
                 }
                 constructed = true;
             }
@@ -156,12 +156,10 @@ namespace Wellemex.Wrappers.Tunnel
             {
                 if (!constructed)
                 {
-                    NativeModule.delete((void*)tmp, 256);
+                    NativeModule.delete(memory, 256);
                 }
             }
-            System.IntPtr __tmp_0;
-            __tmp_0 = new System.IntPtr((void*)ret);
-            this._NativePtr = __tmp_0;
+            this._NativePtr = new System.IntPtr(native);
         }
 
         unsafe public void SetSectionGeometry(Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry geom)
@@ -171,7 +169,7 @@ namespace Wellemex.Wrappers.Tunnel
             __tmp_0 = (Wellemex.Tunnel.TunnelTemplateGeometry*)__tmp_1.ToPointer();
             // Only the native pointer of geom is passed. The geom wrapper keeps its ownership and
             // must still be disposed by the caller.
-            NativeModule.TunnelTemplate_SetSectionGeometry((Wellemex.Tunnel.TunnelTemplate*)((System.IntPtr)this._NativePtr).ToPointer(), __tmp_0);
+            NativeModule.TunnelTemplate_SetSectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer(), __tmp_0);
         }
 
         unsafe public Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry SectionGeometry()
@@ -181,14 +179,14 @@ namespace Wellemex.Wrappers.Tunnel
             // The result is a new owning geometry whose native object is filled by
             // TunnelTemplateGeometry_Assign from the template's geometry. The caller must dispose
             // it, and its changes reach the template only through SetSectionGeometry.
-            NativeModule.TunnelTemplateGeometry_Assign((Wellemex.Tunnel.TunnelTemplateGeometry*)__tmp_1.ToPointer(), NativeModule.TunnelTemplate_SectionGeometry((Wellemex.Tunnel.TunnelTemplate*)((System.IntPtr)this._NativePtr).ToPointer()));
+            NativeModule.TunnelTemplateGeometry_Assign((Wellemex.Tunnel.TunnelTemplateGeometry*)__tmp_1.ToPointer(), NativeModule.TunnelTemplate_SectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer()));
             return __tmp_0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         unsafe public bool IsLegacy()
         {
-            return NativeModule.TunnelTemplate_IsLegacy((Wellemex.Tunnel.TunnelTemplate*)((System.IntPtr)this._NativePtr).ToPointer());
+            return NativeModule.TunnelTemplate_IsLegacy((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer());
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool isDisposing)
@@ -229,14 +227,14 @@ namespace Wellemex.Wrappers.Tunnel
             isOwner = true;
             // Same allocate, construct, free-on-throw sequence as the vertex, with a 32-byte
             // block.
-            Wellemex.Tunnel.TunnelTemplateGeometry* tmp = (Wellemex.Tunnel.TunnelTemplateGeometry*)NativeModule.@new(32);
+            Wellemex.Tunnel.TunnelTemplateGeometry* memory = (Wellemex.Tunnel.TunnelTemplateGeometry*)NativeModule.@new(32);
             bool constructed = false;
-            Wellemex.Tunnel.TunnelTemplateGeometry* ret = null;
+            Wellemex.Tunnel.TunnelTemplateGeometry* native = null;
             try
             {
-                if ((tmp != null))
+                if ((memory != null))
                 {
-                    ret = NativeModule.TunnelTemplateGeometry_Construct(tmp);
+                    native = NativeModule.TunnelTemplateGeometry_Construct(memory);
                 }
                 constructed = true;
             }
@@ -244,17 +242,17 @@ namespace Wellemex.Wrappers.Tunnel
             {
                 if (!constructed)
                 {
-                    NativeModule.delete((void*)tmp, 32);
+                    NativeModule.delete(memory, 32);
                 }
             }
-            this._NativePtr = new System.IntPtr((void*)ret);
+            this._NativePtr = new System.IntPtr(native);
         }
 
         unsafe public int Count
         {
             get
             {
-                return (int)NativeModule.TunnelTemplateGeometry_Count((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+                return (int)NativeModule.TunnelTemplateGeometry_Count((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
             }
         }
 
@@ -267,7 +265,7 @@ namespace Wellemex.Wrappers.Tunnel
                 // the vertex and disposing it frees nothing. The index is not range-checked on
                 // this side. A negative i is reinterpreted by the unchecked cast, so -1 becomes
                 // 18446744073709551615.
-                Wellemex.Tunnel.TunnelTemplateGeometryVertex* __tmp_1 = NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), (ulong)i);
+                Wellemex.Tunnel.TunnelTemplateGeometryVertex* __tmp_1 = NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i);
                 __tmp_0 = new System.IntPtr((void*)__tmp_1);
                 return new Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex(__tmp_0);
             }
@@ -278,19 +276,19 @@ namespace Wellemex.Wrappers.Tunnel
                 __tmp_0 = (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)__tmp_1.ToPointer();
                 // This writes the caller's vertex into slot i of the geometry. The caller's
                 // wrapper keeps its own native object and still has to be disposed.
-                NativeModule.TunnelTemplateGeometryVertex_Assign(NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), (ulong)i), __tmp_0);
+                NativeModule.TunnelTemplateGeometryVertex_Assign(NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i), __tmp_0);
             }
         }
 
         unsafe public double Direction()
         {
-            return NativeModule.TunnelTemplateGeometry_Direction((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            return NativeModule.TunnelTemplateGeometry_Direction((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void Add(Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex vertex)
         {
             System.IntPtr __tmp_0 = vertex.GetNativePtr();
-            NativeModule.TunnelTemplateGeometry_Add((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)__tmp_0.ToPointer());
+            NativeModule.TunnelTemplateGeometry_Add((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)__tmp_0.ToPointer());
         }
 
         unsafe public void Insert(int i, Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex vertex)
@@ -299,76 +297,76 @@ namespace Wellemex.Wrappers.Tunnel
             vertex_tmp_1 = vertex.GetNativePtr();
             // The index is widened to UInt64 without a check, so a negative i becomes a very large
             // index.
-            NativeModule.TunnelTemplateGeometry_Insert((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), (System.UInt64)i, (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)vertex_tmp_1.ToPointer());
+            NativeModule.TunnelTemplateGeometry_Insert((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (System.UInt64)i, (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)vertex_tmp_1.ToPointer());
         }
 
         unsafe public void Remove(int i)
         {
             // The index is widened to ulong without a check, so a negative i becomes a very large
             // index.
-            NativeModule.TunnelTemplateGeometry_Remove((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), (ulong)i);
+            NativeModule.TunnelTemplateGeometry_Remove((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i);
         }
 
         unsafe public void Clear()
         {
-            NativeModule.TunnelTemplateGeometry_Clear((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_Clear((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void Reverse()
         {
-            NativeModule.TunnelTemplateGeometry_Reverse((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_Reverse((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         unsafe public bool Parallel(double offset)
         {
-            return NativeModule.TunnelTemplateGeometry_Parallel((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), offset);
+            return NativeModule.TunnelTemplateGeometry_Parallel((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), offset);
         }
 
         unsafe public double FirstPk()
         {
-            return NativeModule.TunnelTemplateGeometry_FirstPk((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            return NativeModule.TunnelTemplateGeometry_FirstPk((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public double LastPk()
         {
-            return NativeModule.TunnelTemplateGeometry_LastPk((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            return NativeModule.TunnelTemplateGeometry_LastPk((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public double Length()
         {
-            return NativeModule.TunnelTemplateGeometry_Length((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            return NativeModule.TunnelTemplateGeometry_Length((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void CalculateLengths()
         {
-            NativeModule.TunnelTemplateGeometry_CalculateLengths((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_CalculateLengths((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void checkZeroLengthSegments()
         {
-            NativeModule.TunnelTemplateGeometry_checkZeroLengthSegments((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_checkZeroLengthSegments((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void CheckLastSegmentType()
         {
-            NativeModule.TunnelTemplateGeometry_CheckLastSegmentType((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_CheckLastSegmentType((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void RecalculateCoordinates(int i)
         {
             // Unlike Insert and Remove, the index is passed through as int without widening.
-            NativeModule.TunnelTemplateGeometry_RecalculateCoordinates((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), i);
+            NativeModule.TunnelTemplateGeometry_RecalculateCoordinates((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), i);
         }
 
         unsafe public void CheckCurves200()
         {
-            NativeModule.TunnelTemplateGeometry_CheckCurves200((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer());
+            NativeModule.TunnelTemplateGeometry_CheckCurves200((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer());
         }
 
         unsafe public void CalculatePks(double firstPk)
         {
-            NativeModule.TunnelTemplateGeometry_CalculatePks((Wellemex.Tunnel.TunnelTemplateGeometry*)((System.IntPtr)this._NativePtr).ToPointer(), firstPk);
+            NativeModule.TunnelTemplateGeometry_CalculatePks((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), firstPk);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool isDisposing)
@@ -401,13 +399,13 @@ namespace Wellemex.Wrappers.Tunnel
         {
             // This class has no ownership flag, so every instance destroys and frees whatever it
             // points to. A zero pointer, as left by the implicit constructor, is skipped.
-            Wellemex.Tunnel.InterpolatedTunnelTemplate* tmp = (Wellemex.Tunnel.InterpolatedTunnelTemplate*)((System.IntPtr)this._NativePtr).ToPointer();
-            if ((tmp != null))
+            Wellemex.Tunnel.InterpolatedTunnelTemplate* native = (Wellemex.Tunnel.InterpolatedTunnelTemplate*)this._NativePtr.ToPointer();
+            if ((native != null))
             {
                 // The destructor must run before the 88-byte block is released, because it works
                 // on the object still in that memory.
-                NativeModule.InterpolatedTunnelTemplate_Destruct(tmp);
-                NativeModule.delete((void*)tmp, 88);
+                NativeModule.InterpolatedTunnelTemplate_Destruct(native);
+                NativeModule.delete(native, 88);
             }
         }
 
@@ -422,7 +420,7 @@ namespace Wellemex.Wrappers.Tunnel
             Wellemex.Tunnel.TunnelTemplate* __tmp_1;
             System.IntPtr __tmp_2 = __tmp_0.GetNativePtr();
             __tmp_1 = (Wellemex.Tunnel.TunnelTemplate*)__tmp_2.ToPointer();
-            return NativeModule.InterpolatedTunnelTemplate_GetTunnelTemplate((Wellemex.Tunnel.InterpolatedTunnelTemplate*)((System.IntPtr)this._NativePtr).ToPointer(), pk, left, right, height, rolling, __tmp_1);
+            return NativeModule.InterpolatedTunnelTemplate_GetTunnelTemplate((Wellemex.Tunnel.InterpolatedTunnelTemplate*)this._NativePtr.ToPointer(), pk, left, right, height, rolling, __tmp_1);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool isDisposing)
