@@ -164,23 +164,23 @@ namespace Wellemex.Wrappers.Tunnel
 
         unsafe public void SetSectionGeometry(Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry geom)
         {
-            Wellemex.Tunnel.TunnelTemplateGeometry* __tmp_0;
-            System.IntPtr __tmp_1 = geom.GetNativePtr();
-            __tmp_0 = (Wellemex.Tunnel.TunnelTemplateGeometry*)__tmp_1.ToPointer();
+            Wellemex.Tunnel.TunnelTemplateGeometry* nativeGeom;
+            System.IntPtr geomPtr = geom.GetNativePtr();
+            nativeGeom = (Wellemex.Tunnel.TunnelTemplateGeometry*)geomPtr.ToPointer();
             // Only the native pointer of geom is passed. The geom wrapper keeps its ownership and
             // must still be disposed by the caller.
-            NativeModule.TunnelTemplate_SetSectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer(), __tmp_0);
+            NativeModule.TunnelTemplate_SetSectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer(), nativeGeom);
         }
 
         unsafe public Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry SectionGeometry()
         {
-            Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry __tmp_0 = new Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry();
-            System.IntPtr __tmp_1 = __tmp_0.GetNativePtr();
+            Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry geometry = new Wellemex.Wrappers.Tunnel.TunnelTemplateGeometry();
+            System.IntPtr geometryPtr = geometry.GetNativePtr();
             // The result is a new owning geometry whose native object is filled by
             // TunnelTemplateGeometry_Assign from the template's geometry. The caller must dispose
             // it, and its changes reach the template only through SetSectionGeometry.
-            NativeModule.TunnelTemplateGeometry_Assign((Wellemex.Tunnel.TunnelTemplateGeometry*)__tmp_1.ToPointer(), NativeModule.TunnelTemplate_SectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer()));
-            return __tmp_0;
+            NativeModule.TunnelTemplateGeometry_Assign((Wellemex.Tunnel.TunnelTemplateGeometry*)geometryPtr.ToPointer(), NativeModule.TunnelTemplate_SectionGeometry((Wellemex.Tunnel.TunnelTemplate*)this._NativePtr.ToPointer()));
+            return geometry;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -260,23 +260,23 @@ namespace Wellemex.Wrappers.Tunnel
         {
             get
             {
-                System.IntPtr __tmp_0;
+                System.IntPtr vertexPtr;
                 // The returned wrapper is built with the IntPtr constructor, so it does not own
                 // the vertex and disposing it frees nothing. The index is not range-checked on
                 // this side. A negative i is reinterpreted by the unchecked cast, so -1 becomes
                 // 18446744073709551615.
-                Wellemex.Tunnel.TunnelTemplateGeometryVertex* __tmp_1 = NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i);
-                __tmp_0 = new System.IntPtr((void*)__tmp_1);
-                return new Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex(__tmp_0);
+                Wellemex.Tunnel.TunnelTemplateGeometryVertex* nativeVertex = NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i);
+                vertexPtr = new System.IntPtr(nativeVertex);
+                return new Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex(vertexPtr);
             }
             set
             {
-                Wellemex.Tunnel.TunnelTemplateGeometryVertex* __tmp_0;
-                System.IntPtr __tmp_1 = value.GetNativePtr();
-                __tmp_0 = (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)__tmp_1.ToPointer();
+                Wellemex.Tunnel.TunnelTemplateGeometryVertex* nativeValue;
+                System.IntPtr valuePtr = value.GetNativePtr();
+                nativeValue = (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)valuePtr.ToPointer();
                 // This writes the caller's vertex into slot i of the geometry. The caller's
                 // wrapper keeps its own native object and still has to be disposed.
-                NativeModule.TunnelTemplateGeometryVertex_Assign(NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i), __tmp_0);
+                NativeModule.TunnelTemplateGeometryVertex_Assign(NativeModule.TunnelTemplateGeometry_operatorsq_brac((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (ulong)i), nativeValue);
             }
         }
 
@@ -287,17 +287,17 @@ namespace Wellemex.Wrappers.Tunnel
 
         unsafe public void Add(Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex vertex)
         {
-            System.IntPtr __tmp_0 = vertex.GetNativePtr();
-            NativeModule.TunnelTemplateGeometry_Add((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)__tmp_0.ToPointer());
+            System.IntPtr vertexPtr = vertex.GetNativePtr();
+            NativeModule.TunnelTemplateGeometry_Add((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)vertexPtr.ToPointer());
         }
 
         unsafe public void Insert(int i, Wellemex.Wrappers.Tunnel.TunnelTemplateGeometryVertex vertex)
         {
-            System.IntPtr vertex_tmp_1;
-            vertex_tmp_1 = vertex.GetNativePtr();
+            System.IntPtr vertexPtr;
+            vertexPtr = vertex.GetNativePtr();
             // The index is widened to UInt64 without a check, so a negative i becomes a very large
             // index.
-            NativeModule.TunnelTemplateGeometry_Insert((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (System.UInt64)i, (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)vertex_tmp_1.ToPointer());
+            NativeModule.TunnelTemplateGeometry_Insert((Wellemex.Tunnel.TunnelTemplateGeometry*)this._NativePtr.ToPointer(), (System.UInt64)i, (Wellemex.Tunnel.TunnelTemplateGeometryVertex*)vertexPtr.ToPointer());
         }
 
         unsafe public void Remove(int i)
@@ -415,12 +415,12 @@ namespace Wellemex.Wrappers.Tunnel
             // The out template is created and assigned before the native call. The caller receives
             // an owning TunnelTemplate even when the call returns false, and must dispose it in
             // both cases.
-            Wellemex.Wrappers.Tunnel.TunnelTemplate __tmp_0 = new Wellemex.Wrappers.Tunnel.TunnelTemplate();
-            tunnelTemplate = __tmp_0;
-            Wellemex.Tunnel.TunnelTemplate* __tmp_1;
-            System.IntPtr __tmp_2 = __tmp_0.GetNativePtr();
-            __tmp_1 = (Wellemex.Tunnel.TunnelTemplate*)__tmp_2.ToPointer();
-            return NativeModule.InterpolatedTunnelTemplate_GetTunnelTemplate((Wellemex.Tunnel.InterpolatedTunnelTemplate*)this._NativePtr.ToPointer(), pk, left, right, height, rolling, __tmp_1);
+            Wellemex.Wrappers.Tunnel.TunnelTemplate template = new Wellemex.Wrappers.Tunnel.TunnelTemplate();
+            tunnelTemplate = template;
+            Wellemex.Tunnel.TunnelTemplate* nativeTemplate;
+            System.IntPtr templatePtr = template.GetNativePtr();
+            nativeTemplate = (Wellemex.Tunnel.TunnelTemplate*)templatePtr.ToPointer();
+            return NativeModule.InterpolatedTunnelTemplate_GetTunnelTemplate((Wellemex.Tunnel.InterpolatedTunnelTemplate*)this._NativePtr.ToPointer(), pk, left, right, height, rolling, nativeTemplate);
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool isDisposing)
