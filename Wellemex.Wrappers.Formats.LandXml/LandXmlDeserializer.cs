@@ -16,7 +16,7 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 			get {
 				// Reads the first 32-bit int stored at the native locator as its entity type, so
 				// the pointer must be non-zero and still live.
-				return (LAND_XML_ENTITY)(*(int*)(((IntPtr)_NativePtr).ToPointer()));
+				return (LAND_XML_ENTITY)(*(int*)(_NativePtr.ToPointer()));
 			}
 		}
 
@@ -25,19 +25,18 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		public XmlItemLocator(IntPtr nativeLocator) {
-			IntPtr locator = nativeLocator;
-			_NativePtr = locator;
+			_NativePtr = nativeLocator;
 		}
 
 		private unsafe void DeleteNative() {
-			Wellemex.Wrappers.Formats.LandXml.Module1.delete(((IntPtr)_NativePtr).ToPointer(), 2056ul);
+			Wellemex.Wrappers.Formats.LandXml.Module1.delete(_NativePtr.ToPointer(), 2056ul);
 		}
 
 		protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing) {
 			// Native memory is freed only through Dispose(); with no finalizer declared, an
 			// undisposed wrapper keeps it.
 			if ((disposing)) {
-				Wellemex.Wrappers.Formats.LandXml.Module1.delete(((IntPtr)_NativePtr).ToPointer(), 2056ul);
+				Wellemex.Wrappers.Formats.LandXml.Module1.delete(_NativePtr.ToPointer(), 2056ul);
 			}
 		}
 
@@ -70,54 +69,54 @@ namespace Wellemex.Wrappers.Formats.LandXml {
 		}
 
 		private unsafe void ReleaseNative() {
-			Wellemex.Formats.LandXml.LandXmlDeserializer* nativeDeserializer = (Wellemex.Formats.LandXml.LandXmlDeserializer*)(((IntPtr)_NativePtr).ToPointer());
+			Wellemex.Formats.LandXml.LandXmlDeserializer* nativeDeserializer = (Wellemex.Formats.LandXml.LandXmlDeserializer*)(_NativePtr.ToPointer());
 			// A zero pointer skips release, so disposing with no native object attached does
 			// nothing.
 			if (nativeDeserializer != null) {
-				Wellemex.Wrappers.Formats.LandXml.Module1.yk(nativeDeserializer);
+				Wellemex.Wrappers.Formats.LandXml.Module1.LandXmlDeserializer_Destroy(nativeDeserializer);
 				Wellemex.Wrappers.Formats.LandXml.Module1.delete(nativeDeserializer, 8ul);
 			}
 		}
 
-		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeSurface(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator sufaceLocator, ref Surface surface) {
+		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeSurface(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator surfaceLocator, ref Surface surface) {
 			// A null surface returns FAILED before any native pointer is read.
 			if (object.ReferenceEquals(surface, null)) {
 				return ERROR_CODE.FAILED;
 			}
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Formats.LandXml.XmlItemLocator* nativeLocator;
 			Wellemex.Surfaces.Surface* nativeSurface;
 			IntPtr locatorPtr;
 
 			IntPtr surfacePtr = surface.GetNativePtr();
 			nativeSurface = (Wellemex.Surfaces.Surface*)(surfacePtr.ToPointer());
-			locatorPtr = sufaceLocator.GetNativePtr();
+			locatorPtr = surfaceLocator.GetNativePtr();
 			nativeLocator = (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer());
 			// The native int is cast as is; a code outside the listed members comes through as an
 			// unnamed enum value.
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yn((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, nativeLocator, nativeSurface);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeSurface((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, nativeLocator, nativeSurface);
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, Alignment align) {
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Alignments.Alignment* nativeAlign;
 			IntPtr locatorPtr;
 
 			IntPtr alignPtr = align.GetNativePtr();
 			nativeAlign = (Wellemex.Alignments.Alignment*)(alignPtr.ToPointer());
 			locatorPtr = alignLocator.GetNativePtr();
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yp((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeAlign);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeAlignment((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeAlign);
 		}
 
 		public unsafe LandXmlDeserializer.ERROR_CODE DeserializeVerticalAlignment(Wellemex.Wrappers.Formats.LandXml.XmlItemLocator alignLocator, VerticalAlignment valign) {
-			void* nativeDeserializer = ((IntPtr)_NativePtr).ToPointer();
+			void* nativeDeserializer = _NativePtr.ToPointer();
 			Wellemex.Alignments.VerticalAlignment* nativeValign;
 			IntPtr locatorPtr;
 
 			IntPtr valignPtr = valign.GetNativePtr();
 			nativeValign = (Wellemex.Alignments.VerticalAlignment*)(valignPtr.ToPointer());
 			locatorPtr = alignLocator.GetNativePtr();
-			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.yr((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeValign);
+			return (LandXmlDeserializer.ERROR_CODE)Wellemex.Wrappers.Formats.LandXml.Module1.DeserializeVerticalAlignment((Wellemex.Formats.LandXml.LandXmlDeserializer*)nativeDeserializer, (Wellemex.Formats.LandXml.XmlItemLocator*)(locatorPtr.ToPointer()), nativeValign);
 		}
 
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing) {

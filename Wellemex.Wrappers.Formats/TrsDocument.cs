@@ -23,8 +23,7 @@ namespace Wellemex.Wrappers.Formats
         /// </summary>
         public unsafe TrsDocument()
         {
-            Wellemex.Formats.Trs.TrsDocument* native = null;
-            native = Wellemex.Formats.Trs.TrsDocument.TrsDocument_construct_Formats_Trs_impl();
+            Wellemex.Formats.Trs.TrsDocument* native = Wellemex.Formats.Trs.TrsDocument.TrsDocument_construct_Formats_Trs_impl();
             _NativePtr = new IntPtr(native);
         }
 
@@ -55,27 +54,26 @@ namespace Wellemex.Wrappers.Formats
 
         public unsafe Wellemex.Wrappers.Formats.LnsDocument Profile(double pk)
         {
-            Wellemex.Formats.Lns.LnsDocument* ret = Wellemex.Formats.Trs.TrsDocument.TrsDocument_profile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
+            Wellemex.Formats.Lns.LnsDocument* nativeProfile = Wellemex.Formats.Trs.TrsDocument.TrsDocument_profile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk);
             // A null native result is passed on as null rather than wrapped in an LnsDocument.
-            if (ret == null)
+            if (nativeProfile == null)
             {
                 return null;
             }
             else
             {
-                var value = new IntPtr((void*)ret);
-                return new Wellemex.Wrappers.Formats.LnsDocument(value);
+                return new Wellemex.Wrappers.Formats.LnsDocument(new IntPtr(nativeProfile));
             }
         }
 
         public unsafe void AddProfile(double pk, Wellemex.Wrappers.Formats.LnsDocument profile)
         {
-            Wellemex.Formats.Lns.LnsDocument* profile_nativePtr;
+            Wellemex.Formats.Lns.LnsDocument* nativeProfile;
             // A null profile throws NullReferenceException here, before the native document is
             // touched.
-            var profile_nativePtr_tmp = profile.GetNativePtr();
-            profile_nativePtr = (Wellemex.Formats.Lns.LnsDocument*)profile_nativePtr_tmp.ToPointer();
-            Wellemex.Formats.Trs.TrsDocument.TrsDocument_addProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk, profile_nativePtr);
+            var profilePtr = profile.GetNativePtr();
+            nativeProfile = (Wellemex.Formats.Lns.LnsDocument*)profilePtr.ToPointer();
+            Wellemex.Formats.Trs.TrsDocument.TrsDocument_addProfile_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), pk, nativeProfile);
         }
 
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSection(Wellemex.Wrappers.Formats.LnsDocument.POINT_CRITERIA criteria, double minDist, double maxDist)
@@ -83,26 +81,26 @@ namespace Wellemex.Wrappers.Formats
             // The cross section is allocated first so the native call can fill this wrapper's own
             // native object. When the call reports failure, null is returned instead of that
             // object.
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSection_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), (Wellemex.Formats.Lns.LnsDocument.POINT_CRITERIA)criteria, minDist, maxDist, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSection_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), (Wellemex.Formats.Lns.LnsDocument.POINT_CRITERIA)criteria, minDist, maxDist, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, [MarshalAs(UnmanagedType.U1)] bool close)
         {
-            // Same pattern as GenerateCrossSection: the native call fills csec, and a false result
+            // Same pattern as GenerateCrossSection: the native call fills section, and a false result
             // yields null.
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, close, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, close, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         /// <summary>
@@ -111,13 +109,13 @@ namespace Wellemex.Wrappers.Formats
         /// </summary>
         public unsafe Wellemex.Wrappers.Profiles.CrossSection GenerateCrossSectionRadial(double centerX, double centerY, double minDistFromCenter, double maxDistFromCenter, double minAngularDist, double minLength, double maxLength, [MarshalAs(UnmanagedType.U1)] bool close)
         {
-            Wellemex.Wrappers.Profiles.CrossSection csec = new Wellemex.Wrappers.Profiles.CrossSection();
-            Wellemex.Profiles.CrossSection* csec_nativePtr;
-            var csec_nativePtr_tmp = csec.GetNativePtr();
-            csec_nativePtr = (Wellemex.Profiles.CrossSection*)csec_nativePtr_tmp.ToPointer();
-            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, minLength, maxLength, close, csec_nativePtr);
+            Wellemex.Wrappers.Profiles.CrossSection section = new Wellemex.Wrappers.Profiles.CrossSection();
+            Wellemex.Profiles.CrossSection* nativeSection;
+            var sectionPtr = section.GetNativePtr();
+            nativeSection = (Wellemex.Profiles.CrossSection*)sectionPtr.ToPointer();
+            var success = Wellemex.Formats.Trs.TrsDocument.TrsDocument_generateCrossSectionRadial_Formats_Trs_impl((Wellemex.Formats.Trs.TrsDocument*)_NativePtr.ToPointer(), centerX, centerY, minDistFromCenter, maxDistFromCenter, minAngularDist, minLength, maxLength, close, nativeSection);
             if (!success) return null;
-            return csec;
+            return section;
         }
 
         #region IDisposable Support

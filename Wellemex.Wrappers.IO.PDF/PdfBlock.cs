@@ -63,8 +63,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeCanvasBlock(Wellemex.IO.PDF.CanvasBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeCanvasBlock;
             _getStyle = GetCanvasBlockStyle;
             _setStyle = SetCanvasBlockStyle;
@@ -79,7 +78,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.CanvasBlock* p = (Wellemex.IO.PDF.CanvasBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.CanvasBlock* p = (Wellemex.IO.PDF.CanvasBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // CanvasBlock is released in two steps: the destructor call, then a sized
@@ -95,7 +94,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             // The returned wrapper holds this same address rather than a copy of the block, so it
             // is usable only while the native block lives.
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.CanvasBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.CanvasBlock*)_nativePtr.ToPointer());
         }
         ~PdfBlock()
         {
@@ -128,8 +127,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeBlockGrid(Wellemex.IO.PDF.BlockGrid* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeBlockGrid;
             _getStyle = GetBlockGridStyle;
             _setStyle = SetBlockGridStyle;
@@ -140,7 +138,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockGrid* p = (Wellemex.IO.PDF.BlockGrid*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockGrid* p = (Wellemex.IO.PDF.BlockGrid*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // For grids a single DtorO call with 1 does the whole release, and no separate
@@ -152,7 +150,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateBlockGridPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockGrid*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockGrid*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.ImageBlock* nativeBlock, bool takeOwnership)
         {
@@ -161,8 +159,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeImageBlock(Wellemex.IO.PDF.ImageBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeImageBlock;
             _getStyle = GetImageBlockStyle;
             _setStyle = SetImageBlockStyle;
@@ -173,7 +170,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.ImageBlock* p = (Wellemex.IO.PDF.ImageBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.ImageBlock* p = (Wellemex.IO.PDF.ImageBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.ImageBlock_Dtor(p);
@@ -186,7 +183,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateImageBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.ImageBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.ImageBlock*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.MultiBlock* nativeBlock, bool takeOwnership)
         {
@@ -195,8 +192,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeMultiBlock(Wellemex.IO.PDF.MultiBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeMultiBlock;
             _getStyle = GetMultiBlockStyle;
             _setStyle = SetMultiBlockStyle;
@@ -207,7 +203,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.MultiBlock* p = (Wellemex.IO.PDF.MultiBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.MultiBlock* p = (Wellemex.IO.PDF.MultiBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     // MultiBlock, BlockStack and TextBlock release like BlockGrid, with one DtorO
@@ -219,7 +215,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateMultiBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.MultiBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.MultiBlock*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.BlockStack* nativeBlock, bool takeOwnership)
         {
@@ -228,8 +224,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeBlockStack(Wellemex.IO.PDF.BlockStack* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeBlockStack;
             _getStyle = GetBlockStackStyle;
             _setStyle = SetBlockStackStyle;
@@ -240,7 +235,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.BlockStack* p = (Wellemex.IO.PDF.BlockStack*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.BlockStack* p = (Wellemex.IO.PDF.BlockStack*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.BlockStack_DtorO(p, 1);
@@ -250,7 +245,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateBlockStackPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockStack*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.BlockStack*)_nativePtr.ToPointer());
         }
         protected unsafe PdfBlock(Wellemex.IO.PDF.TextBlock* nativeBlock, bool takeOwnership)
         {
@@ -259,8 +254,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe void InitializeTextBlock(Wellemex.IO.PDF.TextBlock* block)
         {
-            IntPtr ptr = new IntPtr(block);
-            _nativePtr = ptr;
+            _nativePtr = new IntPtr(block);
             _deletePtr = FreeTextBlock;
             _getStyle = GetTextBlockStyle;
             _setStyle = SetTextBlockStyle;
@@ -271,7 +265,7 @@ namespace Wellemex.Wrappers.IO.PDF
         {
             if (_isOwner && _nativePtr != System.IntPtr.Zero)
             {
-                Wellemex.IO.PDF.TextBlock* p = (Wellemex.IO.PDF.TextBlock*)((IntPtr)(_nativePtr)).ToPointer();
+                Wellemex.IO.PDF.TextBlock* p = (Wellemex.IO.PDF.TextBlock*)_nativePtr.ToPointer();
                 if (p != null)
                 {
                     NativePInvoke.TextBlock_DtorO(p, 1);
@@ -281,7 +275,7 @@ namespace Wellemex.Wrappers.IO.PDF
         }
         protected unsafe NativePdfBlockPtr CreateTextBlockPtr()
         {
-            return new NativePdfBlockPtr((Wellemex.IO.PDF.TextBlock*)((System.IntPtr)_nativePtr).ToPointer());
+            return new NativePdfBlockPtr((Wellemex.IO.PDF.TextBlock*)_nativePtr.ToPointer());
         }
     }
 }

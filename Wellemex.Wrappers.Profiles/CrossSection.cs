@@ -21,15 +21,13 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPrevPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.aix(native, pk);
-            return ret;
+            return Module1.CrossSection_FindPrevPk(native, pk);
         }
 
         unsafe public int FindNextPk(double pk)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.aiw(native, pk);
-            return ret;
+            return Module1.CrossSection_FindNextPk(native, pk);
         }
 
         /// <summary>
@@ -39,20 +37,20 @@ namespace Wellemex.Wrappers.Profiles
         /// </summary>
         unsafe public double NextPk(double pk)
         {
-            double r;
+            double result;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.aiw(native, pk);
-            if (np == -1)
+            int index = Module1.CrossSection_FindNextPk(native, pk);
+            if (index == -1)
             {
-                r = -1d;
+                result = -1d;
             }
             else
             {
                 // Reads the node's first double, the same layout CrossSectionNode.Pk uses.
-                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
-                r = *nodeval;
+                double* nodePk = (double*)Module1.CrossSection_Get(native, (uint)(index));
+                result = *nodePk;
             }
-            return r;
+            return result;
         }
 
         /// <summary>
@@ -60,19 +58,19 @@ namespace Wellemex.Wrappers.Profiles
         /// </summary>
         unsafe public double PrevPk(double pk)
         {
-            double r;
+            double result;
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            int np = Module1.aix(native, pk);
-            if (np == -1)
+            int index = Module1.CrossSection_FindPrevPk(native, pk);
+            if (index == -1)
             {
-                r = -1d;
+                result = -1d;
             }
             else
             {
-                double* nodeval = (double*)Module1.ajj(native, (uint)(np));
-                r = *nodeval;
+                double* nodePk = (double*)Module1.CrossSection_Get(native, (uint)(index));
+                result = *nodePk;
             }
-            return r;
+            return result;
         }
 
         /// <summary>
@@ -81,8 +79,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtDistance(int pos, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.air(native, (uint)(pos), distance);
-            return ret;
+            return Module1.CrossSection_HeightAtDistance(native, (uint)(pos), distance);
         }
 
         /// <summary>
@@ -91,23 +88,22 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public double HeightAtPk(double pk, double distance)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            double ret = Module1.aiq(native, pk, distance);
-            return ret;
+            return Module1.CrossSection_HeightAtPk(native, pk, distance);
         }
 
         unsafe public void Add(CrossSectionNode node)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            System.IntPtr _node = node.GetNativePtr();
-            Wellemex.Profiles.CrossSectionNode* nativenode;
-            nativenode = (Wellemex.Profiles.CrossSectionNode*)_node.ToPointer();
-            Module1.ajl(native, nativenode);
+            System.IntPtr nodePtr = node.GetNativePtr();
+            Wellemex.Profiles.CrossSectionNode* nativeNode;
+            nativeNode = (Wellemex.Profiles.CrossSectionNode*)nodePtr.ToPointer();
+            Module1.CrossSection_Add(native, nativeNode);
         }
 
         unsafe public void Remove(int i, int count)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            Module1.ajm(native, (uint)(i), (uint)(count));
+            Module1.CrossSection_Remove(native, (uint)(i), (uint)(count));
         }
 
         /// <summary>
@@ -116,7 +112,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public void Remove(int i)
         {
             Wellemex.Profiles.CrossSection* native = (Wellemex.Profiles.CrossSection*)this._NativePtr.ToPointer();
-            Module1.ajm(native, (uint)(i), (uint)1);
+            Module1.CrossSection_Remove(native, (uint)(i), (uint)1);
         }
 
         public CrossSectionNode this[int i]

@@ -25,16 +25,15 @@ namespace Wellemex.Wrappers.Profiles
             // deletes the native node.
             this._IsOwner = false;
             var node = (Wellemex.Profiles.LongProfileNode*)native.ToPointer();
-            IntPtr nativePtr = new IntPtr((void*)node);
-            this._NativePtr = nativePtr;
+            this._NativePtr = new IntPtr(node);
         }
 
         private unsafe void ReleaseNative()
         {
             if (this._IsOwner && this._NativePtr != IntPtr.Zero)
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
-                NativeModule.delete(pointer, (ulong)272);
+                void* pointer = this._NativePtr.ToPointer();
+                NativeModule.delete(pointer, 272ul);
                 // Zeroing the pointer turns a second Dispose, or a later finalizer pass, into a
                 // no-op instead of a double delete.
                 this._NativePtr = IntPtr.Zero;
@@ -45,8 +44,8 @@ namespace Wellemex.Wrappers.Profiles
         {
             if (this._IsOwner && this._NativePtr != IntPtr.Zero)
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
-                NativeModule.delete(pointer, (ulong)272);
+                void* pointer = this._NativePtr.ToPointer();
+                NativeModule.delete(pointer, 272ul);
                 this._NativePtr = IntPtr.Zero;
             }
         }
@@ -55,22 +54,21 @@ namespace Wellemex.Wrappers.Profiles
         {
             get
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
+                void* pointer = this._NativePtr.ToPointer();
                 // The value sits in the first double at the start of the native node.
                 return *(double*)pointer;
             }
             set
             {
-                void* pointer = ((IntPtr)this._NativePtr).ToPointer();
+                void* pointer = this._NativePtr.ToPointer();
                 *(double*)pointer = value;
             }
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            bool flag = A_0;
-            if (flag)
+            if (disposing)
             {
                 this.ReleaseNative();
             }

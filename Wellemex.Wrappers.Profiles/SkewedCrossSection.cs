@@ -23,8 +23,7 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public int FindPk(double pk)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            int ret = Module1.adc(native, pk);
-            return ret;
+            return Module1.SkewedCrossSection_FindPk(native, pk);
         }
 
         /// <summary>
@@ -34,11 +33,9 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public SkewedCrossSectionNode Get(int i)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            Wellemex.Profiles.SkewedCrossSectionNode* ret = Module1.afy(native, (uint)(i));
-            IntPtr _ret = new IntPtr(ret);
-            SkewedCrossSectionNode csret;
-            csret = new SkewedCrossSectionNode(_ret);
-            return csret;
+            Wellemex.Profiles.SkewedCrossSectionNode* node = Module1.SkewedCrossSection_Get(native, (uint)(i));
+            IntPtr nodePtr = new IntPtr(node);
+            return new SkewedCrossSectionNode(nodePtr);
         }
 
         /// <summary>
@@ -48,23 +45,23 @@ namespace Wellemex.Wrappers.Profiles
         unsafe public void Add(SkewedCrossSectionNode node)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            System.IntPtr _node = node.GetNativePtr();
-            Wellemex.Profiles.SkewedCrossSectionNode* nativenode;
-            nativenode = (Wellemex.Profiles.SkewedCrossSectionNode*)_node.ToPointer();
-            Module1.aga(native, nativenode);
+            System.IntPtr nodePtr = node.GetNativePtr();
+            Wellemex.Profiles.SkewedCrossSectionNode* nativeNode;
+            nativeNode = (Wellemex.Profiles.SkewedCrossSectionNode*)nodePtr.ToPointer();
+            Module1.SkewedCrossSection_Add(native, nativeNode);
         }
 
         unsafe public void Remove(int i, int count)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
-            Module1.agb(native, (uint)(i), (uint)(count));
+            Module1.SkewedCrossSection_Remove(native, (uint)(i), (uint)(count));
         }
 
         unsafe public void Remove(int i)
         {
             Wellemex.Profiles.SkewedCrossSection* native = (Wellemex.Profiles.SkewedCrossSection*)this._NativePtr.ToPointer();
             // Same as Remove(i, 1).
-            Module1.agb(native, (uint)(i), (uint)1);
+            Module1.SkewedCrossSection_Remove(native, (uint)(i), (uint)1);
         }
 
         public SkewedCrossSectionNode this[int i]

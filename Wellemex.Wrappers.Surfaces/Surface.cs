@@ -25,17 +25,17 @@ public unsafe Surface()
     // passed to OperatorDelete must always match the size given to OperatorNew.
     Wellemex.Surfaces.Surface* memory = (Wellemex.Surfaces.Surface*) (NativeMethods.OperatorNew(272ul));
     bool constructed = false;
-    Wellemex.Surfaces.Surface* num;
+    Wellemex.Surfaces.Surface* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.SurfaceConstruct(memory);
+            native = NativeMethods.SurfaceConstruct(memory);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -47,11 +47,10 @@ public unsafe Surface()
         // exception.
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 272ul);
+            NativeMethods.OperatorDelete(memory, 272ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -61,10 +60,10 @@ public unsafe Surface()
         }
         public unsafe void CopyParameters(Surface surf)
         {
-            void* A_1 = nativePtr.ToPointer();
+            void* native = nativePtr.ToPointer();
             // surf must not be null. The native call receives this surface first and surf second.
-            Wellemex.Surfaces.Surface* A_2 = (Wellemex.Surfaces.Surface*)(surf.nativePtr.ToPointer());
-            NativeMethods.SurfaceCopyParameters((Wellemex.Surfaces.Surface*)A_1, A_2);
+            Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*)(surf.nativePtr.ToPointer());
+            NativeMethods.SurfaceCopyParameters((Wellemex.Surfaces.Surface*)native, nativeSurf);
         }
         public unsafe void DestroyTriangulation()
         {
@@ -96,12 +95,12 @@ public unsafe Surface()
         {
             // A null indicator becomes a null native pointer, so triangulation runs without
             // progress reporting.
-            Wellemex.IO.ProgressIndicator* A_1 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_1 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceTriangulatePoints((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), A_1);
+            return NativeMethods.SurfaceTriangulatePoints((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), nativeProgress);
         }
         public unsafe bool TriangulatePoints()
         {
@@ -125,12 +124,12 @@ public unsafe Surface()
         public unsafe uint SetMaxLength(double length, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_2 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_2 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceSetMaxLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), length, A_2);
+            return NativeMethods.SurfaceSetMaxLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), length, nativeProgress);
         }
         public unsafe uint SetMaxLength(double length)
         {
@@ -139,12 +138,12 @@ public unsafe Surface()
         public unsafe uint RemoveEdgesByLength(double minLength, double maxLength, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_3 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_3 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceRemoveEdgesByLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), minLength, maxLength, A_3);
+            return NativeMethods.SurfaceRemoveEdgesByLength((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), minLength, maxLength, nativeProgress);
         }
         public uint RemoveEdgesByLength(double minLength, double maxLength)
         {
@@ -158,12 +157,12 @@ public unsafe Surface()
         public unsafe bool OffsetHeights(double offset, ProgressIndicator progressIndicator)
         {
             // A null indicator is passed to native code as null.
-            Wellemex.IO.ProgressIndicator* A_2 = null;
+            Wellemex.IO.ProgressIndicator* nativeProgress = null;
             if (progressIndicator != null)
             {
-                A_2 = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
+                nativeProgress = (Wellemex.IO.ProgressIndicator*)(progressIndicator.GetNativePtr().ToPointer());
             }
-            return NativeMethods.SurfaceOffsetHeights((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), offset, A_2);
+            return NativeMethods.SurfaceOffsetHeights((Wellemex.Surfaces.Surface*)(nativePtr.ToPointer()), offset, nativeProgress);
         }
         public enum FILE_FORMAT
         {
@@ -257,22 +256,22 @@ public unsafe TEdgeIterator(Surface surf)
     // Only the surface's native pointer is passed on. This wrapper keeps no reference to surf, so
     // the caller controls how long surf lives. A null surf throws NullReferenceException before
     // any memory is allocated.
-    Wellemex.Surfaces.Surface* A_1 = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
+    Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
     // 24 bytes is the iterator's native size. DeleteNative frees it with the same size, so the two
     // numbers must stay equal.
     Wellemex.Surfaces.Iterators.TEdgeIterator* memory = (Wellemex.Surfaces.Iterators.TEdgeIterator*) (NativeMethods.OperatorNew(24ul));
     bool constructed = false;
-    Wellemex.Surfaces.Iterators.TEdgeIterator* num;
+    Wellemex.Surfaces.Iterators.TEdgeIterator* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.TEdgeIteratorConstruct(memory, A_1);
+            native = NativeMethods.TEdgeIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -280,11 +279,10 @@ public unsafe TEdgeIterator(Surface surf)
     {
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 24ul);
+            NativeMethods.OperatorDelete(memory, 24ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -302,8 +300,8 @@ public unsafe TEdgeIterator(Surface surf)
             void* iterator = nativePtr.ToPointer();
             // node must not be null. Only its native pointer is passed, so node keeps ownership
             // and must still be disposed separately.
-            Wellemex.Surfaces.Iterators.TEdgeNode* A_1 = (Wellemex.Surfaces.Iterators.TEdgeNode*)(node.GetNativePtr().ToPointer());
-            NativeMethods.TEdgeIteratorSetPosition((Wellemex.Surfaces.Iterators.TEdgeIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TEdgeNode* nativeNode = (Wellemex.Surfaces.Iterators.TEdgeNode*)(node.GetNativePtr().ToPointer());
+            NativeMethods.TEdgeIteratorSetPosition((Wellemex.Surfaces.Iterators.TEdgeIterator*)iterator, nativeNode);
         }
         protected virtual void Dispose(bool disposing)
         {
@@ -408,21 +406,21 @@ public unsafe TTriangleIterator(Surface surf)
 {
 {
     // No managed reference to surf is stored. A null surf throws before OperatorNew is called.
-    Wellemex.Surfaces.Surface* A_1 = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
+    Wellemex.Surfaces.Surface* nativeSurf = (Wellemex.Surfaces.Surface*) (surf.GetNativePtr().ToPointer());
     // The 40 bytes must match both the OperatorDelete calls below and the one in DeleteNative.
     Wellemex.Surfaces.Iterators.TTriangleIterator* memory = (Wellemex.Surfaces.Iterators.TTriangleIterator*) (NativeMethods.OperatorNew(40ul));
     bool constructed = false;
-    Wellemex.Surfaces.Iterators.TTriangleIterator* num;
+    Wellemex.Surfaces.Iterators.TTriangleIterator* native;
     try
     {
         if (memory != null)
         {
-            num = NativeMethods.TTriangleIteratorConstruct(memory, A_1);
+            native = NativeMethods.TTriangleIteratorConstruct(memory, nativeSurf);
             constructed = true;
         }
         else
         {
-            num = null;
+            native = null;
             constructed = true;
         }
     }
@@ -430,11 +428,10 @@ public unsafe TTriangleIterator(Surface surf)
     {
         if (!constructed)
         {
-            NativeMethods.OperatorDelete((void*) memory, 40ul);
+            NativeMethods.OperatorDelete(memory, 40ul);
         }
     }
-    IntPtr intPtr = new IntPtr((void*) num);
-    this.nativePtr = intPtr;
+    this.nativePtr = new IntPtr(native);
 }
 }
 
@@ -448,7 +445,7 @@ unsafe private void DeleteNative()
     if (native != null)
     {
 NativeMethods.TTriangleIteratorDestruct(native);
-        NativeMethods.OperatorDelete((void*)(native), 40ul);
+        NativeMethods.OperatorDelete(native, 40ul);
     }
 }
 }
@@ -457,20 +454,20 @@ NativeMethods.TTriangleIteratorDestruct(native);
             void* iterator = nativePtr.ToPointer();
             // node must not be null. The iterator reads only the node's pointer and does not take
             // ownership.
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorMarkAsIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorMarkAsIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe bool UnmarkIterated(TTriangleNode node)
         {
             void* iterator = nativePtr.ToPointer();
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorUnmarkIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorUnmarkIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe bool Iterated(TTriangleNode node)
         {
             void* iterator = nativePtr.ToPointer();
-            Wellemex.Surfaces.Iterators.TTriangleNode* A_1 = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
-            return NativeMethods.TTriangleIteratorIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, A_1);
+            Wellemex.Surfaces.Iterators.TTriangleNode* nativeNode = (Wellemex.Surfaces.Iterators.TTriangleNode*)(node.GetNativePtr().ToPointer());
+            return NativeMethods.TTriangleIteratorIterated((Wellemex.Surfaces.Iterators.TTriangleIterator*)iterator, nativeNode);
         }
         public unsafe void Initialize()
         {
