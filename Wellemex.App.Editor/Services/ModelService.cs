@@ -143,7 +143,7 @@ namespace Wellemex.App.Editor.Services
 
             if (!success)
             {
-                logService.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + filename, true);
+                logService.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + filename, true);
             }
             else
             {
@@ -368,7 +368,7 @@ namespace Wellemex.App.Editor.Services
                     }
                     catch (Exception e)
                     {
-                        logService.LogError(this, TranslationSource.Instance["CouldntWriteFile"] + " " + newFilename, true);
+                        logService.LogError(this, TranslationSource.Instance[Texts.CouldntWriteFile] + " " + newFilename, true);
                         logService.LogError(this, e.ToLogMessageString(), false);
                     }
                 }
